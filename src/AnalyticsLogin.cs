@@ -1,0 +1,10 @@
+using UnityEngine;
+using Firebase.Analytics;
+
+public class AnalyticsLogin : MonoBehaviour
+{
+    void Start()
+    {
+        FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventAppOpen);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour comes entirely from BasicCanvasController.
+/// </summary>
+public class ClothesController : BasicCanvasController {
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public static class MethodExtensionForMonoBehaviourTransform
+{
+    public static T GetOrAddComponent<T>(this Component child) where T: Component
+    {
+        T result = child.GetComponent<T>();
+        if (result == null)
+        {
+            result = child.gameObject.AddComponent<T>();
+        }
+        return result;
+    }
+
+    public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
+    {
+        T result = gameObject.GetComponent<T>();
+        if (result == null)
+        {
+            result = gameObject.gameObject.AddComponent<T>();
+        }
+        return result;
+    }
+}

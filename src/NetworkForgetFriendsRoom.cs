@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class NetworkForgetFriendsRoom : NetworkJson
+{
+    public int room_id;
+}

@@ -1,0 +1,4 @@
+public class NetworkForgetTournamentOnline : NetworkJson
+{
+    public int tournament;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class NetworkGetFriendsRanking : NetworkJson
+{
+    public List<string> friends;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class NetworkGetFriendsRecordsOnHill : NetworkJson
+{
+    public List<int> hills;
+}

@@ -1,0 +1,4 @@
+public class NetworkGetHillRecord : NetworkJson
+{
+    public int hill_id;
+}

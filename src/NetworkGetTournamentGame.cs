@@ -1,0 +1,4 @@
+public class NetworkGetTournamentGame : NetworkJson
+{
+    public int tournament;
+}

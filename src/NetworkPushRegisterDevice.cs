@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class NetworkPushRegisterDevice : NetworkJson
+{
+    public string device_id;
+    public int language;
+}

@@ -1,0 +1,6 @@
+public class NetworkRegister : NetworkJson
+{
+    public string name;
+    public int gender;
+        
+}

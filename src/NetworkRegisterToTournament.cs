@@ -1,0 +1,4 @@
+public class NetworkRegisterToTournament : NetworkJson
+{
+    public int tournament;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class NetworkSaveFacebookId : NetworkJson
+{
+    public string facebook_id;
+}

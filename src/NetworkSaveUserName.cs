@@ -1,0 +1,4 @@
+public class NetworkSaveUserName : NetworkJson
+{
+    public string name;
+}

@@ -1,0 +1,4 @@
+public class NetworkServerTime
+{
+    public string server_time;
+}

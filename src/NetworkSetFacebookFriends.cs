@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class NetworkSetFacebookFriends : NetworkJson
+{
+    public List<string> friends;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class NetworkingReceiver : MonoBehaviour
+{
+    public abstract void OnMessageReceived(HttpResponse response);
+}
