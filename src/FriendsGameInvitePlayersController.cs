@@ -1,10 +1,8 @@
-using Statistics;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using _2;
 
 /// <summary>
 /// Hill-picking panel for a friends game; it reuses the hot-seat chooser with a single player and

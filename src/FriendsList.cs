@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using BeardedManStudios.Forge.Networking.Unity;
 
 /// <summary>
 /// One friend row in the list. It is added with AddComponent, so the constructor is not used; the

@@ -1,12 +1,7 @@
-using LeaderBoard;
-using Leaderboard.Friends;
-using Statistics;
-
 using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Hills;
 using System.Collections.Generic;
 using System.Linq;
-using Ranking;
 using System;
 
 [System.Serializable]

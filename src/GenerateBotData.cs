@@ -119,7 +119,7 @@ public class GenerateBotData {
                     userPreferences.playerData.jumperData.difficultyLevel = 0;
                 }
 
-                userPreferences.Save(saveToCloud: false);
+                userPreferences.Save(false);
             }
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExtraMeasures;
 using System;
 using System.Collections.Generic;
 using Notifications;

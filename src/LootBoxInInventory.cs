@@ -1,4 +1,3 @@
-using Casino;
 using System;
 using UnityEngine;
 

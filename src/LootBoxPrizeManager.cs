@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using static DataBase;
 
 public class LootBoxPrizeManager
 {

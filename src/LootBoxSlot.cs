@@ -1,5 +1,3 @@
-using Casino;
-using Network;
 using Notifications;
 using System;
 using System.Collections.Generic;

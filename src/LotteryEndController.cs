@@ -134,7 +134,7 @@ public class LotteryEndController : MonoBehaviour
         {
             SetItemTypeEliteItem(lootBoxOpenStatus);
         }
-        else if (itemType >= ItemType.RANDOM_CARD_SKIS && itemType <= ItemType.RANDOM_CARD_TRAIL)
+        else if (itemType >= ItemType.CARD_FOOT && itemType <= ItemType.CARD_SET)
         {
             SetItemTypeEliteCard(lootBoxOpenStatus);
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using static GameController;
 using UnityEngine.UI;
-using static DataBase;
 
 public class LotteryScrollController : MonoBehaviour
 {

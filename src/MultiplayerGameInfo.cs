@@ -83,8 +83,8 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
             roundType = RoundType.SERIES1;
         }
         this.hillsId = hillsId;
-        globals = FindObjectOfType<Globals>();
-        userPreferences = FindObjectOfType<UserPreferences>();
+        globals = GameObject.FindObjectOfType<Globals>();
+        userPreferences = GameObject.FindObjectOfType<UserPreferences>();
         currentHill = gameRoom.current_hill_index;
         loadHillData();
 		humanPlayerNames = localHumanPlayerNames;
@@ -184,7 +184,7 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
         if(jumperController == null)
         {
             Debug.Log("In Set Human Score Jumper Controller null");
-            jumperController = FindObjectOfType<JumperController>();
+            jumperController = GameObject.FindObjectOfType<JumperController>();
         }
         // A fall never sets a local hill record.
         if (jumperController.landType != LandType.FallDown && recordsManager.setNewLocalRecord(hillId, distance))
@@ -262,7 +262,7 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
 		
         if (response.IsError())
         {
-            FindObjectOfType<NetworkGameRoomController>().GenerateConnectionErrorPopUp(response.result);
+            GameObject.FindObjectOfType<NetworkGameRoomController>().GenerateConnectionErrorPopUp(response.result);
         }
     }
 
@@ -320,7 +320,7 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
             }
             if (summaryScreenInGameController == null)
             {
-                summaryScreenInGameController = FindObjectOfType<SummaryScreenInGameControllerFastGame>();
+                summaryScreenInGameController = GameObject.FindObjectOfType<SummaryScreenInGameControllerFastGame>();
             }
             if (MultiPlayerText == null)
             {
@@ -437,7 +437,7 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
                 Debug.Log("kolejna runda sie zaczeła");
                 summaryScreenInGameController.OnClickButtonRestartScene();
                 // Only the second series starts the disqualification counter here.
-                FindObjectOfType<NetworkGameRoomController>().StartCounterToDisqualification();
+                GameObject.FindObjectOfType<NetworkGameRoomController>().StartCounterToDisqualification();
             }
 			return true;
         }
@@ -465,11 +465,11 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
     {
         if (timerMultiplayer == null)
         {
-            timerMultiplayer = FindObjectOfType<TimerMultiplayer>();
+            timerMultiplayer = GameObject.FindObjectOfType<TimerMultiplayer>();
         }
         if (lang == null)
         {
-            lang = FindObjectOfType<LanguageController>();
+            lang = GameObject.FindObjectOfType<LanguageController>();
         }
 
         
@@ -628,7 +628,7 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
 
 	protected void StopCheckRoomState()
     {
-        FindObjectOfType<NetworkGameRoomController>().StopCheckRoomState();
+        GameObject.FindObjectOfType<NetworkGameRoomController>().StopCheckRoomState();
     }
 
 
@@ -667,11 +667,11 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
 
         if (lang == null)
         {
-            lang = FindObjectOfType<LanguageController>();
+            lang = GameObject.FindObjectOfType<LanguageController>();
         }
         if (summaryScreenInGameController == null)
         {
-            summaryScreenInGameController = FindObjectOfType<SummaryScreenInGameControllerFastGame>();
+            summaryScreenInGameController = GameObject.FindObjectOfType<SummaryScreenInGameControllerFastGame>();
         }
         summaryScreenInGameController.SetTranslatedText(summaryScreenInGameController.title,"GeneralClassification");
         summaryScreenInGameController.subTitle.text=string.Empty;

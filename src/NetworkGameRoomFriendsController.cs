@@ -1,16 +1,9 @@
 using Facebook.Unity;
 using Firebase.Messaging;
-using RoomEventHanlder;
-using Services.Api.Online;
-using Services.Api.User;
-using Services.Api.User.Responses;
-using Services.Wallet.Item;
-using SimpleJSON;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using ItemType = Services.Commons.ItemType;
 
 public class NetworkGameRoomFriendsController : NetworkGameRoomController
 {

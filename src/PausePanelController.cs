@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Stores;
 using UnityEngine.SceneManagement;
 
 public class PausePanelController : MonoBehaviour, IBackAction {

@@ -314,7 +314,7 @@ public class PickAvatarAndNicknameSceneController : MonoBehaviour, IServerRespon
             ServerProblemPanelManager panelManager = serverProblemPanel.GetComponent<ServerProblemPanelManager>();
             panelManager.SetOnOkButtonAction(LoadNextScene);
         }
-        else if (response == NEW_USERNAME_RESPONSE.NO_INTERNET)
+        else if (response == NEW_USERNAME_RESPONSE.NETWORK_ERROR)
         {
             GameObject noNetworkPanel = Instantiate(Resources.Load("UI/UI_NoInternetPanel")) as GameObject;
             NoInternetPanelManager panelManager = noNetworkPanel.GetComponent<NoInternetPanelManager>();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 
 /// <summary>
 /// Old save format, kept only so it can be read and converted to PlayerDataNew.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 
 /// <summary>
 /// Current save format; new fields must have defaults because older saves lack them.
@@ -12,6 +11,8 @@ public class PlayerDataNew
     public int watchedV4VCAdsNumber = 0;
     public int completedGamesNumber = 0; // Number of completed games. Increased on exit to the menu. Modulo division with config value is done for interstitial displaying.
     public int jumpsCompleted = 0;
+    public List<string> gamesAdsVisited = new List<string>();
+    public int indexOfNextGameAd;
 
     public int gameRuns = 0;
     public bool gameRated = false;

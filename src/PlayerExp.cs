@@ -177,7 +177,7 @@ public class PlayerExp
 		ini.Close();
 	}	
 	
-	public void addExp(int position, bool isBoss)
+	public void addExp(int position, bool isBoss = false)
 	{
 		findGlobals();
 		this.position = position;

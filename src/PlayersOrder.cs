@@ -350,7 +350,7 @@ public class PlayersOrder : MonoBehaviour
 
         // In a career game after series 2, the top three plus the human player, if outside the top
         // three, are collected for the podium screen passed to PrizesController.
-        if (round == RoundType.SERIES2 && globals.gameInfo.gameType == GameType.CAREER)
+        if (round == RoundType.SERIES2 && globals.gameInfo.gameType == GameType.SINGLEPLAYER)
         {
             for (var i = 0; i < players.Count; i++)
             {
@@ -829,7 +829,7 @@ public class PlayersOrder : MonoBehaviour
                         }
                         else
                         {
-                            if (globals.gameInfo.gameType == GameType.CAREER || globals.gameInfo.gameType == GameType.TOURNAMENT)
+                            if (globals.gameInfo.gameType == GameType.SINGLEPLAYER || globals.gameInfo.gameType == GameType.TOURNAMENT)
                             {
                                 text.text = lang.GetLocalizedString("NextButton");
                                 globals.gameInfo.addExpAndMoney();
@@ -967,7 +967,7 @@ public class PlayersOrder : MonoBehaviour
         DecideNextScreen nextScreen = FindObjectOfType<DecideNextScreen>();
         if (nextScreen != null)
         {
-            nextScreen.WhatNext();
+            AdsAndRateAppController.WhatNext();
         }
     }
     private void OnClickButtonMainMenu()

@@ -688,12 +688,12 @@ public class PrizeDataDTO // ugly class
 
 public class PrizeTypeItem
 {
-    public readonly ItemType itemType = ItemType.NONE;
+    public readonly ItemType itemType = default(ItemType);
     public readonly int value = 0;
     public readonly bool grantItem = false;
     public readonly int alternativePrize = 0;
 
-    public PrizeTypeItem(ItemType itemType, int value, bool grantItem, int alternativePrize)
+    public PrizeTypeItem(ItemType itemType, int value, bool grantItem, int alternativePrize = 0)
     {
         this.itemType = itemType;
         this.value = value;
@@ -704,7 +704,7 @@ public class PrizeTypeItem
 
 public class PrizeTypeLootBox
 {
-    public readonly LootBoxType lootBoxType = LootBoxType.NONE;
+    public readonly LootBoxType lootBoxType = default(LootBoxType);
     public readonly bool granted = false;
 
     public PrizeTypeLootBox(LootBoxType lootBoxType, bool granted)

@@ -283,7 +283,7 @@ public class RivalryController : MonoBehaviour, IServerResponse{
         }
 
         // New players leave for the avatar and nickname scene instead of opening the pressed menu.
-        if (response == LOGIN_RESPONSE.REGISTER_REQUIRED) {
+        if (response == LOGIN_RESPONSE.USER_NOT_EXISTS) {
             this.loadingCanvasController.StartLoadingCanvasAnimation("SelectAvatarAndNicknameScene");
         } else if (response == LOGIN_RESPONSE.HTTP_ERROR) {
             GameObject instantiatedObject = Instantiate(Resources.Load("UI/UI_ServerProblemPanel")) as GameObject;

@@ -118,7 +118,7 @@ public class ServerCommunication : MonoBehaviour, INetworkReciver
 
     protected void OnLoginDataReceived()
     {
-        string key = "<DES_KEY>";
+        string key = "DES_KEY_";
         receivedUserPreferences = JsonDecoder.FromJson<NetworkUserPreferences>(httpResponse.data);
         string decryptedPreferences = DES.DecryptFromBase64(receivedUserPreferences.preferences, key);
         receivedUserPreferences.playerData = JsonUtility.FromJson<PlayerDataNew>(decryptedPreferences);

@@ -1,4 +1,3 @@
-using BeardedManStudios.Forge.Networking.Unity;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

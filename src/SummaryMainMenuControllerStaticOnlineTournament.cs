@@ -1,4 +1,3 @@
-using BeardedManStudios.Forge.Networking.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Services.Wallet.Item;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Services.Wallet.Item;
 using UnityEngine;
 using UnityEngine.UI;
-using UserPreferencesService;
 
 public class SummaryScreenInGameControllerOnlineTournament : SummaryScreenInGameControllerFriendsGame
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Services.Wallet.Item;
-using UserPreferencesService;
 
 public class SummaryScreenInGameControllerOnlineTournamentMainMenu : SummaryScreenInGameControllerOnlineTournament
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Services.Wallet.Item;
-using Services.Wallet.LootBoxes;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -30,7 +30,7 @@ public class SummaryScreenInGameFactory : MonoBehaviour
             BotScore score = new BotScore(
                 -i,
                 name,
-                avatar
+                avatar, null, null
             );
             
             score.position = i;

@@ -43,7 +43,7 @@ public class TimerMultiplayer : MonoBehaviour {
 		return ((int)(time)).ToString() + suffix;
 	}
 
-	public TimerMultiplayerData addTextToUpdate(Text textObject, Text timerObject, string prefix, float startingTime, string suffix, float downTo) {
+	public TimerMultiplayerData addTextToUpdate(Text textObject, Text timerObject, string prefix, float startingTime, string suffix, float downTo = 0f) {
 		if (coroutine != null) {
 			StopCoroutine(coroutine);
 		}

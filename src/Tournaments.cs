@@ -31,7 +31,7 @@ public class TourData {
 public class Tournaments : MonoBehaviour {
 	public static Tournaments tournaments;
 
-	public TournamentsData tournamentsData;
+	public TournamentsData tournamentsData = new TournamentsData();
 
 	Globals globals;
 	UserPreferences uPrefs;

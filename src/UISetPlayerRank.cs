@@ -14,7 +14,7 @@ public class UISetPlayerRank : MonoBehaviour {
 			rankedProgress.Progress = progress;
 		}
 		if (rankedImage != null) {
-			Sprite sprite = Singleton<Globals>.instance.rankedDataController.GetRankIcon();
+			Sprite sprite = Singleton<Globals>.instance.rankedDataController.GetRankIcon(false);
 			rankedImage.sprite = sprite;
 			// Resizes the image to the sprite, since rank icons may differ in size.
 			rankedImage.SetNativeSize();

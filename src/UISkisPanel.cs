@@ -155,7 +155,7 @@ public class UISkisPanel : MonoBehaviour, IBackAction
 			buySkinButton.ShowLord (OnBuySkinLord);
 		} else {
 			// Normal skins are priced in coins and epic skins in foot cards.
-			buySkinButton.Show (skisInUse.skinPrice, !skisInUse.isEpic ? ItemType.COINS : ItemType.CARD_FOOT, OnBuySkinButtonPressed);
+			buySkinButton.Show (skisInUse.skinPrice, !skisInUse.isEpic ? ItemType.MONEY : ItemType.CARD_FOOT, OnBuySkinButtonPressed);
 		}
 	}
 

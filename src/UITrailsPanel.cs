@@ -198,7 +198,7 @@ public class UITrailsPanel : MonoBehaviour, IBackAction
 
 		// The buy button is shown even for owned trails; normal trails cost coins and epic ones
 		// trail cards.
-		buySkinButton.Show(trailInUse.skinPrice, !trailInUse.isEpic ? ItemType.COINS : ItemType.CARD_TRAIL, OnBuySkinButtonPressed);
+		buySkinButton.Show(trailInUse.skinPrice, !trailInUse.isEpic ? ItemType.MONEY : ItemType.CARD_TRAIL, OnBuySkinButtonPressed);
 	}
 
 	void CreateItemQualityLabel(UIItemTypeLabel.ItemQuality itemQuality)

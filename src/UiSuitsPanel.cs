@@ -155,7 +155,7 @@ public class UISuitsPanel : MonoBehaviour, IBackAction
 		if (!userPreferences.playerData.lord && suitInUse.skinId == Singleton<SkinsManager>.instance.GetLordSet().id) {
 			buySkinButton.ShowLord (OnBuySkinLord);
 		} else {
-			buySkinButton.Show (suitInUse.skinPrice, !suitInUse.isEpic ? ItemType.COINS : ItemType.CARD_TORSO, OnBuySkinButtonPressed);
+			buySkinButton.Show (suitInUse.skinPrice, !suitInUse.isEpic ? ItemType.MONEY : ItemType.CARD_TORSO, OnBuySkinButtonPressed);
 		}
 	}
 

@@ -7,7 +7,7 @@ using System.IO;
 public class UserPreferences : MonoBehaviour
 {
     public static UserPreferences userPreferences;
-    public PlayerDataNew playerData;
+    public PlayerDataNew playerData = new PlayerDataNew();
     private Globals globals;
 
     private const string DESKey = "CHANGEME";

@@ -1,0 +1,94 @@
+// The engine's part of the start: starts the server stand-in, points the game's addresses at it, builds the
+// objects of the first scene (LoadingScene) as the scene holds them and runs the player loop until the game asks
+// for the next scene or the time limit passes. Prints the log, the server's requests and the scene asked for.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+public static class LoadingScene
+{
+	/// <summary>The fixed host names the game's code names; all are sent to the server stand-in.</summary>
+	public static readonly string[] Hosts = { "game-server.example", "versions.example", "ws.ads-server.example", "analytics.example" };
+
+	public static void PointAt(GameServer.Server server)
+	{
+		foreach (var host in Hosts)
+		{
+			HostMapping.Map(host, "127.0.0.1:" + server.Port);
+		}
+	}
+
+	/// <summary>Creates LoadingScene's objects inactive, then activates them together, as a scene load wakes them.</summary>
+	public static LoadingCanvasController Build()
+	{
+		SceneManager.SetActive("LoadingScene");
+
+		var utilities = new GameObject("Utilities");
+		utilities.SetActive(false);
+		utilities.AddComponent<UserPreferences>();
+		utilities.AddComponent<BackManager>();
+		utilities.AddComponent<Globals>();
+		utilities.AddComponent<AdsController>();
+
+		var audio = new GameObject("AudioController");
+		audio.SetActive(false);
+		audio.AddComponent<AudioController>();
+
+		var controller = new GameObject("LoadingSceneController");
+		controller.SetActive(false);
+		controller.AddComponent<ServerCommunication>();
+		controller.AddComponent<LoadingSceneController>();
+
+		var canvas = new GameObject("LoadingCanvas");
+		canvas.SetActive(false);
+		new GameObject("BlockingInputPanel").transform.SetParent(canvas.transform);
+		var loadingCanvas = canvas.AddComponent<LoadingCanvasController>();
+		loadingCanvas.animator = canvas.AddComponent<Animator>();
+
+		foreach (var go in new[] { utilities, audio, controller, canvas })
+		{
+			go.SetActive(true);
+		}
+		return loadingCanvas;
+	}
+
+	/// <summary>Runs frames until the canvas slides in (the animation event then loads the scene) and the next scene is loaded.</summary>
+	public static string Run(LoadingCanvasController canvas, int maxFrames)
+	{
+		if (!Engine.RunUntil(() => canvas.animator.GetBool("LoadingCanvasSlideIn"), maxFrames))
+		{
+			return null;
+		}
+		canvas.StartLoadingAsyncScene();
+		Engine.RunUntil(() => SceneManager.history.Count > 0, 10);
+		return SceneManager.history.LastOrDefault();
+	}
+}
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int seconds = args.Length > 0 ? int.Parse(args[0]) : 30;
+		var server = new GameServer.Server();
+		server.Start(int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out var port) ? port : 0);
+		LoadingScene.PointAt(server);
+		Debug.echo = true;
+		Social.StandIn.UserId = Social.StandIn.UserId == null ? "g1234567890" : Social.StandIn.UserId == "" ? null : Social.StandIn.UserId;
+		Console.WriteLine("server stand-in: " + server.Address);
+		Console.WriteLine("sign-in stand-in: " + (Social.StandIn.UserId == null ? "fails" : "succeeds for " + Social.StandIn.UserId));
+
+		var canvas = LoadingScene.Build();
+		string next = LoadingScene.Run(canvas, (int)(seconds / Engine.FrameTime));
+
+		foreach (var request in server.Requests)
+		{
+			Console.WriteLine("server got " + request.Path + " " + request.Body);
+		}
+		Console.WriteLine("next scene: " + (next ?? "(none within " + seconds + " s)"));
+		server.Stop();
+		return next == null ? 1 : 0;
+	}
+}

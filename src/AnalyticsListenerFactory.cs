@@ -1,0 +1,7 @@
+public static class AnalyticsListenerFactory
+{
+    public static IAnalyticsListener Create()
+    {
+        return new UnityAnalyticsListener();
+    }
+}

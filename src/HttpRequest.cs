@@ -1,0 +1,6 @@
+public class HttpRequest
+{
+    public INetworkReciver sender;
+    public HttpRequestType requestType;
+    public string data;
+}

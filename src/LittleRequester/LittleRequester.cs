@@ -1,0 +1,13 @@
+namespace LittleRequester
+{
+    public interface ILittleReceiver
+    {
+        void OnMessageReceived(LittleResponse response);
+    }
+
+    public enum LittleRequestType
+    {
+        HttpRequest,
+        SpriteDownloadRequest
+    }
+}

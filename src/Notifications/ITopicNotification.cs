@@ -1,0 +1,7 @@
+namespace Notifications
+{
+    public interface ITopicNotification
+    {
+        string Topic { get; }
+    }
+}

@@ -1,0 +1,6 @@
+public enum SkinParts {
+	HELMET,
+	TORSO,
+	FOOT,
+	TRAIL
+}

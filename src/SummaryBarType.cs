@@ -1,0 +1,7 @@
+public enum SummaryBarType {
+	NONE,
+	NORMAL,
+	LOOSE,
+	PLAYER,
+	PLAYERLOOSE
+}

@@ -1,0 +1,12 @@
+// Stand-in for Firebase.Messaging.TokenReceivedEventArgs (the push registration token).
+using System;
+
+namespace Firebase.Messaging
+{
+	public sealed class TokenReceivedEventArgs : EventArgs
+	{
+		public TokenReceivedEventArgs(string token) { Token = token; }
+
+		public string Token { get; }
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.Bounds (real axis-aligned box).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 extents;
+
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            extents = (max - min) * 0.5f;
+            center = min + extents;
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
+        }
+    }
+}

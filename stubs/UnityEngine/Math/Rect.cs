@@ -1,0 +1,22 @@
+// Stand-in for Unity's UnityEngine.Rect (real values).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+        public float xMin => x;
+        public float yMin => y;
+        public float xMax => x + width;
+        public float yMax => y + height;
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+    }
+}
