@@ -398,9 +398,6 @@ namespace GameServer
 			return J(new { hills_records = result });
 		}
 
-		// Rooms: a fast room starts when PlayersPerGame users are in; a round closes when every connected member has jumped
-		// or its time is up (missing jumps become zero moves and the member is marked not connected), then pauses (state 2)
-		// and the next round starts (state 3); after the second series on the last hill the room ends (state 4).
 		Member NewMember(User user, JObject q)
 		{
 			var avatar = q["avatar"] as JObject;

@@ -28,7 +28,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and resets time, scenes, data folder and caches: a fresh start.</summary>
 		public static void Reset(string persistentDataPath = null)
 		{
-			foreach (var go in objects.ToList()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+			foreach (var go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
 			objects.Clear(); assets.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); Exceptions.Clear();
 			Time.Reset();
 			SceneManagement.SceneManager.Reset();

@@ -1,6 +1,6 @@
 // Stand-in for Unity's JsonUtility, handed on to Newtonsoft.Json with Unity's rules: public and [SerializeField]
 // fields of [Serializable] classes (no properties, no dictionaries), lists, arrays, nested objects; objects are
-// made without a constructor; null lists, arrays, strings and nested objects are written as empty ones.
+// made with their parameterless constructor, or without a constructor where they have none; null lists, arrays, strings and nested objects are written as empty ones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json)) return null;
 			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			var target = RuntimeHelpers.GetUninitializedObject(type);
+			var target = Create(type);
 			JsonConvert.PopulateObject(json, target, settings);
 			return target;
 		}
@@ -43,6 +43,9 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return;
 			JsonConvert.PopulateObject(json, objectToOverwrite, settings);
 		}
+
+		static object Create(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
 		static bool Supported(Type t)
 		{
@@ -73,14 +76,14 @@ namespace UnityEngine
 				var type = ((FieldInfo)member).FieldType;
 				if (type == typeof(string)) p.ValueProvider = new EmptyWhenNull(p.ValueProvider, () => "");
 				else if (type.IsArray) p.ValueProvider = new EmptyWhenNull(p.ValueProvider, () => Array.CreateInstance(type.GetElementType(), 0));
-				else if (!type.IsValueType) p.ValueProvider = new EmptyWhenNull(p.ValueProvider, () => type.IsGenericType ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type));
+				else if (!type.IsValueType) p.ValueProvider = new EmptyWhenNull(p.ValueProvider, () => type.IsGenericType ? Activator.CreateInstance(type) : Create(type));
 				return p;
 			}
 
 			protected override JsonObjectContract CreateObjectContract(Type objectType)
 			{
 				var c = base.CreateObjectContract(objectType);
-				if (!objectType.IsValueType) c.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
+				if (!objectType.IsValueType) c.DefaultCreator = () => Create(objectType);
 				c.MemberSerialization = MemberSerialization.Fields;
 				return c;
 			}

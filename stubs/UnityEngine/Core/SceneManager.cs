@@ -51,6 +51,9 @@ namespace UnityEngine.SceneManagement
 		{
 			pending.Clear();
 			history.Clear();
+			sceneLoaded = null;
+			sceneUnloaded = null;
+			activeSceneChanged = null;
 			SetActive("Start");
 		}
 
