@@ -83,9 +83,12 @@ public static class Program
 		var canvas = LoadingScene.Build();
 		string next = LoadingScene.Run(canvas, (int)(seconds / Engine.FrameTime));
 
-		foreach (var request in server.Requests)
+		var requests = server.Requests;
+		var replies = server.Replies;
+		for (int i = 0; i < requests.Count; i++)
 		{
-			Console.WriteLine("server got " + request.Path + " " + request.Body);
+			Console.WriteLine("server got /" + requests[i].Path + " " + requests[i].Body);
+			Console.WriteLine("  and replied " + replies[i]);
 		}
 		Console.WriteLine("next scene: " + (next ?? "(none within " + seconds + " s)"));
 		server.Stop();

@@ -77,6 +77,7 @@ namespace GameServer
 
 		readonly object gate = new object();
 		readonly List<(string Path, string Body)> log = new List<(string, string)>();
+		readonly List<string> replies = new List<string>();
 		readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		readonly List<Room> rooms = new List<Room>();
 		readonly List<Tournament> tournaments = new List<Tournament>();
@@ -121,6 +122,12 @@ namespace GameServer
 		public List<(string Path, string Body)> Requests
 		{
 			get { lock (gate) return log.ToList(); }
+		}
+
+		/// <summary>The replies, in the order of Requests.</summary>
+		public List<string> Replies
+		{
+			get { lock (gate) return replies.ToList(); }
 		}
 
 		public int Count(string path)
@@ -191,6 +198,7 @@ namespace GameServer
 				{
 					log.Add((path, body));
 					reply = Answer(path, Parse(body));
+					replies.Add(reply);
 				}
 				context.Response.StatusCode = reply == null ? 404 : 200;
 				context.Response.ContentType = "application/json";
