@@ -96,7 +96,7 @@ public class ChestEquipmentController : MonoBehaviour {
     public void UpdateSlots () {
         for(int i = 0; i < lootBoxSlots.Count; i++) {
             // Slots already OPEN keep their state and are never refreshed from inventory data.
-            if (lootBoxSlots[i] != null)
+            if (lootBoxSlots[i] != null && lootBoxSlots[i].state != LootBoxSlot.State.Empty)
             {
                 lootBoxSlots[i].DecideOnSlotState(Singleton<LootBoxesManager>.instance.GetLootBoxInInventoryAtSlotId(lootBoxSlots[i].slotId));
             } 
@@ -107,7 +107,7 @@ public class ChestEquipmentController : MonoBehaviour {
     {
         for (int i = 0; i < lootBoxSlots.Count; i++)
         {
-            if (lootBoxSlots[i] != null)
+            if (lootBoxSlots[i] != null && lootBoxSlots[i].state != LootBoxSlot.State.Empty)
             {
                 lootBoxSlots[i].UpdateSlotState(Singleton<LootBoxesManager>.instance.GetLootBoxInInventoryAtSlotId(lootBoxSlots[i].slotId));
             }

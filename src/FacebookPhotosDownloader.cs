@@ -54,8 +54,7 @@ public class FacebookPhotosDownloader : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Null users and empty photo URLs are only logged, so the callback is never invoked for them
-    /// and callers must not wait on it.
+    /// Null users and empty photo URLs are logged and reported as failed at once.
     /// </summary>
     public void DownloadPhotoForUser(FacebookUser facebookUser, Action<bool, FacebookUser> callback)
     {
@@ -66,6 +65,7 @@ public class FacebookPhotosDownloader : MonoBehaviour
         else
         {
             Debug.Log("Received User is Null or have no photo url");
+            callback(false, facebookUser);
         }
     }
 

@@ -241,7 +241,7 @@ public class GameController : MonoBehaviour {
 	public virtual void OnPlayerLandedDelegate()
     {
         jumpSummary.GetComponent<Canvas>().enabled = true;
-        jumpSummary.SummarizeJump(jumper.jumpQuality, jumper.jumpQualityCheckRatio, jumper.landType, globals.gameInfo.hillSize, globals.gameInfo.kPoint, jumper.jumpDistance);
+        jumpSummary.SummarizeJump(jumper.jumpStrength, jumper.jumpQuality, jumper.landType, globals.gameInfo.hillSize, globals.gameInfo.kPoint, jumper.jumpDistance);
     }
 
     protected virtual void CreateJumpSummaryPanel()

@@ -942,6 +942,6 @@ public class GameInfo {
     public int tourID;
     public List<PlayerWinHill> playersWinHill = new List<PlayerWinHill>();
 
-    private float lastPlayerJumpLength = -2;
+    private float lastPlayerJumpLength = 0;
     private float lastPlayerScore = -2;
 }

@@ -43,11 +43,11 @@ public class LoadingCanvasController : MonoBehaviour {
 
         if (audioController != null) {
             audioController.Play("splash_load", null, true, false);
+            audioController.SetBackgroundLowPassFilter(90f);
         }
         
         sceneName = scene;
         animator.SetTrigger("LoadingCanvasSlideIn");
-        audioController.SetBackgroundLowPassFilter(90f);
     }
 
     public void StartLoadingAsyncScene() {

@@ -426,19 +426,21 @@ public class LootBoxesManager : Singleton<LootBoxesManager>, INetworkReciver {
 
         // The busy flag is cleared before the callbacks so they can send a new request.
         sendWebRequest = false;
-        
-        if(found == false) {
-            if(onClickServerSucess != null) {
-                onClickServerSucess(clickedSlotId);
-            }
-        } else {
-            if(onClickServerError != null) {
-                onClickServerError(clickedSlotId, response.result);
-            }
-        }
-
+        int slotId = clickedSlotId;
+        UnityAction<int> onSucess = onClickServerSucess;
+        UnityAction<int, HttpResponseResult> onError = onClickServerError;
         clickedSlotId = -1;
         onClickServerSucess = null;
         onClickServerError = null;
+        
+        if(found == false) {
+            if(onSucess != null) {
+                onSucess(slotId);
+            }
+        } else {
+            if(onError != null) {
+                onError(slotId, response.result);
+            }
+        }
     }
 }

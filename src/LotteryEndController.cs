@@ -126,7 +126,7 @@ public class LotteryEndController : MonoBehaviour
         {
             SetItemTypeDiamonds(value);
         }
-        else if (itemType >= ItemType.CONST_FOOT && itemType <= ItemType.CONST_TRAIL)
+        else if (itemType >= ItemType.CONST_FOOT && itemType <= ItemType.CONST_SET)
         {
             SetItemTypeCommonItem(lootBoxOpenStatus);
         }

@@ -79,6 +79,11 @@ public class OnlineTournamentCanvasController : MonoBehaviour, IBackAction
         // The counter must be set before any InitializePanel call, since a panel may report back
         // at once.
         panelsWaitingForInitialization = tournamentsData.tournaments.Count;
+        // With no tournaments no panel reports back, so the grid is set up at once.
+        if (panelsWaitingForInitialization == 0)
+        {
+            SetUpGridWithPanelsInLobby();
+        }
 
         // instantiate panels
         for (int i = 0; i < tournamentsData.tournaments.Count; i++)

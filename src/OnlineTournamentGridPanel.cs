@@ -307,8 +307,8 @@ public class OnlineTournamentGridPanel : MonoBehaviour {
     /// changes.
     /// </summary>
     void SetupButtonsHotspot() {
-        RectTransform rankingButtonRectTransform = rankingButtonPanel.GetComponentInChildren<Button>().gameObject.GetComponent<RectTransform>();
-        RectTransform infoButtonRectTransform = infoButtonPanel.GetComponentInChildren<Button>().gameObject.GetComponent<RectTransform>();
+        RectTransform rankingButtonRectTransform = rankingButtonPanel.GetComponentInChildren<Button>(true).gameObject.GetComponent<RectTransform>();
+        RectTransform infoButtonRectTransform = infoButtonPanel.GetComponentInChildren<Button>(true).gameObject.GetComponent<RectTransform>();
         bool isRankingButtonActive = rankingButtonPanel.gameObject.activeSelf;
         bool isInfoButtonActive = infoButtonPanel.gameObject.activeSelf;
 

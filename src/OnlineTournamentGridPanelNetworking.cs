@@ -101,6 +101,8 @@ public class OnlineTournamentGridPanelNetworking : MonoBehaviour, INetworkRecive
             int tournamentId = gridPanel.GetTournamentData().id;
             UnregisterUserFromTournament(tournamentId);
         }
+        // Counted on any error, so the lobby is set up and its panels are not initialized again.
+        gridPanel.tournamentCanvasController.IncrementNumberOfInitializedPanels();
     }
 
     void OnRegisterToTournamentSuccess(HttpResponse response) {

@@ -67,9 +67,9 @@ public class PlayerDataNew
     public float regionsScrollRectPosition;
 
     /// <summary>
-    /// Left null by the constructor; code reading it must handle a null list.
+    /// Starts empty; UIStoryModeRegionsController adds one slot per region.
     /// </summary>
-    public List<float> countriesScrollRectPosition;
+    public List<float> countriesScrollRectPosition = new List<float>();
 
     public bool noFreeLootBoxMessageShown = false;
 

@@ -147,8 +147,7 @@ public class PlayerExp
 
 
 	/// <summary>
-	/// The pos argument picks the keys, but the section comes from globals.gameInfo.tourID; tourId
-	/// is not read.
+	/// The pos argument picks the keys and tourId the section.
 	/// </summary>
 	public void addExpTour(int pos, int tourId)
 	{
@@ -159,8 +158,8 @@ public class PlayerExp
 
 		position = pos;
 		clearData();
-		expGained += ini.ReadValue("turniej_" + globals.gameInfo.tourID, "exp" + pos, 0);
-		moneyGainedFromPosition = ini.ReadValue("turniej_" + globals.gameInfo.tourID, "money" + pos, 0);
+		expGained += ini.ReadValue("turniej_" + tourId, "exp" + pos, 0);
+		moneyGainedFromPosition = ini.ReadValue("turniej_" + tourId, "money" + pos, 0);
 
 		JumperStatistic stat = JumperStatistics.GetStatistic("Negotiation", false);
 		// Negotiation raises position money by level times ratio; for example 100 money, level 2

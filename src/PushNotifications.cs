@@ -7,4 +7,14 @@ using UnityEngine;
 public class PushNotifications : MonoBehaviour
 {
     public TokenReceivedEventArgs token;
+
+    private void Start()
+    {
+        FirebaseMessaging.TokenReceived += OnTokenReceived;
+    }
+
+    private void OnTokenReceived(object sender, TokenReceivedEventArgs token)
+    {
+        this.token = token;
+    }
 }

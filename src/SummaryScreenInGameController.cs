@@ -202,7 +202,7 @@ public abstract class SummaryScreenInGameController : MonoBehaviour
 
         if (mapsContainer != null)
         {
-            mapsContainer.GetComponentInChildren<Text>().text = gameInfo.getCurrentMap().ToString() + " / " + gameInfo.getMaxMaps().ToString();
+            mapsContainer.GetComponentInChildren<Text>(true).text = gameInfo.getCurrentMap().ToString() + " / " + gameInfo.getMaxMaps().ToString();
 
             if (gameInfo.getMaxMaps() == 1)
             {

@@ -135,6 +135,7 @@ public class WindTraining : MonoBehaviour {
         windController.windSpeed = GetWindValue();
         windController.SetWindSpeed(GetWindValue());
         windController.SetWindDirection(GetWindDirection());
+        windController.PreventChangingValues();
         // Records which button closed the panel; OnPanelDisapeared reads it once the animation
         // ends.
         afterCloseButton = false;

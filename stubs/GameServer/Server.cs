@@ -36,6 +36,7 @@ namespace GameServer
 			public string UserId, Name, FacebookId;
 			public int Gender, Head = 1, Torso = 1, Foot = 1, Connected = 1;
 			public bool Forgotten;
+			public int? Gain;
 			public List<JObject> Moves = new List<JObject>();
 		}
 
@@ -231,6 +232,7 @@ namespace GameServer
 			{
 				case "VersionTest.php": return J(new { android = AndroidVersion, ios = IosVersion });
 				case "AdsData/GetAdData.php": return Ad ?? "";
+				case "AdsData/Image.png": return "";
 				case "EventsLogger/EventsLogger.php": return Result(1);
 				case "Test": return Result(1);
 				case "GetServerTime": return J(new { server_time = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) });
@@ -315,7 +317,7 @@ namespace GameServer
 					return Result(1);
 				case "GetTournamentGame":
 					tournament = FindTournament(q);
-					if (tournament == null || !tournament.Room.Members.Any(m => Is(m, user)))
+					if (tournament == null || (bool?)tournament.Data["is_active"] == false || !tournament.Room.Members.Any(m => Is(m, user)))
 						return Result(-1);
 					TickTournament(tournament, now);
 					return J(RoomJson(tournament.Room, now));
@@ -532,6 +534,7 @@ namespace GameServer
 				{
 					room.Finished = true;
 					room.State = 4;
+					if (!room.Friends) AwardRankPoints(room);
 					return;
 				}
 				float pause = room.Round % 2 == 0 ? room.BetweenRounds : room.BetweenSeries;
@@ -611,12 +614,25 @@ namespace GameServer
 						score = m.Moves.Sum(Score),
 						gender = fromUser ? u.Gender : m.Gender,
 						is_connected = m.Connected,
+						gain = m.Gain ?? int.MaxValue,
 						facebook_id = u?.FacebookId ?? m.FacebookId ?? "",
 						avatar = fromUser ? Avatar(u.Head, u.Torso, u.Foot) : Avatar(m.Head, m.Torso, m.Foot),
 						moves = m.Moves
 					};
 				}).ToList()
 			};
+		}
+
+		/// <summary>A finished quick game is ranked: 10 points for each player beaten, minus 10 for each ahead.</summary>
+		void AwardRankPoints(Room room)
+		{
+			foreach (var m in room.Members)
+			{
+				float score = m.Moves.Sum(Score);
+				m.Gain = 10 * (room.Members.Count(o => o.Moves.Sum(Score) < score) - room.Members.Count(o => o.Moves.Sum(Score) > score));
+				if (users.TryGetValue(m.UserId ?? "", out User user))
+					user.RankPoints = Math.Max(0, user.RankPoints + m.Gain.Value);
+			}
 		}
 
 		static float Score(JObject move)

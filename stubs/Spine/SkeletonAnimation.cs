@@ -24,10 +24,18 @@ namespace Spine.Unity
 		static readonly ConditionalWeakTable<SkeletonAnimation, AnimationState> states = new ConditionalWeakTable<SkeletonAnimation, AnimationState>();
 
 		public float timeScale = 1f;
+		// The Inspector's starting animation: a prefab plays it on track 0 from the start.
+		public string AnimationName;
+		public bool loop;
 
 		public event UpdateBonesDelegate UpdateLocal;
 
-		public AnimationState state => states.GetValue(this, _ => new AnimationState());
+		public AnimationState state => states.GetValue(this, _ =>
+		{
+			var s = new AnimationState();
+			if (!string.IsNullOrEmpty(AnimationName)) s.SetAnimation(0, AnimationName, loop);
+			return s;
+		});
 		public AnimationState AnimationState => state;
 
 		void Update()

@@ -28,7 +28,8 @@ namespace UnityEngine
 		/// <summary>Destroys every object and resets time, scenes, data folder and caches: a fresh start.</summary>
 		public static void Reset(string persistentDataPath = null)
 		{
-			foreach (var go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+			// Destroy callbacks may create objects (a singleton's find-or-create): those are destroyed too.
+			for (var roots = Roots(); roots.Count > 0; roots = Roots()) foreach (var go in roots) DestroyNow(go);
 			objects.Clear(); assets.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); Exceptions.Clear();
 			Time.Reset();
 			SceneManagement.SceneManager.Reset();
@@ -36,6 +37,8 @@ namespace UnityEngine
 			Application.Reset(persistentDataPath);
 			Debug.logs.Clear();
 		}
+
+		static List<GameObject> Roots() => objects.Where(g => !g.destroyed && g.transform.parent == null).ToList();
 
 		internal static void Register(GameObject go) => objects.Add(go);
 		internal static void RegisterAsset(Object asset) => assets.Add(asset);

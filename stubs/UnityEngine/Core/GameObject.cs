@@ -83,10 +83,22 @@ namespace UnityEngine
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (rt != null && GetComponent(rt) == null && !rt.IsAbstract) AddComponent(rt);
-			var c = (Component)Activator.CreateInstance(type, true);
+			var c = NewComponent(type);
 			Attach(c);
 			if (activeInHierarchy) Engine.AwakeAndEnable(c);
 			return c;
+		}
+
+		/// <summary>A class without a parameterless constructor (e.g. one with only a parameterised one) is made as Unity makes it: its own constructor does not run, its bases' do.</summary>
+		static Component NewComponent(Type type)
+		{
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+			var c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			var baseType = type.BaseType;
+			while (baseType.GetConstructor(flags, null, Type.EmptyTypes, null) == null) baseType = baseType.BaseType;
+			baseType.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(c, null);
+			return (Component)c;
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

@@ -1,0 +1,414 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 2-7: login merge, version gate, profile setup, profile persistence, server clock, new-season reward.</summary>
+public class AccountTests : GameTest
+{
+	class Responses : IServerResponse
+	{
+		public LOGIN_RESPONSE? login;
+		public void OnLoginResponse(LOGIN_RESPONSE response) => login = response;
+		public void OnRegisterResponse(REGISTER_RESPONSE response) { }
+		public void OnUsernameChangeResponse(NEW_USERNAME_RESPONSE response) { }
+	}
+
+	class Listener : ITimeElapsed
+	{
+		public double seconds;
+		public void TimeElapsed(double s) => seconds += s;
+	}
+
+	/// <summary>The Utilities object every scene keeps from LoadingScene, started (save loaded).</summary>
+	static UserPreferences Utilities(Action<Globals> inspector = null)
+	{
+		var go = new GameObject("Utilities");
+		go.SetActive(false);
+		var preferences = go.AddComponent<UserPreferences>();
+		go.AddComponent<BackManager>();
+		var globals = go.AddComponent<Globals>();
+		inspector?.Invoke(globals);
+		go.AddComponent<AdsController>();
+		go.SetActive(true);
+		Engine.RunFrame();
+		return preferences;
+	}
+
+	/// <summary>The prefab a scene would load from Resources: built, then made an active asset (no life cycle until instantiated).</summary>
+	static void Prefab(string path, Action<GameObject> build)
+	{
+		var prefab = new GameObject(path);
+		prefab.SetActive(false);
+		build(prefab);
+		Resources.Add(path, prefab);
+		prefab.SetActive(true);
+	}
+
+	static PlayerDataNew Decrypt(string base64, string key) => JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(base64, key));
+
+	static string SavedFile => Application.persistentDataPath + "/userPreferencesNew.dat";
+
+	[Fact]
+	public void LoginMergeAdoptsNewerProfileKeepsFlagsRaisesRecordsAndWipesForNewSeason()
+	{
+		server.AddUser("42", "ANNA");
+		server.AddUser("7", "RIVAL").HillRecords[1] = 140f;
+
+		// First device: the logged-in player reaches level 5 and jumps records that go to the server.
+		var first = Utilities();
+		first.playerData.userId = "42";
+		Globals.instance.ServerLoggedIn = true;
+		first.playerData.jumperData.characterLevel = 5;
+		first.playerData.money = 999;
+		RecordsManagerNew.instance.setNewLocalRecord("0", 120f);
+		RecordsManagerNew.instance.setNewLocalRecord("2", 90f);
+		first.Save(true);
+		RunUntil(() => server.Count("SaveUserPreferences") == 1 && server.Count("SaveHillRecord") == 2);
+
+		// Second device: a level 1 profile with bought flags and a better record on hill 0 logs in.
+		Engine.Reset();
+		var local = Utilities();
+		local.playerData.userId = "42";
+		local.playerData.adsDisabled_IAP = true;
+		local.playerData.lord = true;
+		RecordsManagerNew.instance.setNewLocalRecord("0", 150f);
+		var communication = Create<ServerCommunication>();
+		var responses = new Responses();
+		communication.serverResponse = responses;
+		Engine.RunFrame();
+
+		communication.LoginUser();
+		RunUntil(() => responses.login != null);
+
+		Assert.Equal(LOGIN_RESPONSE.SUCCESS, responses.login);
+		var player = UserPreferences.userPreferences.playerData;
+		Assert.Equal(5, player.jumperData.characterLevel);
+		Assert.Equal(999, player.money);
+		Assert.True(player.adsDisabled_IAP);
+		Assert.True(player.lord);
+		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(SkinsManager.instance.GetLordSet().id));
+		Assert.Equal(5, Decrypt(File.ReadAllText(SavedFile), "CHANGEME").jumperData.characterLevel);
+		var records = RecordsManagerNew.instance;
+		Assert.Equal(150f, records.getRecord("0").localRecord);
+		Assert.Equal(90f, records.getRecord("2").localRecord);
+		Assert.Equal(140f, records.getRecord("1").worldRecord);
+		Assert.Equal("RIVAL", records.getRecord("1").worldRecordName);
+
+		// A new season on the server: local records wiped, the season pop-up due, the wipe reported.
+		server.GetUser("42").NewSeason = true;
+		responses.login = null;
+		communication.LoginUser();
+		RunUntil(() => responses.login != null && server.Count("WipeoutDataForNewSeasonSucess") == 1);
+
+		Assert.Equal(LOGIN_RESPONSE.SUCCESS, responses.login);
+		Assert.All(records.GetRecordsList(), r => Assert.Equal(0f, r.localRecord));
+		Assert.Equal(140f, records.getRecord("1").worldRecord);
+		Assert.False(UserPreferences.userPreferences.playerData.newSeasonInfoShown);
+		Assert.False(server.GetUser("42").NewSeason);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>Runs the version gate of the first scene against the given server version; true if the update pop-up is up.</summary>
+	bool VersionGate(string serverVersion, bool serverUp = true)
+	{
+		Engine.Reset();
+		Application.version = "1.2.9";
+		if (!serverUp) UnityEngine.Networking.HostMapping.Clear();
+		server.AndroidVersion = serverVersion;
+		Prefab("NewVersionPopUp/NewVersionCanvas", p => p.AddComponent<NewVersionCanvasController>().gameObject.AddComponent<CanvasGroup>());
+		Create<NewVersionCheckBeforeLogin>();
+
+		Engine.RunUntil(() => SceneManager.history.Count > 0 || UnityEngine.Object.FindObjectOfType<NewVersionCanvasController>() != null, 600);
+		Engine.RunFrames(30);
+		return UnityEngine.Object.FindObjectOfType<NewVersionCanvasController>() != null;
+	}
+
+	[Fact]
+	public void VersionGateShowsUpdatePopUpForNewerVersionElseGoesToLoadingScene()
+	{
+		Assert.True(VersionGate("1.3.0"));
+		Assert.Empty(SceneManager.history);
+		Assert.Equal(1, server.Count("VersionTest.php"));
+
+		Assert.False(VersionGate("1.2.9"));
+		Assert.Equal(new[] { "LoadingScene" }, SceneManager.history);
+
+		Assert.False(VersionGate("2.0.0", serverUp: false));
+		Assert.Equal(new[] { "LoadingScene" }, SceneManager.history);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform);
+		return go;
+	}
+
+	/// <summary>SelectAvatarAndNicknameScene's objects (Utilities and AudioController come from LoadingScene), woken together.</summary>
+	static PickAvatarAndNicknameSceneController ProfileScene(out LoadingCanvasController loadingCanvas)
+	{
+		SceneManager.SetActive("SelectAvatarAndNicknameScene");
+		if (UnityEngine.Object.FindObjectOfType<AudioController>() == null) new GameObject("AudioController").AddComponent<AudioController>();
+		var root = new GameObject("Scene");
+		root.SetActive(false);
+		Child(root, "LanguageController").AddComponent<LanguageController>();
+		Child(root, "MaleCharacter").AddComponent<PickCharacterController>();
+		Child(root, "FemaleCharacter").AddComponent<PickCharacterController>();
+		Child(root, "NicknameInputField").AddComponent<InputField>();
+		Child(root, "NicknameMessageBoxText").AddComponent<Text>();
+		Child(root, "BlockInputPanel").AddComponent<Image>();
+		var canvas = Child(root, "LoadingCanvas");
+		Child(canvas, "BlockingInputPanel");
+		loadingCanvas = canvas.AddComponent<LoadingCanvasController>();
+		loadingCanvas.animator = canvas.AddComponent<Animator>();
+		var controllerObject = Child(root, "PickAvatarAndNicknameSceneController");
+		controllerObject.AddComponent<ServerCommunication>();
+		controllerObject.AddComponent<ValidateNickname>();
+		var controller = controllerObject.AddComponent<PickAvatarAndNicknameSceneController>();
+		controller.pickAvatarAnimator = controllerObject.AddComponent<Animator>();
+		root.SetActive(true);
+		Engine.RunFrame();
+		return controller;
+	}
+
+	/// <summary>The player taps the nickname field, types and leaves it.</summary>
+	static void Type(PickAvatarAndNicknameSceneController scene, string nickname)
+	{
+		scene.OnInputFieldPointerClick();
+		GameObject.Find("NicknameInputField").GetComponent<InputField>().text = nickname;
+		scene.OnInputEnd();
+	}
+
+	/// <summary>Runs until the loading canvas slides in, fires its animation event and returns the scene then loaded.</summary>
+	static string NextScene(LoadingCanvasController canvas)
+	{
+		int loaded = SceneManager.history.Count;
+		RunUntil(() => canvas.animator.GetBool("LoadingCanvasSlideIn"), 600);
+		canvas.StartLoadingAsyncScene();
+		RunUntil(() => SceneManager.history.Count > loaded, 10);
+		return SceneManager.history.Last();
+	}
+
+	static string Message => GameObject.Find("NicknameMessageBoxText").GetComponent<Text>().text;
+
+	[Fact]
+	public void ProfileSetupRegistersFreeNicknameThenRenames()
+	{
+		server.AddUser("9", "BOBBY");
+		var preferences = Utilities();
+		preferences.playerData.userId = "42";
+		preferences.playerData.gameRuns = 1;
+		var scene = ProfileScene(out var canvas);
+
+		scene.OnFemaleCharacterClick();
+		Type(scene, "bobby");
+		scene.OnReadyButtonClick();
+		RunUntil(() => Message != "");
+		Assert.Equal("This nickname is already taken", Message);
+		Assert.False(Globals.instance.ServerLoggedIn);
+
+		Type(scene, "anna");
+		scene.OnReadyButtonClick();
+		Assert.Equal("TutorialScene", NextScene(canvas));
+		Assert.True(Globals.instance.ServerLoggedIn);
+		Assert.Equal("ANNA", server.GetUser("42").Nickname);
+		Assert.Equal(1, server.GetUser("42").Gender);
+		var saved = Decrypt(File.ReadAllText(SavedFile), "CHANGEME");
+		Assert.Equal("ANNA", saved.playerName);
+		Assert.Equal(Globals.GENDER.FEMALE, saved.playerGender);
+		Assert.True(saved.tutorialShown);
+
+		// Later, from the options: the logged-in player renames and goes back to the main menu.
+		scene = ProfileScene(out canvas);
+		Type(scene, "anna maria");
+		scene.OnReadyButtonClick();
+		Assert.Equal("MainMenu", NextScene(canvas));
+		Assert.Equal("ANNA MARIA", server.GetUser("42").Nickname);
+		Assert.Equal(1, server.Count("SetNewUserName"));
+		Assert.Equal("ANNA MARIA", Decrypt(File.ReadAllText(SavedFile), "CHANGEME").playerName);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void NicknameRulesGiveTheLanguageFileMessages()
+	{
+		Create<LanguageController>();
+		var validate = Create<ValidateNickname>();
+		Engine.RunFrame();
+
+		Assert.Equal("Enter a nickname", validate.Validate(""));
+		Assert.Equal("Invalid characters: #, $", validate.Validate("AB#C$"));
+		Assert.Equal("The nickname has invalid characters", validate.Validate("A#B$C%D&"));
+		Assert.Equal("The nickname cannot start with a space", validate.Validate(" ANNA"));
+		Assert.Equal("The nickname cannot have two spaces in a row", validate.Validate("AN  NA"));
+		Assert.Equal("The nickname can have at most 25 characters", validate.Validate(new string('A', 26)));
+		Assert.Equal("The nickname is too short", validate.Validate("A B C"));
+		Assert.Equal("", validate.Validate("ŁUKASZ_2.0"));
+	}
+
+	/// <summary>A pop-up prefab of the centre-panel kind, with the OK and close buttons the panels look up.</summary>
+	static void PanelPrefab<T>(string path) where T : Component => Prefab(path, panel =>
+	{
+		Child(panel, "AcceptButton").AddComponent<Button>();
+		Child(panel, "ClosePanelButton").AddComponent<Button>();
+		panel.AddComponent<T>();
+	});
+
+	static void PressOk<T>() where T : Component =>
+		UnityEngine.Object.FindObjectOfType<T>().transform.Find("AcceptButton").GetComponent<Button>().onClick.Invoke();
+
+	[Fact]
+	public void RegisterAndRenameServerErrorsOpenTheirPanels()
+	{
+		PanelPrefab<NoInternetPanelManager>("UI/UI_NoInternetPanel");
+		PanelPrefab<ServerProblemPanelManager>("UI/UI_ServerProblemPanel");
+		var preferences = Utilities();
+		preferences.playerData.userId = "42";
+
+		// Register without a connection: the no-internet panel, whose OK goes on without a name.
+		UnityEngine.Networking.HostMapping.Clear();
+		var scene = ProfileScene(out var canvas);
+		Type(scene, "anna");
+		scene.OnReadyButtonClick();
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<NoInternetPanelManager>() != null);
+		PressOk<NoInternetPanelManager>();
+		Assert.Equal("TutorialScene", NextScene(canvas));
+		Assert.False(Globals.instance.ServerLoggedIn);
+		Assert.Equal("", preferences.playerData.playerName);
+
+		// Rename answered with an HTTP error (an address the server does not serve): the server-problem panel.
+		UnityEngine.Networking.HostMapping.Map("game-server.example", "127.0.0.1:" + server.Port + "/unknown");
+		server.AddUser("42", "ANNA");
+		Globals.instance.ServerLoggedIn = true;
+		scene = ProfileScene(out canvas);
+		Type(scene, "anna maria");
+		scene.OnReadyButtonClick();
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<ServerProblemPanelManager>() != null);
+		PressOk<ServerProblemPanelManager>();
+		Assert.Equal("MainMenu", NextScene(canvas));
+		Assert.Equal("ANNA", server.GetUser("42").Nickname);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void OldSaveIsMigratedAndSentToServerWhenLoggedIn()
+	{
+		var old = new PlayerData { playerName = "OLDIE", money = 777, userId = "42" };
+		old.recordsManager.records.Add(new Record("3") { bestRankingPosition = 2, unlockedNextLevel = true });
+		using (var file = File.Create(Application.persistentDataPath + "/userPreferences.dat"))
+#pragma warning disable SYSLIB0011
+			new BinaryFormatter().Serialize(file, old);
+#pragma warning restore SYSLIB0011
+		server.AddUser("42", "OLDIE");
+
+		var preferences = Utilities();
+
+		Assert.False(File.Exists(Application.persistentDataPath + "/userPreferences.dat"));
+		var saved = Decrypt(File.ReadAllText(SavedFile), "CHANGEME");
+		Assert.Equal(777, saved.money);
+		Assert.Equal("OLDIE", saved.playerName);
+		Assert.Equal(2, saved.unlockedLevels.GetBestRankingPosition("3"));
+		Assert.Equal(0, server.Count("SaveUserPreferences"));
+
+		Globals.instance.ServerLoggedIn = true;
+		preferences.playerData.money = 800;
+		preferences.Save();
+		preferences.Save();
+		RunUntil(() => server.GetUser("42").Preferences != "");
+		Engine.RunFrames(10);
+
+		Assert.Equal(800, Decrypt(server.GetUser("42").Preferences, "DES_KEY_").money);
+		Assert.Equal(1, server.Count("SaveUserPreferences"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SaveIsReadBackAfterRestart()
+	{
+		var preferences = Utilities();
+		preferences.playerData.playerName = "ANNA";
+		preferences.playerData.playerGender = Globals.GENDER.FEMALE;
+		preferences.playerData.jumperData.characterLevel = 7;
+		preferences.playerData.purchaseItemsData.BuySet(2);
+		preferences.Save();
+
+		Engine.Reset(Application.persistentDataPath);
+		var player = Utilities().playerData;
+
+		Assert.Equal("ANNA", player.playerName);
+		Assert.Equal(Globals.GENDER.FEMALE, player.playerGender);
+		Assert.Equal(7, player.jumperData.characterLevel);
+		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(2));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ServerClockSetsBaselineAndFeedsListenersEveryFrame()
+	{
+		var listener = new Listener();
+		var timer = Create<GlobalTimer>();
+		timer.RegisterTimer(listener);
+		RunUntil(() => listener.seconds > 0);
+		double before = listener.seconds;
+		Engine.RunFrames(60);
+
+		Assert.Equal(1, server.Count("GetServerTime"));
+		Assert.Equal(1.0, listener.seconds - before, 3);
+		Assert.InRange((timer.GetTimeZone() - (DateTime.Now - DateTime.UtcNow)).TotalSeconds, -5, 5);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void NewSeasonRewardIsGrantedOnceSavedAndShownOnCounters()
+	{
+		var preferences = Utilities(globals =>
+		{
+			globals.newSeasonsCoinsValue = 500;
+			globals.newSeasonsGemsValue = 20;
+			globals.newSeasonsCardSetValue = 3;
+		});
+		preferences.playerData.newSeasonInfoShown = false;
+		int money = preferences.playerData.money, gems = preferences.playerData.jumperData.unusedPoints;
+		var menu = new GameObject("MainMenu");
+		menu.SetActive(false);
+		Child(menu, "Updater").AddComponent<MoneyAndPointsUpdater>();
+		var coins = Child(menu, "Money").AddComponent<GetMoney>();
+		Child(coins.gameObject, "Text").AddComponent<Text>();
+		var points = Child(menu, "Points").AddComponent<GetPoints>();
+		Child(points.gameObject, "Text").AddComponent<Text>();
+		menu.SetActive(true);
+		Prefab("UI/UI_NewSeason", p =>
+		{
+			var season = p.AddComponent<NewSeasonController>();
+			season.CoinsPrizeValueText = Child(p, "Coins").AddComponent<Text>();
+			season.GemsPrizeValueText = Child(p, "Gems").AddComponent<Text>();
+			season.CardsPrizeValueText = Child(p, "Cards").AddComponent<Text>();
+			var panel = p.AddComponent<CanvasPanelAnimation>();
+			panel.content = (RectTransform)Child(p, "Content").transform;
+			panel.destroyOnHide = true;
+		});
+
+		var popUp = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UI_NewSeason"));
+		Engine.RunFrames(2);
+		Assert.Equal("+500", popUp.transform.Find("Coins").GetComponent<Text>().text);
+
+		popUp.GetComponent<NewSeasonController>().OnBackAction();
+		RunUntil(() => popUp == null);
+		Globals.instance.backManager.InvokeBackAction();
+
+		var player = preferences.playerData;
+		Assert.Equal(money + 500, player.money);
+		Assert.Equal(gems + 20, player.jumperData.unusedPoints);
+		Assert.Equal(3, player.cardsSet);
+		Assert.True(Decrypt(File.ReadAllText(SavedFile), "CHANGEME").newSeasonInfoShown);
+		Assert.Equal((money + 500).ToString(), coins.GetComponentInChildren<Text>().text);
+		Assert.Equal((gems + 20).ToString(), points.GetComponentInChildren<Text>().text);
+		Assert.Empty(Engine.Exceptions);
+	}
+}

@@ -1,0 +1,570 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Spine.Unity;
+using Spine.Unity.Modules;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The jumping jobs: the objects the GameRoom, training and tutorial scenes and the hill, jumper and summary prefabs
+/// hold are built here; the jump is driven by touches as far as the plain physics allows, the test then moves the
+/// jumper where the flight would carry it, and the game's own landing, scoring and summary run.
+/// </summary>
+public class JumpTests : GameTest
+{
+	// Hill 0 (Wisla): K 90, hill size 100. The take-off edge is at the origin; the landing slope falls 0.7 m per metre
+	// between x 50 and 100, so a landing at x 80 lies 95 m from the edge.
+	const float LandingX = 80f, LandingY = -51f;
+
+	[Fact]
+	public void JumpRoundLandsAndSummarizesPointsAndPosition()
+	{
+		var globals = GameRoom();
+		var jumper = Object.FindObjectOfType<JumperController>();
+
+		TakeOff(jumper, -6f);
+		Land(jumper);
+
+		var summary = Object.FindObjectOfType<JumpSummary>();
+		var info = Info();
+		Assert.Equal(LandType.Telemark, jumper.landType);
+		Assert.Equal("ANN", info[0].text);
+		// Eliminations show the jump in the second distance field (the first holds the cleared first-series distance).
+		Assert.Equal("95 m", info[2].text);
+		// A take-off 2 m before the edge has strength 0.5, worth no take-off points: the judges score flight and telemark.
+		Assert.Equal(0.5f, jumper.jumpStrength);
+		Assert.All(Notes(), n => Assert.InRange(n, 9f, 13f));
+		Assert.Equal(70f + MiddleThree(Notes()), summary.totalPoints);
+		Assert.Equal(summary.totalPoints.ToString("F1"), info[3].text);
+		int better = globals.gameInfo.getScore().Count(p => p is BotScore && p.score > summary.totalPoints);
+		Assert.Equal((better + 1).ToString(), info[4].text);
+		Assert.Equal(95f, UserPreferences.userPreferences.playerData.jumperData.travelDistance);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void FallOnTheSlopeGetsNoLandingNotes()
+	{
+		var globals = GameRoom();
+		var jumper = Object.FindObjectOfType<JumperController>();
+
+		TakeOff(jumper, -4f);
+		jumper.transform.position = new Vector3(LandingX, LandingY, 0f);
+		jumper.GetComponentInChildren<JumperGroundTrigger>().SendMessage("OnTriggerEnter2D", Object.FindObjectOfType<PolygonCollider2D>());
+
+		Assert.Equal(LandType.FallDown, jumper.landType);
+		Assert.Equal(JumperState.OnControllLost, jumper.jumperState);
+		Assert.Equal("95 m", Info()[2].text);
+		// A perfect take-off (7 points) and the flight (up to 5), no landing points: every note stays below 12.5.
+		Assert.Equal(1f, jumper.jumpStrength);
+		Assert.All(Notes(), n => Assert.InRange(n, 8f, 12.5f));
+		Assert.Equal(70f + MiddleThree(Notes()), Object.FindObjectOfType<JumpSummary>().totalPoints);
+		Assert.False(globals.gameInfo.IsLastHumanJumpAccepted());
+		Assert.Equal(0f, UserPreferences.userPreferences.playerData.jumperData.travelDistance);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void BotsGetNamesAvatarsAndDistancesByZoneAndDifficulty()
+	{
+		Persistent();
+		UserPreferences.userPreferences.playerData.jumperData.head = 2;
+		var game = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
+
+		game.generateBotData();
+		game.setHumanScore(88f, 100f);
+		game.generateJumpForBots();
+
+		var bots = game.getScore().OfType<BotScore>().ToList();
+		// Hill 0's zones 70-78, 78-85, 85-91 and 91-100 m hold 19, 20, 20 and 15 bots.
+		Assert.Equal(new[] { 19, 20, 20, 15 }, bots.GroupBy(b => b.zone.start).OrderBy(g => g.Key).Select(g => g.Count()));
+		Assert.Equal(12, bots.Select(b => b.playerName).Distinct().Count());
+		Assert.All(bots, b =>
+		{
+			Assert.Matches("^shop_helmet_[345]_(male|female)$", b.avatar);
+			Assert.Equal(b.avatar.Split('_')[2], b.helmetID.ToString());
+			Assert.Equal(b.avatar.EndsWith("_male") ? Globals.GENDER.MALE : Globals.GENDER.FEMALE, b.gender);
+			// Level 1's first game is very easy: an 88 m jump (zone 3) scales the bots by 0.90 x global 0.90.
+			Assert.InRange(b.dist1, b.zone.start * 0.81f - 0.05f, b.zone.end * 0.81f + 0.05f);
+			float judges = b.score - CalculateKPoints.getKPoints(100, 90, b.dist1);
+			Assert.InRange(judges, 3 * b.judges.min - 1f, 3 * b.judges.max + 1f);
+		});
+		Assert.Equal(1, UserPreferences.userPreferences.playerData.jumperData.difficultyLevel);
+	}
+
+	[Fact]
+	public void TrainingKeepsTheWindSetAndShowsTheResultRetryAndLeave()
+	{
+		TrainingRoomPrefabs();
+		BuildGameRoom<TrainingController, JumpSummaryTraining>("UI/UI_JumpSummaryTraining");
+		var jumper = Object.FindObjectOfType<JumperController>();
+		var wind = Object.FindObjectOfType<WindController>();
+		var options = Object.FindObjectOfType<WindTraining>();
+
+		GameObject.Find("TrainingOptions").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(0f, Time.timeScale);
+		options.GetComponentInChildren<Slider>().value = 1.5f;
+		// The arrow turned a quarter left: the wind blows straight down the hill (+x).
+		GameObject.Find("WindArrow").transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+		options.okButton.onClick.Invoke();
+		options.OnPanelDisapeared();
+		Assert.Equal(1f, Time.timeScale);
+
+		TakeOff(jumper, -4f);
+		Land(jumper);
+
+		Assert.Equal(1.5f, wind.windSpeed);
+		Assert.Equal(1f, wind.windDirection.x, 3);
+		Assert.Equal(0f, wind.windDirection.y, 3);
+		var info = Info();
+		Assert.Equal("95 m", info[1].text);
+		// Training scores on a fixed K 200 hill of size 200: 95 m is 120 - 105 x 1.2 = -6 K-points.
+		float points = Mathf.Max(0f, -6f + MiddleThree(Notes()));
+		Assert.Equal(points.ToString("F1"), info[3].text);
+
+		var summary = Object.FindObjectOfType<JumpSummaryTraining>();
+		FindButton(summary, "Retry").onClick.Invoke();
+		Engine.RunSeconds(1.5f);
+		Assert.False(summary.GetComponent<Canvas>().enabled);
+		Assert.Equal(JumperState.OnStartBeam, jumper.jumperState);
+		Assert.Equal(Object.FindObjectOfType<BenchController>().transform.position, jumper.transform.position);
+
+		FindButton(summary, "LeaveTraining").onClick.Invoke();
+		Assert.Equal("MainMenu", AskedScene());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TutorialWaitsForEachStepAndSummarizesTheJump()
+	{
+		Persistent();
+		var tutorialController = Inactive("TutorialController");
+		var tutorial = tutorialController.AddComponent<TutorialController>();
+		tutorial.onRoadTutorial = Child(tutorialController, "OnRoad").AddComponent<RectTransform>();
+		tutorial.onAirTutorial = Child(tutorialController, "OnAir").AddComponent<RectTransform>();
+		tutorial.onLandingTutorial = Child(tutorialController, "OnLanding").AddComponent<RectTransform>();
+		foreach (var hint in new[] { tutorial.onRoadTutorial, tutorial.onAirTutorial, tutorial.onLandingTutorial }) hint.gameObject.AddComponent<Animator>();
+		var jumperObject = Jumper<TutorialJumperController>();
+		Set(jumperObject.GetComponent<JumperController>(), "onLeaveBenchInitialVelocity", 5f);
+		WakeTogether(Camera(), Bench(), Wind(), Hill("Hill"), Summary<JumpSummaryTutorial>("UI_JumpSummaryTutorial"), jumperObject, tutorialController);
+		var jumper = jumperObject.GetComponent<TutorialJumperController>();
+
+		// The inrun carries the jumper to the ideal take-off point, where it is stopped and the take-off hint shows.
+		Touch();
+		Tap(TouchPhase.Began);
+		Engine.RunFrame();
+		jumper.transform.position = new Vector3(-4f, 1f, 0f);
+		Engine.RunFrame();
+		Assert.True(tutorial.onRoadTutorial.GetComponent<Animator>().GetBool("EnterAnimation"));
+		Assert.Equal(0f, jumper.getVelocity().x);
+		Tap(TouchPhase.Began, TouchPhase.Began);
+		Assert.Equal(JumperState.OnAir, jumper.jumperState);
+		Assert.Equal(1f, jumper.jumpStrength);
+
+		// In the air the jumper waits until it is tilted 30 degrees by a finger moving up.
+		Engine.RunSeconds(1.6f);
+		Assert.True(tutorial.onAirTutorial.GetComponent<Animator>().GetBool("EnterAnimation"));
+		for (int y = 0; y <= 300; y += 20)
+		{
+			Input.SetTouches(new Touch { phase = y == 0 ? TouchPhase.Began : TouchPhase.Moved, position = new Vector2(0f, y) });
+			Engine.RunFrame();
+		}
+		Touch();
+		Assert.True(tutorial.onAirTutorial.GetComponent<Animator>().GetBool("ExitAnimation"));
+
+		// Near the slope it waits again for the landing press: two metres up is a plain landing.
+		jumper.transform.position = new Vector3(LandingX, LandingY + 2f, 0f);
+		Engine.RunFrame();
+		Assert.True(tutorial.onLandingTutorial.GetComponent<Animator>().GetBool("EnterAnimation"));
+		Tap(TouchPhase.Began, TouchPhase.Began);
+		jumper.transform.position = new Vector3(LandingX, LandingY + 0.2f, 0f);
+		Engine.RunFrames(3);
+
+		Assert.Equal(LandType.Landfall, jumper.landType);
+		var info = Info();
+		Assert.Equal("95 m", info[1].text);
+		Assert.Equal(Mathf.Max(0f, -6f + MiddleThree(Notes())).ToString("F1"), info[3].text);
+		FindButton(Object.FindObjectOfType<JumpSummaryTutorial>(), "LeaveTraining").onClick.Invoke();
+		Engine.RunFrame();
+		Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.history.Last());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndAudioThenResumesRestartsAndExits()
+	{
+		var globals = GameRoom();
+		var jumper = Object.FindObjectOfType<JumperController>();
+		Object.FindObjectOfType<LoadingCanvasController>().OnAnimationSlideOutEnd();
+		Assert.True(AudioController.instance.IsPlaying("wind"));
+
+		Object.FindObjectOfType<Pause>().DoPause();
+		var pausePanel = Object.FindObjectOfType<PausePanelController>();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(AudioController.instance.IsPlaying("wind"));
+		Assert.True(pausePanel.transform.parent.gameObject.activeSelf);
+		Assert.False(jumper.enabled);
+
+		pausePanel.resumeButton.onClick.Invoke();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(AudioController.instance.IsPlaying("wind"));
+		Assert.False(pausePanel.transform.parent.gameObject.activeSelf);
+		Assert.True(jumper.enabled);
+
+		Object.FindObjectOfType<Pause>().DoPause();
+		pausePanel.restartButton.onClick.Invoke();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1, globals.gameInfo.PlayersCount());
+		Assert.Equal("GameRoom", AskedScene());
+
+		// The room asked again starts the reset game: the bots are generated anew.
+		GameRoom(globals);
+		Assert.Equal(75, globals.gameInfo.PlayersCount());
+		Object.FindObjectOfType<LoadingCanvasController>().OnAnimationSlideOutEnd();
+		Object.FindObjectOfType<Pause>().DoPause();
+		Object.FindObjectOfType<PausePanelController>().exitButton.onClick.Invoke();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("MainMenu", AskedScene());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void KPointPointsBelowAtAndAboveK()
+	{
+		// Normal hill (size 100, K 90): 60 points at K, 2.0 a metre.
+		Assert.Equal(40f, CalculateKPoints.getKPoints(100, 90, 80f));
+		Assert.Equal(60f, CalculateKPoints.getKPoints(100, 90, 90f));
+		Assert.Equal(71f, CalculateKPoints.getKPoints(100, 90, 95.5f));
+		// Mammoth hill (size 240, K 200): 120 points at K, 1.2 a metre.
+		Assert.Equal(108f, CalculateKPoints.getKPoints(240, 200, 190f));
+		Assert.Equal(120f, CalculateKPoints.getKPoints(240, 200, 200f));
+		Assert.Equal(132.6f, CalculateKPoints.getKPoints(240, 200, 210.5f));
+	}
+
+	[Fact]
+	public void JudgesNotesDropTheHighestAndLowest()
+	{
+		var holder = Inactive("Notes");
+		var notes = NotesGroup(holder);
+		holder.SetActive(true);
+
+		for (int i = 0; i < 10; i++)
+		{
+			float total = notes.calculateNotes(1f, 0f, LandType.Telemark);
+			notes.showNotes();
+			float[] shown = Notes();
+			Assert.Equal(MiddleThree(shown), total);
+			// 20 raw points (7 take-off, 5 flight, 8 telemark) times each judge's 0.88 to 1.02, in half points, at most 20.
+			Assert.All(shown, n => Assert.True(n >= 17.5f && n <= 20f && n * 2 == Mathf.Round(n * 2)));
+		}
+	}
+
+	// ---------- driving the jump ----------
+
+	/// <summary>Globals with a single-player game on hill 0 (as the hill's play button sets it), then the GameRoom.</summary>
+	static Globals GameRoom(Globals globals = null)
+	{
+		if (globals == null)
+		{
+			globals = Persistent();
+			globals.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
+		}
+		UnityEngine.SceneManagement.SceneManager.SetActive("GameRoom");
+		BuildGameRoom<GameController, JumpSummary>("UI/UI_JumpSummary");
+		return globals;
+	}
+
+	/// <summary>Tap to start; the inrun carries the jumper to x (the physics' part); take off with two fingers.</summary>
+	static void TakeOff(JumperController jumper, float x)
+	{
+		Touch();
+		Tap(TouchPhase.Began);
+		Assert.Equal(JumperState.OnInroad, jumper.jumperState);
+		jumper.transform.position = new Vector3(x, 1f, 0f);
+		Tap(TouchPhase.Began, TouchPhase.Began);
+		Assert.Equal(JumperState.OnAir, jumper.jumperState);
+	}
+
+	/// <summary>The flight carries the jumper 7.6 m above the landing point; two fingers land; it comes down onto the slope.</summary>
+	static void Land(JumperController jumper)
+	{
+		Engine.RunSeconds(0.5f);
+		jumper.transform.position = new Vector3(LandingX, LandingY + 7.6f, 0f);
+		Tap(TouchPhase.Began, TouchPhase.Began);
+		Assert.Equal(JumperState.Landing, jumper.jumperState);
+		jumper.transform.position = new Vector3(LandingX, LandingY + 0.2f, 0f);
+		Engine.RunFrames(3);
+	}
+
+	/// <summary>One frame with the given touches down.</summary>
+	static void Touch(params TouchPhase[] phases)
+	{
+		Input.SetTouches(phases.Select(p => new Touch { phase = p }).ToArray());
+		Engine.RunFrame();
+	}
+
+	/// <summary>Fingers down for a frame, lifted the next, then no touch.</summary>
+	static void Tap(params TouchPhase[] phases)
+	{
+		Touch(phases);
+		Touch(phases.Select(p => TouchPhase.Ended).ToArray());
+		Touch();
+	}
+
+	/// <summary>The loading canvas slides in; its animation event then loads the scene it was given.</summary>
+	static string AskedScene()
+	{
+		var loading = Object.FindObjectOfType<LoadingCanvasController>();
+		Assert.True(loading.animator.GetBool("LoadingCanvasSlideIn"));
+		loading.StartLoadingAsyncScene();
+		Engine.RunFrame();
+		return UnityEngine.SceneManagement.SceneManager.history.Last();
+	}
+
+	static Button FindButton(Component root, string name) => root.transform.FindDeepChildAsGameObject(name).GetComponent<Button>();
+
+	static Text[] Info() => GameObject.Find("PlayerInfo").GetComponentsInChildren<Text>();
+
+	static float[] Notes() => GameObject.FindGameObjectsWithTag("Note")
+		.Select(n => float.Parse(n.GetComponentInChildren<Text>().text, CultureInfo.InvariantCulture)).ToArray();
+
+	static float MiddleThree(float[] notes) => notes.Sum() - notes.Max() - notes.Min();
+
+	/// <summary>Globals with hill 0 chosen, then the training room's own prefabs: its options button and wind panel.</summary>
+	static void TrainingRoomPrefabs()
+	{
+		var globals = Persistent();
+		globals.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
+		UnityEngine.SceneManagement.SceneManager.SetActive("TrainingScene");
+
+		var button = Inactive("UI_TrainingOptionsButton");
+		button.AddComponent<Button>();
+		AsPrefab("Overlay/UI_TrainingOptionsButton", button);
+
+		var options = Inactive("UI_TrainingOptions");
+		options.AddComponent<Animator>();
+		var windTraining = options.AddComponent<WindTraining>();
+		windTraining.okButton = Child(options, "Ok").AddComponent<Button>();
+		windTraining.closeButton = Child(options, "Close").AddComponent<Button>();
+		Child(options, "Slider").AddComponent<Slider>();
+		Child(options, "WindArrow");
+		AsPrefab("Overlay/UI_TrainingOptions", options);
+	}
+
+	// ---------- the objects scenes and prefabs hold ----------
+
+	static void Set(object target, string field, object value)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(target, value); return; }
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
+	}
+
+	static GameObject Inactive(string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static void AsPrefab(string path, GameObject go)
+	{
+		Resources.Add(path, go);
+		go.SetActive(true);
+	}
+
+	static void WakeTogether(params GameObject[] roots)
+	{
+		foreach (var go in roots) go.SetActive(true);
+		Engine.RunFrames(2);
+	}
+
+	/// <summary>What the earlier scenes leave: Globals with the player's preferences, and the audio.</summary>
+	static Globals Persistent()
+	{
+		var utilities = Inactive("Utilities");
+		utilities.AddComponent<UserPreferences>();
+		var globals = utilities.AddComponent<Globals>();
+		var audio = Inactive("AudioController");
+		audio.AddComponent<AudioController>();
+		WakeTogether(utilities, audio);
+		return globals;
+	}
+
+	/// <summary>The GameRoom (or training room): its prefabs, then its objects woken together with the controller last.</summary>
+	static TController BuildGameRoom<TController, TSummary>(string summaryPath)
+		where TController : GameController where TSummary : JumpSummary
+	{
+		string hillPrefab = Globals.instance.gameInfo.hillPrefab;
+		AsPrefab("Hills/" + hillPrefab, Hill(hillPrefab));
+		AsPrefab("Jumper/Jumper", Jumper<JumperController>());
+		OverlayPrefabs();
+		AsPrefab(summaryPath, Summary<TSummary>(summaryPath.Substring(3)));
+
+		var loading = Inactive("LoadingCanvas");
+		Child(loading, "BlockingInputPanel");
+		loading.AddComponent<LoadingCanvasController>().animator = loading.AddComponent<Animator>();
+
+		var hud = Inactive("HUD");
+		var firstPlace = Child(hud, "FirstPlace");
+		firstPlace.AddComponent<Animator>();
+		Child(Child(firstPlace, "RightPanel"), "Text").AddComponent<Text>();
+		Child(hud, "ResetButton").AddComponent<Button>();
+		var hillBar = Child(hud, "HillNameBar");
+		var hillBarTrigger = hillBar.AddComponent<ResetHillBarTrigger>();
+		Set(hillBarTrigger, "hillNameText", Child(hillBar, "Name").AddComponent<Text>());
+		Set(hillBarTrigger, "kPointText", Child(hillBar, "K").AddComponent<Text>());
+
+		var room = Inactive("GameController");
+		var controller = room.AddComponent<TController>();
+		WakeTogether(Camera(), Bench(), Wind(), loading, hud, room);
+		return controller;
+	}
+
+	static GameObject Camera()
+	{
+		var camera = Inactive("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<UnityEngine.Camera>();
+		camera.AddComponent<CameraController>();
+		return camera;
+	}
+
+	static GameObject Bench()
+	{
+		var bench = Inactive("Bench");
+		bench.transform.position = new Vector3(-60f, 40f, 0f);
+		bench.AddComponent<BenchController>();
+		return bench;
+	}
+
+	static GameObject Wind()
+	{
+		var wind = Inactive("Wind");
+		var windController = wind.AddComponent<WindController>();
+		windController.windCursor = Child(wind, "Cursor").AddComponent<Image>();
+		windController.windSpeedText = Child(wind, "Speed").AddComponent<Text>();
+		return wind;
+	}
+
+	/// <summary>A hill whose take-off edge (SkiHillEnd) is at the origin, with the landing slope's collider below it.</summary>
+	static GameObject Hill(string name)
+	{
+		var hill = Inactive(name);
+		hill.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(-50f, 20f, 0f), new Vector3(100f, 40f, 0f));
+		hill.AddComponent<SkiHillController>();
+		Child(hill, "SkiHillEnd").AddComponent<SkiHillEnd>();
+		var slope = Child(hill, "Slope");
+		slope.layer = LayerMask.NameToLayer("Stok");
+		slope.AddComponent<Slope>();
+		slope.AddComponent<PolygonCollider2D>().points = new[]
+		{
+			new Vector2(0f, -3f), new Vector2(50f, -30f), new Vector2(100f, -65f), new Vector2(150f, -80f),
+			new Vector2(150f, -200f), new Vector2(0f, -200f)
+		};
+		Child(hill, "LandingParticleSystem_ContinuousEmission").AddComponent<ParticleSystem>();
+		return hill;
+	}
+
+	static GameObject Jumper<T>() where T : JumperController
+	{
+		var jumper = Inactive("Jumper");
+		jumper.AddComponent<Rigidbody2D>();
+		jumper.AddComponent<BoxCollider2D>();
+		jumper.AddComponent<SkeletonAnimation>();
+		jumper.AddComponent<SkeletonRagdoll2D>();
+		jumper.AddComponent<SpineAttachmentController>();
+		Set(jumper.AddComponent<JumperSkisController>(), "skisContainer", ScriptableObject.CreateInstance<SkisContainer>());
+		var animations = jumper.AddComponent<JumperSpineAnimationsController>();
+		animations.sitIdle = "sit_idle";
+		animations.downHillAnimation = "downhill";
+		animations.jump = "jump";
+		animations.fly_idle = "fly_idle";
+		animations.landfallTelemark = "landfall_telemark";
+		animations.landfallTelemarkWeak = "landfall_telemark_weak";
+		animations.landfall = "landfall";
+		animations.landfallWeak = "landfall_weak";
+		var skisRotation = jumper.AddComponent<SkisRotationController>();
+		Set(skisRotation, "leftFootName", "l_foot");
+		Set(skisRotation, "rightFootName", "r_foot");
+		jumper.AddComponent<JumperRotationController>();
+		jumper.AddComponent<JumperPhysicOverride>();
+		jumper.AddComponent<T>().boneToFollowOnRagdoll = "hip";
+		jumper.AddComponent<JumperInputController>();
+		Child(jumper, "SkiingParticleSystem_1").AddComponent<ParticleSystem>();
+		Child(jumper, "LandingParticleSystem").AddComponent<ParticleSystem>();
+		Child(jumper, "Trail").AddComponent<JumperTrail>();
+		Child(jumper, "GroundTrigger").AddComponent<JumperGroundTrigger>();
+		return jumper;
+	}
+
+	static void OverlayPrefabs()
+	{
+		var gameCanvas = Inactive("UI_GameCanvas");
+		Child(gameCanvas, "PauseButton").AddComponent<Pause>();
+		var hotSeatName = Child(gameCanvas, "HotSeatPlayerName");
+		hotSeatName.AddComponent<Animator>();
+		Child(hotSeatName, "Name").AddComponent<Text>();
+		hotSeatName.SetActive(false);
+		AsPrefab("Overlay/UI_GameCanvas", gameCanvas);
+
+		var pause = Inactive("UI_GamePausePanel");
+		var panel = Child(pause, "Panel");
+		panel.AddComponent<CanvasGroup>();
+		var pausePanel = panel.AddComponent<PausePanelController>();
+		pausePanel.resumeButton = Child(panel, "Resume").AddComponent<Button>();
+		pausePanel.restartButton = Child(panel, "Restart").AddComponent<Button>();
+		pausePanel.exitButton = Child(panel, "Exit").AddComponent<Button>();
+		AsPrefab("Overlay/UI_GamePausePanel", pause);
+
+		var series = Inactive("UI_SeriesSummary");
+		series.AddComponent<Canvas>();
+		AsPrefab("UI/UI_SeriesSummary", series);
+	}
+
+	/// <summary>A summary card: blocking panel, animated card with three groups, player info texts, five judges' notes, buttons.</summary>
+	static GameObject Summary<T>(string name) where T : JumpSummary
+	{
+		var summary = Inactive(name);
+		summary.AddComponent<Canvas>();
+		Child(summary, "Panel");
+		var card = Child(summary, "Card");
+		card.AddComponent<Animator>();
+		for (int i = 0; i < 3; i++) Child(card, "Group" + i).AddComponent<CanvasGroup>();
+		var info = Child(card, "PlayerInfo");
+		foreach (var text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" }) Child(info, text).AddComponent<Text>();
+		NotesGroup(card);
+		Child(card, "Retry").AddComponent<Button>();
+		Child(card, "LeaveTraining").AddComponent<Button>();
+		summary.AddComponent<T>();
+		return summary;
+	}
+
+	static CalculateNotes NotesGroup(GameObject parent)
+	{
+		var notes = Child(parent, "UI_Notes_Group");
+		for (int i = 0; i < 5; i++)
+		{
+			var note = Child(notes, "Note");
+			note.tag = "Note";
+			Child(note, "Text").AddComponent<Text>();
+			Child(note, "Image_flag").AddComponent<Image>();
+		}
+		return notes.AddComponent<CalculateNotes>();
+	}
+}

@@ -1,0 +1,223 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static MenuScene;
+
+public class MenuTests : GameTest
+{
+	/// <summary>A fresh run: no menu remembered from an earlier test (LastActiveMenu is static).</summary>
+	public MenuTests() => LastActiveMenu.Set(LastActiveMenu.Menu.None);
+
+	static float Alpha(OverlayButtonAnimator button) => button.activeImage.color.a;
+
+	[Fact]
+	public void MainMenuReopensLastPanelSwitchesPanelsAndBackClosesOptionsThenQuits()
+	{
+		var prefs = Utilities();
+		prefs.playerData.chestsButtonNotifications = 2;
+		Globals.instance.friendsMessaging.AddMessage(new FriendBeatRecordMessage(1, "f1", 0));
+		Globals.instance.showBuyNoAdsPanel = true;
+		LastActiveMenu.Set(LastActiveMenu.Menu.ChestsShop);
+
+		var menu = MainMenu();
+		Engine.RunSeconds(1);
+
+		Assert.NotNull(GameObject.Find("UI_BuyNoAdsPanel(Clone)"));
+		Assert.False(Globals.instance.showBuyNoAdsPanel);
+
+		Assert.True(GameObject.Find("ChestsCanvas").GetComponent<Canvas>().enabled);
+		Assert.Equal(1f, Alpha(menu.chestsButton));
+		Assert.False(menu.chestsButton.notification.activeSelf);
+		Assert.Equal(0, Saved().chestsButtonNotifications);
+		Assert.Equal("1", menu.careerButton.notificationNumber.text);
+		Assert.True(menu.careerButton.notification.activeSelf);
+
+		menu.OnCareerPanelClick();
+		Engine.RunSeconds(1);
+
+		Assert.True(LastActiveMenu.IsLastActive(LastActiveMenu.Menu.Regions));
+		Assert.True(GameObject.Find("UI_StoryModeCanvas").GetComponent<Canvas>().enabled);
+		Assert.False(GameObject.Find("ChestsCanvas").GetComponent<Canvas>().enabled);
+		Assert.Equal(Vector2.zero, GameObject.Find("UI_CountriesScroll").GetComponent<RectTransform>().anchoredPosition);
+		Assert.Equal(1f, Alpha(menu.careerButton));
+		Assert.Equal(0f, Alpha(menu.chestsButton));
+
+		menu.OnOptionsButtonPressed();
+		Engine.RunSeconds(1);
+		Assert.True(GameObject.Find("UI_OptionsPanel").GetComponent<Canvas>().enabled);
+
+		Input.PressKey(KeyCode.Escape);
+		Engine.RunSeconds(1);
+		Assert.False(GameObject.Find("UI_OptionsPanel").GetComponent<Canvas>().enabled);
+		Assert.False(Application.quitRequested);
+
+		Input.PressKey(KeyCode.Escape);
+		Engine.RunFrame();
+		Assert.True(Application.quitRequested);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>The hills' lock flags are kept for the run (static); a test of a new profile starts them afresh.</summary>
+	static void FreshHills()
+	{
+		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+		typeof(HillsManager).GetField("initialized", flags).SetValue(null, false);
+		((System.Collections.Generic.List<Hill>)typeof(HillsManager).GetField("hills", flags).GetValue(null)).Clear();
+	}
+
+	static UIStoryModeCountry[] Countries() =>
+		GameObject.Find("UI_Countries").GetComponentsInChildren<UIStoryModeCountry>();
+
+	static bool Padlock(UIStoryModeCountry country) => country.transform.Find("Padlock").GetComponent<Image>().enabled;
+
+	[Fact]
+	public void CareerMapOpensUnlockedRegionWithItsLevelsAndLevelOpensHillWindow()
+	{
+		FreshHills();
+		Utilities();
+		Globals.instance.levelsPerRegion = 2;
+		MainMenu(CareerMap);
+		Engine.RunSeconds(1);
+
+		var countries = Countries();
+		Assert.Equal(7, countries.Length);
+		Assert.False(Padlock(countries[0]));
+		Assert.True(Padlock(countries[1]));
+		Assert.Equal(7, Saved().countriesScrollRectPosition.Count);
+
+		countries[1].OnCountrySelected();
+		Engine.RunSeconds(1);
+		Assert.Equal("1", GameObject.Find("LockedCountryPopUp(Clone)").transform.Find("Value").GetComponent<Text>().text);
+
+		countries[0].OnCountrySelected();
+		Engine.RunSeconds(2);
+		Assert.True(LastActiveMenu.IsLastActive(LastActiveMenu.Menu.Map));
+		Assert.True(GameObject.Find("UI_Map").GetComponent<Canvas>().enabled);
+		var levels = GameObject.Find("Region_1(Clone)").transform.Find("Levels");
+		Assert.True(levels.GetChild(0).Find("SnowLock").GetComponent<Image>().color.a <= 0f);
+		Assert.True(levels.GetChild(1).Find("SnowLock").gameObject.activeSelf);
+
+		levels.GetChild(1).GetComponent<Button>().onClick.Invoke();
+		Assert.True(GameObject.Find("UI_HillJumpLocked").GetComponent<Canvas>().enabled);
+
+		levels.GetChild(0).GetComponent<Button>().onClick.Invoke();
+		RunUntil(() => server.Count("GetHillRecord") > 0);
+		var window = GameObject.Find("UI_HillInfoPanel(Clone)");
+		Hill hill = new HillsManager().GetHill(0);
+		Assert.Equal(hill.name, window.transform.Find("Name").GetComponent<Text>().text);
+		Assert.Equal("K " + hill.constructionPoint, window.transform.Find("ConstructionPoint").GetComponent<Text>().text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void RegionsUnlockAtTheGoldMedalCountsOfTheRulesFile()
+	{
+		foreach (var (gold, unlocked) in new[] { (0, 1), (2, 3), (5, 6), (6, 7) })
+		{
+			Engine.Reset();
+			var prefs = Utilities();
+			for (int hill = 0; hill < gold; hill++)
+				prefs.playerData.unlockedLevels.AddLevel(new UnlockedLevels.Level(hill.ToString()) { bestRankingPosition = 1 });
+			var career = Node("Career", null);
+			Node("UI_Countries", career);
+			CareerMap(career);
+			Wake(career);
+
+			var countries = Countries();
+			Assert.Equal(unlocked, countries.Count(c => !Padlock(c)));
+			if (unlocked < countries.Length)
+			{
+				countries[unlocked].SelectCountry();
+				Assert.Equal("1", GameObject.Find("LockedCountryPopUp(Clone)").transform.Find("Value").GetComponent<Text>().text);
+			}
+		}
+	}
+
+	/// <summary>The sound and music switches of the options panel, as its prefab holds them (the animator on the switch's parent).</summary>
+	static (SoundSliderController, MusicSliderController) Switches(GameObject options)
+	{
+		var sound = Child<SoundSliderController>(Node("SoundSwitch", options, typeof(Animator)), "Slider");
+		sound.soundOn = Child<Image>(sound.gameObject, "On");
+		var music = Child<MusicSliderController>(Node("MusicSwitch", options, typeof(Animator)), "Slider");
+		music.musicOn = Child<Image>(music.gameObject, "On");
+		return (sound, music);
+	}
+
+	[Fact]
+	public void OptionsSwitchSoundAndMusicOffSavedOpenLinksAndAskForNicknameAndTutorialScenes()
+	{
+		Utilities();
+		MainMenu();
+		var options = GameObject.Find("UI_OptionsPanel");
+		var (sound, music) = Switches(options);
+		Engine.RunFrame();
+		var audio = AudioController.instance;
+		Assert.Equal("background_music", audio.GetBackground());
+
+		sound.Change();
+		music.Change();
+		Assert.False(Saved().sound);
+		Assert.False(Saved().music);
+		Assert.All(audio.GetSounds(), s => Assert.True(s.mute));
+		Assert.Null(audio.Play("snd_button"));
+		Assert.Equal("", audio.GetBackground());
+		Assert.False(options.transform.Find("SoundSwitch").GetComponent<Animator>().GetBool("Enabled"));
+
+		var panel = options.GetComponent<Options>();
+		Assert.False(options.transform.Find("Facebook").gameObject.activeSelf);
+		panel.OnRateAppButton();
+		panel.OurGamesButton();
+		panel.OnOurFacebookButton();
+		Assert.Equal(new[] { Globals.instance.rateAppLink_Android, Globals.instance.ourGamesLink, Globals.instance.fbFanpageLink }, Application.openedUrls);
+
+		panel.OnChangeNickButton();
+		var loading = GameObject.Find("LoadingCanvas").GetComponent<LoadingCanvasController>();
+		Assert.True(loading.animator.GetBool("LoadingCanvasSlideIn"));
+		loading.StartLoadingAsyncScene();
+		Engine.RunFrame();
+		Assert.Equal("SelectAvatarAndNicknameScene", UnityEngine.SceneManagement.SceneManager.history.Last());
+
+		MainMenu();
+		Engine.RunSeconds(1);
+		options = GameObject.Find("UI_OptionsPanel");
+		Assert.True(options.GetComponent<Canvas>().enabled);
+		Assert.False(Globals.instance.backToOptions);
+
+		options.GetComponent<Options>().OnTutorialButton();
+		GameObject.Find("LoadingCanvas").GetComponent<LoadingCanvasController>().StartLoadingAsyncScene();
+		Engine.RunFrame();
+		Assert.Equal("TutorialScene", UnityEngine.SceneManagement.SceneManager.history.Last());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TextsComeFromTheDeviceLanguageFile()
+	{
+		Application.systemLanguage = SystemLanguage.Polish;
+		var prefs = Utilities();
+		var title = Node("Title", null, typeof(Text), typeof(GetTranslatedText));
+		title.GetComponent<GetTranslatedText>().sectionName = "FastGame";
+		var place = Node("Place", null, typeof(Text), typeof(GetTranslatedText));
+		place.GetComponent<GetTranslatedText>().sectionName = "GeneralClassificationBar_Position";
+		Wake(title, place);
+		Engine.RunFrame();
+
+		Assert.Equal(SystemLanguage.Polish, prefs.playerData.language);
+		Assert.Equal(19, Globals.instance.applicationId);
+		Assert.Equal("Szybka\ngra", title.GetComponent<Text>().text);
+		Assert.Equal(". miejsce", place.GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void UnsupportedDeviceLanguageFallsBackToEnglishAndMissingKeyReadsEmpty()
+	{
+		Application.systemLanguage = SystemLanguage.French;
+		var language = LanguageController.instance;
+
+		Assert.Equal("English", language.userLanguageString);
+		Assert.Equal("Poland", language.GetLocalizedString("World_Poland"));
+		Assert.Equal("", language.GetLocalizedString("NoSuchKey"));
+		Assert.Contains(Debug.logs, l => l.Contains("MISSING LANG: sectionName=NoSuchKey"));
+	}
+}
