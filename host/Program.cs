@@ -20,38 +20,58 @@ public static class LoadingScene
 		}
 	}
 
-	/// <summary>Creates LoadingScene's objects inactive, then activates them together, as a scene load wakes them.</summary>
+	/// <summary>
+	/// The objects that live through every scene (DontDestroyOnLoad): Utilities with Globals and what the game finds
+	/// beside it, and the AudioController. Made inactive, then woken together, as a scene load wakes its objects.
+	/// </summary>
+	public static GameObject BuildPersistent()
+	{
+		var persistent = Persistent();
+		Wake(persistent);
+		return persistent[0];
+	}
+
+	static GameObject[] Persistent()
+	{
+		return new[]
+		{
+			Inactive("Utilities", typeof(UserPreferences), typeof(BackManager), typeof(Globals), typeof(AdsController),
+				typeof(LanguageController), typeof(Tournaments), typeof(LootBoxesManager), typeof(PushNotifications)),
+			Inactive("AudioController", typeof(AudioController)),
+		};
+	}
+
+	/// <summary>LoadingScene's objects: the persistent ones, the controller with ServerCommunication and the loading canvas.</summary>
 	public static LoadingCanvasController Build()
 	{
 		SceneManager.SetActive("LoadingScene");
-
-		var utilities = new GameObject("Utilities");
-		utilities.SetActive(false);
-		utilities.AddComponent<UserPreferences>();
-		utilities.AddComponent<BackManager>();
-		utilities.AddComponent<Globals>();
-		utilities.AddComponent<AdsController>();
-
-		var audio = new GameObject("AudioController");
-		audio.SetActive(false);
-		audio.AddComponent<AudioController>();
-
-		var controller = new GameObject("LoadingSceneController");
-		controller.SetActive(false);
-		controller.AddComponent<ServerCommunication>();
-		controller.AddComponent<LoadingSceneController>();
-
-		var canvas = new GameObject("LoadingCanvas");
-		canvas.SetActive(false);
+		var persistent = Persistent();
+		var controller = Inactive("LoadingSceneController", typeof(ServerCommunication), typeof(LoadingSceneController));
+		var canvas = Inactive("LoadingCanvas");
 		new GameObject("BlockingInputPanel").transform.SetParent(canvas.transform);
 		var loadingCanvas = canvas.AddComponent<LoadingCanvasController>();
 		loadingCanvas.animator = canvas.AddComponent<Animator>();
+		Wake(persistent[0], persistent[1], controller, canvas);
+		return loadingCanvas;
+	}
 
-		foreach (var go in new[] { utilities, audio, controller, canvas })
+	static GameObject Inactive(string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		foreach (var type in components)
+		{
+			go.AddComponent(type);
+		}
+		return go;
+	}
+
+	static void Wake(params GameObject[] objects)
+	{
+		foreach (var go in objects)
 		{
 			go.SetActive(true);
 		}
-		return loadingCanvas;
 	}
 
 	/// <summary>Runs frames until the canvas slides in (the animation event then loads the scene) and the next scene is loaded.</summary>

@@ -36,6 +36,8 @@ namespace UnityEngine
 			Resources.Reset();
 			Application.Reset(persistentDataPath);
 			Debug.logs.Clear();
+			Input.Reset();
+			Physics2D.gravity = new Vector2(0f, -9.81f);
 		}
 
 		static List<GameObject> Roots() => objects.Where(g => !g.destroyed && g.transform.parent == null).ToList();

@@ -46,6 +46,7 @@ namespace UnityEngine
 		/// <summary>Stand-in only: the asset (e.g. a prefab a test built) that Load returns for the path.</summary>
 		public static void Add(string path, Object asset)
 		{
+			foreach (var key in cache.Keys.Where(k => k.EndsWith(":" + path)).ToList()) cache.Remove(key);
 			if (asset is GameObject go) MakeAsset(go);
 			else if (asset is Component c) MakeAsset(c.gameObject);
 			cache[Key(path, asset is Component ? asset.GetType() : typeof(Object))] = asset;

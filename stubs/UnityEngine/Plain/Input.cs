@@ -36,6 +36,15 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { keysDown[key] = -1; }
         public static void ReleaseButton(string buttonName) { buttonsUp[buttonName] = -1; }
 
+        internal static void Reset()
+        {
+            touches = new Touch[0];
+            mouseButtons.Clear();
+            keysDown.Clear();
+            buttonsUp.Clear();
+            mousePosition = Vector3.zero;
+        }
+
         // A press counts for the whole of the first frame in which it is asked about, then lapses.
         static bool InFrame<T>(Dictionary<T, int> events, T key)
         {
