@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,35 +22,6 @@ public class AccountTests : GameTest
 		public double seconds;
 		public void TimeElapsed(double s) => seconds += s;
 	}
-
-	/// <summary>The Utilities object every scene keeps from LoadingScene, started (save loaded).</summary>
-	static UserPreferences Utilities(Action<Globals> inspector = null)
-	{
-		var go = new GameObject("Utilities");
-		go.SetActive(false);
-		var preferences = go.AddComponent<UserPreferences>();
-		go.AddComponent<BackManager>();
-		var globals = go.AddComponent<Globals>();
-		inspector?.Invoke(globals);
-		go.AddComponent<AdsController>();
-		go.SetActive(true);
-		Engine.RunFrame();
-		return preferences;
-	}
-
-	/// <summary>The prefab a scene would load from Resources: built, then made an active asset (no life cycle until instantiated).</summary>
-	static void Prefab(string path, Action<GameObject> build)
-	{
-		var prefab = new GameObject(path);
-		prefab.SetActive(false);
-		build(prefab);
-		Resources.Add(path, prefab);
-		prefab.SetActive(true);
-	}
-
-	static PlayerDataNew Decrypt(string base64, string key) => JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(base64, key));
-
-	static string SavedFile => Application.persistentDataPath + "/userPreferencesNew.dat";
 
 	[Fact]
 	public void LoginMergeAdoptsNewerProfileKeepsFlagsRaisesRecordsAndWipesForNewSeason()
@@ -92,7 +62,7 @@ public class AccountTests : GameTest
 		Assert.True(player.adsDisabled_IAP);
 		Assert.True(player.lord);
 		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(SkinsManager.instance.GetLordSet().id));
-		Assert.Equal(5, Decrypt(File.ReadAllText(SavedFile), "CHANGEME").jumperData.characterLevel);
+		Assert.Equal(5, Saved().jumperData.characterLevel);
 		var records = RecordsManagerNew.instance;
 		Assert.Equal(150f, records.getRecord("0").localRecord);
 		Assert.Equal(90f, records.getRecord("2").localRecord);
@@ -120,7 +90,7 @@ public class AccountTests : GameTest
 		Application.version = "1.2.9";
 		if (!serverUp) UnityEngine.Networking.HostMapping.Clear();
 		server.AndroidVersion = serverVersion;
-		Prefab("NewVersionPopUp/NewVersionCanvas", p => p.AddComponent<NewVersionCanvasController>().gameObject.AddComponent<CanvasGroup>());
+		Prefab("NewVersionPopUp/NewVersionCanvas", Inactive("NewVersionPopUp/NewVersionCanvas", typeof(NewVersionCanvasController), typeof(CanvasGroup)));
 		Create<NewVersionCheckBeforeLogin>();
 
 		Engine.RunUntil(() => SceneManager.history.Count > 0 || UnityEngine.Object.FindObjectOfType<NewVersionCanvasController>() != null, 600);
@@ -143,36 +113,24 @@ public class AccountTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform);
-		return go;
-	}
-
 	/// <summary>SelectAvatarAndNicknameScene's objects (Utilities and AudioController come from LoadingScene), woken together.</summary>
-	static PickAvatarAndNicknameSceneController ProfileScene(out LoadingCanvasController loadingCanvas)
+	static PickAvatarAndNicknameSceneController ProfileScene()
 	{
 		SceneManager.SetActive("SelectAvatarAndNicknameScene");
-		if (UnityEngine.Object.FindObjectOfType<AudioController>() == null) new GameObject("AudioController").AddComponent<AudioController>();
-		var root = new GameObject("Scene");
-		root.SetActive(false);
-		Child(root, "LanguageController").AddComponent<LanguageController>();
-		Child(root, "MaleCharacter").AddComponent<PickCharacterController>();
-		Child(root, "FemaleCharacter").AddComponent<PickCharacterController>();
-		Child(root, "NicknameInputField").AddComponent<InputField>();
-		Child(root, "NicknameMessageBoxText").AddComponent<Text>();
-		Child(root, "BlockInputPanel").AddComponent<Image>();
-		var canvas = Child(root, "LoadingCanvas");
-		Child(canvas, "BlockingInputPanel");
-		loadingCanvas = canvas.AddComponent<LoadingCanvasController>();
-		loadingCanvas.animator = canvas.AddComponent<Animator>();
-		var controllerObject = Child(root, "PickAvatarAndNicknameSceneController");
-		controllerObject.AddComponent<ServerCommunication>();
-		controllerObject.AddComponent<ValidateNickname>();
+		var root = Inactive("Scene");
+		At(root, "LanguageController", typeof(LanguageController));
+		At(root, "MaleCharacter", typeof(PickCharacterController));
+		At(root, "FemaleCharacter", typeof(PickCharacterController));
+		At(root, "NicknameInputField", typeof(InputField));
+		At(root, "NicknameMessageBoxText", typeof(Text));
+		At(root, "BlockInputPanel", typeof(Image));
+		var canvas = At(root, "LoadingCanvas");
+		At(canvas, "BlockingInputPanel");
+		canvas.AddComponent<LoadingCanvasController>().animator = canvas.AddComponent<Animator>();
+		var controllerObject = At(root, "PickAvatarAndNicknameSceneController", typeof(ServerCommunication), typeof(ValidateNickname));
 		var controller = controllerObject.AddComponent<PickAvatarAndNicknameSceneController>();
 		controller.pickAvatarAnimator = controllerObject.AddComponent<Animator>();
-		root.SetActive(true);
+		Wake(root);
 		Engine.RunFrame();
 		return controller;
 	}
@@ -185,16 +143,6 @@ public class AccountTests : GameTest
 		scene.OnInputEnd();
 	}
 
-	/// <summary>Runs until the loading canvas slides in, fires its animation event and returns the scene then loaded.</summary>
-	static string NextScene(LoadingCanvasController canvas)
-	{
-		int loaded = SceneManager.history.Count;
-		RunUntil(() => canvas.animator.GetBool("LoadingCanvasSlideIn"), 600);
-		canvas.StartLoadingAsyncScene();
-		RunUntil(() => SceneManager.history.Count > loaded, 10);
-		return SceneManager.history.Last();
-	}
-
 	static string Message => GameObject.Find("NicknameMessageBoxText").GetComponent<Text>().text;
 
 	[Fact]
@@ -204,7 +152,7 @@ public class AccountTests : GameTest
 		var preferences = Utilities();
 		preferences.playerData.userId = "42";
 		preferences.playerData.gameRuns = 1;
-		var scene = ProfileScene(out var canvas);
+		var scene = ProfileScene();
 
 		scene.OnFemaleCharacterClick();
 		Type(scene, "bobby");
@@ -215,23 +163,23 @@ public class AccountTests : GameTest
 
 		Type(scene, "anna");
 		scene.OnReadyButtonClick();
-		Assert.Equal("TutorialScene", NextScene(canvas));
+		Assert.Equal("TutorialScene", NextScene(600));
 		Assert.True(Globals.instance.ServerLoggedIn);
 		Assert.Equal("ANNA", server.GetUser("42").Nickname);
 		Assert.Equal(1, server.GetUser("42").Gender);
-		var saved = Decrypt(File.ReadAllText(SavedFile), "CHANGEME");
+		var saved = Saved();
 		Assert.Equal("ANNA", saved.playerName);
 		Assert.Equal(Globals.GENDER.FEMALE, saved.playerGender);
 		Assert.True(saved.tutorialShown);
 
 		// Later, from the options: the logged-in player renames and goes back to the main menu.
-		scene = ProfileScene(out canvas);
+		scene = ProfileScene();
 		Type(scene, "anna maria");
 		scene.OnReadyButtonClick();
-		Assert.Equal("MainMenu", NextScene(canvas));
+		Assert.Equal("MainMenu", NextScene(600));
 		Assert.Equal("ANNA MARIA", server.GetUser("42").Nickname);
 		Assert.Equal(1, server.Count("SetNewUserName"));
-		Assert.Equal("ANNA MARIA", Decrypt(File.ReadAllText(SavedFile), "CHANGEME").playerName);
+		Assert.Equal("ANNA MARIA", Saved().playerName);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -253,12 +201,14 @@ public class AccountTests : GameTest
 	}
 
 	/// <summary>A pop-up prefab of the centre-panel kind, with the OK and close buttons the panels look up.</summary>
-	static void PanelPrefab<T>(string path) where T : Component => Prefab(path, panel =>
+	static void PanelPrefab<T>(string path) where T : Component
 	{
-		Child(panel, "AcceptButton").AddComponent<Button>();
-		Child(panel, "ClosePanelButton").AddComponent<Button>();
+		var panel = Inactive(path);
+		At(panel, "AcceptButton", typeof(Button));
+		At(panel, "ClosePanelButton", typeof(Button));
 		panel.AddComponent<T>();
-	});
+		Prefab(path, panel);
+	}
 
 	static void PressOk<T>() where T : Component =>
 		UnityEngine.Object.FindObjectOfType<T>().transform.Find("AcceptButton").GetComponent<Button>().onClick.Invoke();
@@ -273,12 +223,12 @@ public class AccountTests : GameTest
 
 		// Register without a connection: the no-internet panel, whose OK goes on without a name.
 		UnityEngine.Networking.HostMapping.Clear();
-		var scene = ProfileScene(out var canvas);
+		var scene = ProfileScene();
 		Type(scene, "anna");
 		scene.OnReadyButtonClick();
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<NoInternetPanelManager>() != null);
 		PressOk<NoInternetPanelManager>();
-		Assert.Equal("TutorialScene", NextScene(canvas));
+		Assert.Equal("TutorialScene", NextScene(600));
 		Assert.False(Globals.instance.ServerLoggedIn);
 		Assert.Equal("", preferences.playerData.playerName);
 
@@ -286,12 +236,12 @@ public class AccountTests : GameTest
 		UnityEngine.Networking.HostMapping.Map("game-server.example", "127.0.0.1:" + server.Port + "/unknown");
 		server.AddUser("42", "ANNA");
 		Globals.instance.ServerLoggedIn = true;
-		scene = ProfileScene(out canvas);
+		scene = ProfileScene();
 		Type(scene, "anna maria");
 		scene.OnReadyButtonClick();
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<ServerProblemPanelManager>() != null);
 		PressOk<ServerProblemPanelManager>();
-		Assert.Equal("MainMenu", NextScene(canvas));
+		Assert.Equal("MainMenu", NextScene(600));
 		Assert.Equal("ANNA", server.GetUser("42").Nickname);
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -310,7 +260,7 @@ public class AccountTests : GameTest
 		var preferences = Utilities();
 
 		Assert.False(File.Exists(Application.persistentDataPath + "/userPreferences.dat"));
-		var saved = Decrypt(File.ReadAllText(SavedFile), "CHANGEME");
+		var saved = Saved();
 		Assert.Equal(777, saved.money);
 		Assert.Equal("OLDIE", saved.playerName);
 		Assert.Equal(2, saved.unlockedLevels.GetBestRankingPosition("3"));
@@ -323,7 +273,7 @@ public class AccountTests : GameTest
 		RunUntil(() => server.GetUser("42").Preferences != "");
 		Engine.RunFrames(10);
 
-		Assert.Equal(800, Decrypt(server.GetUser("42").Preferences, "DES_KEY_").money);
+		Assert.Equal(800, JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(server.GetUser("42").Preferences, "DES_KEY_")).money);
 		Assert.Equal(1, server.Count("SaveUserPreferences"));
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -367,32 +317,28 @@ public class AccountTests : GameTest
 	[Fact]
 	public void NewSeasonRewardIsGrantedOnceSavedAndShownOnCounters()
 	{
-		var preferences = Utilities(globals =>
-		{
-			globals.newSeasonsCoinsValue = 500;
-			globals.newSeasonsGemsValue = 20;
-			globals.newSeasonsCardSetValue = 3;
-		});
+		var preferences = Utilities();
+		Globals.instance.newSeasonsCoinsValue = 500;
+		Globals.instance.newSeasonsGemsValue = 20;
+		Globals.instance.newSeasonsCardSetValue = 3;
 		preferences.playerData.newSeasonInfoShown = false;
 		int money = preferences.playerData.money, gems = preferences.playerData.jumperData.unusedPoints;
-		var menu = new GameObject("MainMenu");
-		menu.SetActive(false);
-		Child(menu, "Updater").AddComponent<MoneyAndPointsUpdater>();
-		var coins = Child(menu, "Money").AddComponent<GetMoney>();
-		Child(coins.gameObject, "Text").AddComponent<Text>();
-		var points = Child(menu, "Points").AddComponent<GetPoints>();
-		Child(points.gameObject, "Text").AddComponent<Text>();
-		menu.SetActive(true);
-		Prefab("UI/UI_NewSeason", p =>
-		{
-			var season = p.AddComponent<NewSeasonController>();
-			season.CoinsPrizeValueText = Child(p, "Coins").AddComponent<Text>();
-			season.GemsPrizeValueText = Child(p, "Gems").AddComponent<Text>();
-			season.CardsPrizeValueText = Child(p, "Cards").AddComponent<Text>();
-			var panel = p.AddComponent<CanvasPanelAnimation>();
-			panel.content = (RectTransform)Child(p, "Content").transform;
-			panel.destroyOnHide = true;
-		});
+		var menu = Inactive("MainMenu");
+		At(menu, "Updater", typeof(MoneyAndPointsUpdater));
+		var coins = At<GetMoney>(menu, "Money");
+		At(menu, "Money/Text", typeof(Text));
+		var points = At<GetPoints>(menu, "Points");
+		At(menu, "Points/Text", typeof(Text));
+		Wake(menu);
+		var prefab = Inactive("UI/UI_NewSeason");
+		var season = prefab.AddComponent<NewSeasonController>();
+		season.CoinsPrizeValueText = At<Text>(prefab, "Coins");
+		season.GemsPrizeValueText = At<Text>(prefab, "Gems");
+		season.CardsPrizeValueText = At<Text>(prefab, "Cards");
+		var panel = prefab.AddComponent<CanvasPanelAnimation>();
+		panel.content = (RectTransform)At(prefab, "Content").transform;
+		panel.destroyOnHide = true;
+		Prefab("UI/UI_NewSeason", prefab);
 
 		var popUp = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UI_NewSeason"));
 		Engine.RunFrames(2);
@@ -406,7 +352,7 @@ public class AccountTests : GameTest
 		Assert.Equal(money + 500, player.money);
 		Assert.Equal(gems + 20, player.jumperData.unusedPoints);
 		Assert.Equal(3, player.cardsSet);
-		Assert.True(Decrypt(File.ReadAllText(SavedFile), "CHANGEME").newSeasonInfoShown);
+		Assert.True(Saved().newSeasonInfoShown);
 		Assert.Equal((money + 500).ToString(), coins.GetComponentInChildren<Text>().text);
 		Assert.Equal((gems + 20).ToString(), points.GetComponentInChildren<Text>().text);
 		Assert.Empty(Engine.Exceptions);

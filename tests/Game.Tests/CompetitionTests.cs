@@ -51,81 +51,10 @@ public class CompetitionTests : GameTest
 
 	// ---- the objects the scenes and prefabs hold ----
 
-	static GameObject Node(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform next = t.Find(part);
-			if (next == null)
-			{
-				next = new GameObject(part).transform;
-				next.SetParent(t, false);
-			}
-			t = next;
-		}
-		foreach (Type type in components)
-			t.gameObject.AddComponent(type);
-		return t.gameObject;
-	}
-
-	static GameObject Inactive(string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		foreach (Type type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	/// <summary>Makes the built object the prefab Resources.Load gives for the path (an asset, outside the scene).</summary>
-	static void Prefab(string path, GameObject root)
-	{
-		Resources.Add(path, root);
-		root.SetActive(true);
-	}
-
-	static void Wake(params GameObject[] objects)
-	{
-		foreach (var go in objects)
-			go.SetActive(true);
-	}
-
-	/// <summary>LoadingScene's Utilities and AudioController, kept through every scene; then the first frame runs.</summary>
-	static void Utilities(string userId = null)
-	{
-		var utilities = Inactive("Utilities", typeof(UserPreferences), typeof(BackManager), typeof(Globals), typeof(AdsController),
-			typeof(LanguageController), typeof(Tournaments), typeof(LootBoxesManager));
-		var audio = Inactive("AudioController", typeof(AudioController));
-		Wake(utilities, audio);
-		if (userId != null)
-			Player.userId = userId;
-		Engine.RunFrame();
-	}
-
-	/// <summary>The loading canvas every scene holds.</summary>
-	static void LoadingCanvas()
-	{
-		var canvas = Inactive("LoadingCanvas");
-		Node(canvas, "BlockingInputPanel");
-		canvas.AddComponent<LoadingCanvasController>().animator = canvas.AddComponent<Animator>();
-		Wake(canvas);
-	}
-
-	/// <summary>The loading canvas's slide-in animation event loads the scene asked for.</summary>
-	static string NextScene()
-	{
-		var canvas = Object.FindObjectOfType<LoadingCanvasController>();
-		Assert.True(canvas.animator.GetBool("LoadingCanvasSlideIn"));
-		canvas.StartLoadingAsyncScene();
-		Engine.RunFrame();
-		return SceneManager.history.Last();
-	}
-
 	static void EnterScene(string name)
 	{
 		SceneManager.SetActive(name);
-		LoadingCanvas();
+		Wake(LoadingCanvas().gameObject);
 	}
 
 	static GameInfo Game => Globals.instance.gameInfo;
@@ -139,61 +68,22 @@ public class CompetitionTests : GameTest
 		EnterScene("GameRoom");
 
 		var card = Inactive("UI_JumpSummary", typeof(Canvas), typeof(Animator), typeof(JumpSummary));
-		Node(card, "Panel");
+		At(card, "Panel");
 		foreach (string text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" })
-			Node(card, "PlayerInfo/" + text, typeof(Text));
+			At(card, "PlayerInfo/" + text, typeof(Text));
 		foreach (string group in new[] { "Group1", "Group2", "Group3" })
-			Node(card, group, typeof(CanvasGroup));
-		Node(card, "UI_Notes_Group", typeof(CalculateNotes));
-		Node(card, "Next", typeof(Button), typeof(DecideNextScreen));
+			At(card, group, typeof(CanvasGroup));
+		At(card, "UI_Notes_Group", typeof(CalculateNotes));
+		At(card, "Next", typeof(Button), typeof(DecideNextScreen));
 		Prefab("UI/UI_JumpSummary", card);
 
-		var row = Inactive("Bar");
-		foreach (string kind in new[] { "1st", "2nd", "general", "disqualification" })
-			foreach (string state in new[] { "enemy_no_qualify", "enemy_qualify", "player_qualify", "player_no_qualify" })
-				Node(row, "BackgroundImage/" + kind + "/" + state, typeof(Image));
-		foreach (string image in new[] { "MedalImage", "Head", "Bar_no_qualify_Image" })
-			Node(row, image, typeof(Image));
-		foreach (string text in new[] { "Position_Text", "PlayerName_Text", "2nd_Text", "1st_Text", "Value_Text" })
-			Node(row, text, typeof(Text));
-		row.AddComponent<SummaryScreenInGameBarNew>();
-		Prefab("SeriesSummaryBar", row);
-
-		var results = Inactive("UI_SeriesSummary", typeof(Canvas), typeof(Animator), typeof(SummaryScreenInGameGUI));
-		foreach (string text in new[] { "Series", "HillName", "GameMode_Text", "HillName (1)/Text" })
-			Node(results, text, typeof(Text));
-		foreach (string button in new[] { "BackToMenu", "Proceed", "Retry_GoldButton" })
-			Node(results, button + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
-		Node(results, "HillImage");
-		Node(results, "Hill_Bg");
-		Node(results, "GeneralClassificationContainer/GeneralClassification/Content");
-		Node(results, "GeneralClassificationContainer/GeneralClassification", typeof(SummaryScreenGeneralClassificationBar));
-		var content = Node(results, "SeriesSummaryContainer/SeriesSummary/ViewPort/Content", typeof(VerticalLayoutGroup));
-		var scroll = Node(results, "SeriesSummaryContainer/SeriesSummary/ViewPort", typeof(LoopVerticalScrollRect)).GetComponent<LoopVerticalScrollRect>();
-		scroll.content = (RectTransform)content.transform;
-		scroll.prefab = row;
-		results.AddComponent<SummaryScreenInGameFactory>();
-		Prefab("UI/UI_SeriesSummary", results);
-
-		var hillCard = Inactive("GeneralClassificationHillMiniature");
-		foreach (string state in new[] { "Hill_Completed", "Hill_Current", "Hill_Next" })
+		ResultsPrefabs(results =>
 		{
-			Node(hillCard, state + "/BG_Image", typeof(Image));
-			Node(hillCard, state + "/Hill_Image", typeof(Image));
-			Node(hillCard, state + "/Hill_Text", typeof(Text));
-		}
-		Node(hillCard, "Hill_Completed/Place_Text", typeof(Text));
-		foreach (string ribbon in new[] { "1st_place", "2nd_place", "3rd_place", "other_place" })
-			Node(hillCard, "Hill_Completed/Ribbons/" + ribbon);
-		Node(hillCard, "Hill_Current/Head", typeof(Image));
-		Node(hillCard, "Hill_Next/Date_Image/Date_Text", typeof(Text));
-		Prefab("UI/GeneralClassificationHillMiniature", hillCard);
-
-		var background = Inactive("MovingBackground", typeof(Canvas));
-		Node(background, "Background/BackgroundImage", typeof(Image));
-		Node(background, "Background", typeof(MainMenuBackgroundController)).GetComponent<MainMenuBackgroundController>().backgroundSprites =
-			Enumerable.Range(0, 4).Select(i => new Sprite()).ToList();
-		Prefab("MainMenuMovingBackground/MovingBackground", background);
+			foreach (string text in new[] { "Series", "HillName", "GameMode_Text", "HillName (1)/Text" })
+				At(results, text, typeof(Text));
+			foreach (string button in new[] { "BackToMenu", "Proceed", "Retry_GoldButton" })
+				At(results, button + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
+		}, typeof(Canvas), typeof(Animator), typeof(SummaryScreenInGameGUI));
 
 		Prefab("UI/UI_Waiting_For_Others", Inactive("UI_Waiting_For_Others", typeof(Animator), typeof(WaitingForOtherPlayers)));
 
@@ -253,28 +143,28 @@ public class CompetitionTests : GameTest
 		var panel = Inactive("TournamentObject", typeof(TournamentsPanelController));
 		foreach (string text in new[] { "Unlocked/TournamentLabel", "Locked/TournamentLabelLocked", "Locked/LevelToUnlockText", "Locked/LockedText",
 			"Gold/TournamentLabelGold", "Gold/TrophyText" })
-			Node(panel, text, typeof(Text));
+			At(panel, text, typeof(Text));
 		foreach (string image in new[] { "Unlocked/MiddleImageUnlocked", "Unlocked/TrophySlot_1", "Unlocked/TrophySlot_2", "Unlocked/TrophySlot_3",
 			"Locked/MiddleImageLocked", "Gold/MiddleImageGold", "Gold/TrophyImage" })
-			Node(panel, image, typeof(Image));
+			At(panel, image, typeof(Image));
 		foreach (string variant in new[] { "Unlocked", "Locked", "Gold" })
-			Node(panel, variant).SetActive(false);
-		Node(panel, "ClickablePanel", typeof(Button));
+			At(panel, variant).SetActive(false);
+		At(panel, "ClickablePanel", typeof(Button));
 		Prefab("Tournaments/TournamentObject", panel);
 
 		foreach (string bar in new[] { "UI_TournamentRankingBar", "UI_TournamentRankingBar_Player" })
 		{
 			var row = Inactive(bar);
 			foreach (string text in new[] { "PlayerName", "PlayerPosition", "PlayerPoints" })
-				Node(row, text, typeof(Text));
-			Node(row, "HeadImage", typeof(Image));
+				At(row, text, typeof(Text));
+			At(row, "HeadImage", typeof(Image));
 			Prefab("Tournaments/" + bar, row);
 		}
 		var ranking = Inactive("UI_TournamentsRanking", typeof(Animator));
 		foreach (string text in new[] { "TournamentName", "HillNumber", "ProceedButton/ProceedButtonText" })
-			Node(ranking, text, typeof(Text));
-		Node(ranking, "StartAgainButton");
-		Node(ranking, "Viewport/Content", typeof(ContentSizeFitter), typeof(TournamentsPlayerOrder));
+			At(ranking, text, typeof(Text));
+		At(ranking, "StartAgainButton");
+		At(ranking, "Viewport/Content", typeof(ContentSizeFitter), typeof(TournamentsPlayerOrder));
 		Prefab("Tournaments/UI_TournamentsRanking", ranking);
 
 		var grid = new GameObject("TournamentsGrid");
@@ -298,27 +188,20 @@ public class CompetitionTests : GameTest
 	{
 		Wake(Inactive("UI_Canvas_Overlay", typeof(Animator), typeof(Canvas)), Inactive("UI_Rivalry", typeof(Canvas)));
 		var chooser = Inactive("UI_HotSeat_Choose_Hill", typeof(Canvas), typeof(Animator));
-		Node(chooser, "bg_blue/ScrollViewHotSeatChooseHill/Viewport/Content", typeof(ContentSizeFitter));
-		var group = Inactive("UI_HotSeat_Group", typeof(ContentSizeFitter));
-		Node(group, "Title", typeof(Text));
-		Node(group, "Grid", typeof(ContentSizeFitter));
-		Prefab("UI/UI_HotSeat_Group", group);
-		var miniature = Inactive("UI_Hill_Miniature2", typeof(Button), typeof(Image));
-		Node(miniature, "HillName", typeof(Text));
-		Node(miniature, "HillKPoint", typeof(Text));
-		Prefab("UI/UI_Hill_Miniature2", miniature);
+		At(chooser, "bg_blue/ScrollViewHotSeatChooseHill/Viewport/Content", typeof(ContentSizeFitter));
+		HillChooserPrefabs();
 
 		var panel = Inactive("UI_HotSeat", typeof(Canvas), typeof(Animator));
 		for (int i = 2; i <= 8; i++)
-			Node(panel, "Players/Button" + i + "/clicked");
+			At(panel, "Players/Button" + i + "/clicked");
 		for (int slot = 0; slot < 7; slot++)
 		{
-			Node(panel, "Slots/UI_Hill_Miniature_" + slot, typeof(Animator));
-			Node(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image", typeof(Image));
-			Node(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image/HillName", typeof(Text));
-			Node(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image/HillKPoint", typeof(Text));
+			At(panel, "Slots/UI_Hill_Miniature_" + slot, typeof(Animator));
+			At(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image", typeof(Image));
+			At(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image/HillName", typeof(Text));
+			At(panel, "Slots/UI_Hill_Miniature_" + slot + "/Image/HillKPoint", typeof(Text));
 		}
-		Node(panel, "Buttons/ButtonStart", typeof(Button), typeof(ChangeSceneScript));
+		At(panel, "Buttons/ButtonStart", typeof(Button), typeof(ChangeSceneScript));
 		var controller = panel.AddComponent<HotSeatController>();
 		Wake(chooser, panel);
 		var start = panel.transform.Find("Buttons/ButtonStart").gameObject;
@@ -333,13 +216,13 @@ public class CompetitionTests : GameTest
 	static HillInfo HillPanel(string hill)
 	{
 		var panel = Inactive("HillInfo", typeof(Animator), typeof(HillInfo));
-		Node(panel, "HillBg", typeof(Image));
+		At(panel, "HillBg", typeof(Image));
 		foreach (string text in new[] { "Name", "ConstructionPoint", "LocalValue", "WorldValue", "WorldPlayerName", "FriendRecordDistance" })
-			Node(panel, text, typeof(Text));
+			At(panel, text, typeof(Text));
 		foreach (string image in new[] { "SkiImage", "MedalImage" })
-			Node(panel, image, typeof(Image));
+			At(panel, image, typeof(Image));
 		foreach (string dots in new[] { "GlobalRecord", "FriendsRecord" })
-			Node(panel, dots, typeof(Animator));
+			At(panel, dots, typeof(Animator));
 		Wake(panel);
 		panel.GetComponent<HillInfo>().ShowInfo(hill, false, MEDAL_TYPE.NONE);
 		return panel.GetComponent<HillInfo>();
@@ -352,14 +235,14 @@ public class CompetitionTests : GameTest
 	{
 		var owners = Inactive("RecordAnimationScene");
 		foreach (string owner in new[] { "PreviousRecordOwner", "NewRecordOwner" })
-			Node(owners, owner, typeof(MeshRenderer), typeof(Spine.Unity.SkeletonAnimation));
+			At(owners, owner, typeof(MeshRenderer), typeof(Spine.Unity.SkeletonAnimation));
 		Prefab("RecordAnimationScene", owners);
 		var canvas = Inactive("GlobalRecordCanvas", typeof(Canvas));
 		foreach (string text in new[] { "HillName", "PreviousRecordOwnerName", "PreviousRecordOwnerDistance", "NewRecordOwnerName", "NewRecordOwnerDistance" })
-			Node(canvas, text, typeof(Text));
+			At(canvas, text, typeof(Text));
 		foreach (string image in new[] { "PreviousRecordOwnerAvatar", "NewRecordOwnerAvatar" })
-			Node(canvas, image, typeof(Image));
-		Node(canvas, "ContinueButton", typeof(Button));
+			At(canvas, image, typeof(Image));
+		At(canvas, "ContinueButton", typeof(Button));
 		Prefab("GlobalRecordCanvas", canvas);
 
 		var scene = Inactive("RecordBeatenScene", typeof(RecordBeatenSceneController));
@@ -380,31 +263,31 @@ public class CompetitionTests : GameTest
 		Create<Camera>("Main Camera");
 		var scene = Inactive("PrizeScene", typeof(ItemTypeTile), typeof(ChestTypeTile));
 		foreach (string backdrop in new[] { "Background_Bot", "Background_Top", "BG_Podium" })
-			Node(scene, backdrop, typeof(SpriteRenderer));
+			At(scene, backdrop, typeof(SpriteRenderer));
 		foreach (string figure in new[] { "Player1", "Player1 (1)", "Player2", "Player2 (1)", "Player3", "Player3 (1)", "PlayerLooser" })
 		{
-			var spine = Node(scene, "Podium/" + figure, typeof(Spine.Unity.SkeletonAnimation), typeof(SpineAttachmentController), typeof(PrizeSpine)).GetComponent<PrizeSpine>();
+			var spine = At(scene, "Podium/" + figure, typeof(Spine.Unity.SkeletonAnimation), typeof(SpineAttachmentController), typeof(PrizeSpine)).GetComponent<PrizeSpine>();
 			spine.idle = "idle";
 			spine.hurray = "hurray";
 		}
-		Node(scene, "RankInfoBar/RankInfoBar_Image", typeof(Image));
-		Node(scene, "RankInfoBar/RankInfoBar_Image/RankImage", typeof(Image));
-		Node(scene, "RankInfoBar/RankInfoBar_Image/RankText", typeof(Text));
+		At(scene, "RankInfoBar/RankInfoBar_Image", typeof(Image));
+		At(scene, "RankInfoBar/RankInfoBar_Image/RankImage", typeof(Image));
+		At(scene, "RankInfoBar/RankInfoBar_Image/RankText", typeof(Text));
 		foreach (string text in new[] { "PlayerName_Text", "PlayerPlace_Text" })
-			Node(scene, text, typeof(Text));
-		Node(scene, "other_place");
-		Node(scene, "Next_Button");
-		Node(scene, "Panel_Prizes_Image/Grid", typeof(UIBiasGrid)).GetComponent<UIBiasGrid>().horizontalCells = 4;
-		Node(scene, "Panel_Prizes_Image/Grid/slot_1/Frame");
+			At(scene, text, typeof(Text));
+		At(scene, "other_place");
+		At(scene, "Next_Button");
+		At<UIBiasGrid>(scene, "Panel_Prizes_Image/Grid").horizontalCells = 4;
+		At(scene, "Panel_Prizes_Image/Grid/slot_1/Frame");
 		var tiles = scene.GetComponent<ItemTypeTile>();
 		tiles.tileNormal = tiles.tileElite = tiles.tileMoney = tiles.tileDiamonds = tiles.tileXP = new Sprite();
 		scene.GetComponent<ChestTypeTile>().chestTile = new Sprite();
 		foreach (bool withText in new[] { true, false })
 		{
 			var tile = Inactive(withText ? "TileWithText" : "TileNoText", typeof(Image));
-			Node(tile, "ItemImage", typeof(Image));
+			At(tile, "ItemImage", typeof(Image));
 			if (withText)
-				Node(tile, "ItemCount", typeof(Text));
+				At(tile, "ItemCount", typeof(Text));
 			Prefab(tile.name, tile);
 			if (withText)
 				tiles.TileWithText = tile;
@@ -423,19 +306,19 @@ public class CompetitionTests : GameTest
 		Prefab("UI/UI_RateApp", Inactive("UI_RateApp", typeof(CanvasGroup), typeof(RateAppController)));
 		var rank = Inactive("NewRankPopUp", typeof(Animator));
 		foreach (string image in new[] { "RankImage", "RankImageShadow" })
-			Node(rank, image, typeof(Image));
+			At(rank, image, typeof(Image));
 		foreach (string text in new[] { "NewRankName", "NewRankText" })
-			Node(rank, text, typeof(Text));
-		Node(rank, "SpineRankUp", typeof(Spine.Unity.SkeletonGraphic));
-		Node(rank, "Glow", typeof(CanvasGroup), typeof(Image));
+			At(rank, text, typeof(Text));
+		At(rank, "SpineRankUp", typeof(Spine.Unity.SkeletonGraphic));
+		At(rank, "Glow", typeof(CanvasGroup), typeof(Image));
 		rank.AddComponent<NewRankPopUp>();
 		Prefab("UI/NewRankPopUp", rank);
 		var level = Inactive("UI_PrizesLevelPanel", typeof(Animator));
-		Node(level, "CircleShine_SpineAnimation", typeof(Spine.Unity.SkeletonGraphic));
-		var levelTexts = new[] { "Big", "Small", "Gems", "Coins" }.Select(t => Node(level, t, typeof(Text)).GetComponent<Text>()).ToArray();
+		At(level, "CircleShine_SpineAnimation", typeof(Spine.Unity.SkeletonGraphic));
+		var levelTexts = new[] { "Big", "Small", "Gems", "Coins" }.Select(t => At<Text>(level, t)).ToArray();
 		var levelPopUp = level.AddComponent<NewLevelPopUp>();
 		foreach (var (field, text) in new[] { "bigLevelText", "smallLevelText", "gemsPrizeText", "coinsPrizeText" }.Zip(levelTexts))
-			typeof(NewLevelPopUp).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(levelPopUp, text);
+			Set(levelPopUp, field, text);
 		Prefab("UI/UI_PrizesLevelPanel", level);
 		Prefab("UI/RankedUnlockedCanvas", Inactive("RankedUnlockedCanvas", typeof(Animator), typeof(RankedUnlockedPopUpController)));
 	}
@@ -447,17 +330,17 @@ public class CompetitionTests : GameTest
 	{
 		string kind = type == InfoAboutBarData.BarType.SKILL ? "Skill" : "Equipment";
 		var button = Inactive("UI_Bar_" + kind + "_Button", typeof(Button));
-		Node(button, "Price", typeof(Text));
+		At(button, "Price", typeof(Text));
 		Prefab("UI/UI_Bar_" + kind + "_Button", button);
 		var point = Inactive("UI_Bar_Point_" + kind, typeof(UIBarPoint));
-		point.GetComponent<UIBarPoint>().shineImage = Node(point, "Shine", typeof(Image)).GetComponent<Image>();
+		point.GetComponent<UIBarPoint>().shineImage = At<Image>(point, "Shine");
 		Prefab("UI/UI_Bar_Point_" + kind, point);
 
 		var panel = Inactive(path, typeof(Canvas), typeof(CanvasGroup), typeof(CanvasPanelAnimation));
-		panel.GetComponent<CanvasPanelAnimation>().content = (RectTransform)Node(panel, "Content").transform;
-		Node(panel, "Content/" + bar + "/" + bar + "_RightPart");
-		Node(panel, "Content/" + bar + "/" + bar + "_MiddlePart");
-		var data = Node(panel, "Content/" + bar, typeof(InfoAboutBarData)).GetComponent<InfoAboutBarData>();
+		panel.GetComponent<CanvasPanelAnimation>().content = (RectTransform)At(panel, "Content").transform;
+		At(panel, "Content/" + bar + "/" + bar + "_RightPart");
+		At(panel, "Content/" + bar + "/" + bar + "_MiddlePart");
+		var data = At(panel, "Content/" + bar, typeof(InfoAboutBarData)).GetComponent<InfoAboutBarData>();
 		data.fieldName = field;
 		data.barType = type;
 		data.fileName = "UpgradePrices";
@@ -479,7 +362,7 @@ public class CompetitionTests : GameTest
 		HillPanel("0").OnPlayButtonClick();
 
 		Assert.Equal(GameType.SINGLEPLAYER, Game.gameType);
-		Assert.Equal("GameRoom", NextScene());
+		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
 		int money = Player.money;
 
@@ -488,7 +371,7 @@ public class CompetitionTests : GameTest
 		Assert.Equal(1, Game.getHumanData().position);
 
 		ResultsButton("Proceed").onClick.Invoke();
-		Assert.Equal("PrizeScene", NextScene());
+		Assert.Equal("PrizeScene", AskedScene());
 		Assert.Equal(2, Player.jumperData.characterLevel);
 		Assert.Equal(15, Player.jumperData.currentExp);
 		Assert.Equal(money + 120 + 100, Player.money);
@@ -512,11 +395,11 @@ public class CompetitionTests : GameTest
 		Assert.Equal(3, GameObject.Find("TournamentsGrid").transform.childCount);
 		Assert.Equal("1 / 2", CupText("HillNumber"));
 		cup.onClickStart();
-		Assert.Equal("GameRoom", NextScene());
+		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
 		PlayHill(150);
 		ResultsButton("BackToMenu").onClick.Invoke();
-		Assert.Equal("MainMenu", NextScene());
+		Assert.Equal("MainMenu", AskedScene());
 		TourData saved = SavedCups().tournaments[0];
 		Assert.Equal(1, saved.currentHill);
 		Assert.Equal(100f, saved.classification.Single(p => p.unique_id == 0).score);
@@ -529,14 +412,14 @@ public class CompetitionTests : GameTest
 		Assert.Equal("2 / 2", CupText("HillNumber"));
 		int money = Player.money, exp = Player.jumperData.currentExp;
 		cup.onClickStart();
-		Assert.Equal("GameRoom", NextScene());
+		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
 		Assert.Equal("1", Game.hillId);
 		PlayHill(150);
 		ResultsButton("Proceed").onClick.Invoke();
 		ResultsButton("Proceed").onClick.Invoke();
 
-		Assert.Equal("PrizeScene", NextScene());
+		Assert.Equal("PrizeScene", AskedScene());
 		PlayerScore winner = Game.getGlobalData()[0];
 		Assert.Equal(0, winner.unique_id);
 		Assert.Equal(200f, winner.score);
@@ -573,7 +456,7 @@ public class CompetitionTests : GameTest
 		GameObject.Find("ButtonStart").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal(GameType.HOTSEAT, Game.gameType);
 		Assert.Equal(new[] { "1", "0" }, Game.hillsId);
-		Assert.Equal("GameRoom", NextScene());
+		Assert.Equal("GameRoom", AskedScene());
 
 		var distances = new[] { new[] { 100f, 110f, 120f }, new[] { 100f, 80f, 90f } };
 		foreach (float[] hill in distances)
@@ -592,7 +475,7 @@ public class CompetitionTests : GameTest
 				ResultsButton("Proceed").onClick.Invoke();
 			}
 			ResultsButton("Proceed").onClick.Invoke();
-			Assert.Equal(hill == distances[0] ? "GameRoom" : "MainMenu", NextScene());
+			Assert.Equal(hill == distances[0] ? "GameRoom" : "MainMenu", AskedScene());
 		}
 
 		Assert.Equal(new[] { "Player 3", "Player 1" }, Game.playersWinHill.Select(w => w.name));
@@ -623,7 +506,7 @@ public class CompetitionTests : GameTest
 
 		HillPanel("0").OnPlayButtonClick();
 		RunUntil(() => Singleton<RecordsManagerNew>.instance.getRecord("0").worldRecord == 95f);
-		Assert.Equal("GameRoom", NextScene());
+		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
 		var recordScene = RecordBeatenScene();
 		var jumper = Inactive("Jumper", typeof(JumperController)).GetComponent<JumperController>();
@@ -679,15 +562,15 @@ public class CompetitionTests : GameTest
 
 		var summary = Inactive("EndOfGame");
 		foreach (string text in new[] { "Text_YourPlace", "Text_PlaceNumber", "CountMoney", "CountExp" })
-			Node(summary, text, typeof(Text));
-		Node(summary, "Next_End_Game", typeof(Button));
+			At(summary, text, typeof(Text));
+		At(summary, "Next_End_Game", typeof(Button));
 		summary.AddComponent<LoadMainMenu>();
 		Wake(summary);
 		Engine.RunFrame();
 		Assert.Equal(new[] { "1st", "120", "55" }, new[] { "Text_PlaceNumber", "CountMoney", "CountExp" }.Select(t => Label(summary.transform, t)));
 
 		prizes.OnClickNext();
-		Assert.Equal("MainMenu", NextScene());
+		Assert.Equal("MainMenu", AskedScene());
 		EnterScene("MainMenu");
 		PopUpPrefabs();
 		Create<PlayerProgressPopUpsController>();
@@ -715,7 +598,9 @@ public class CompetitionTests : GameTest
 	{
 		string dataPath = Application.persistentDataPath;
 		server.AddUser("555", "ME").RankPoints = 250;
-		Utilities("555");
+		LoadingScene.BuildPersistent();
+		Player.userId = "555";
+		Engine.RunFrame();
 		RunUntil(() => Player.rankedPoints == 250 && File.Exists(dataPath + "/RankedData.txt"));
 		RankedDataController ranks = Globals.instance.rankedDataController;
 		RunUntil(() => ranks.GetCurrentRank(250) == 2);
@@ -756,8 +641,7 @@ public class CompetitionTests : GameTest
 		Assert.Equal(400, Player.money);
 		Assert.Equal("200", BarButton("SkisBar").GetComponentInChildren<Text>().text);
 		Assert.Equal(1, GameObject.Find("SkisBar_MiddlePart").transform.childCount);
-		var saved = JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(File.ReadAllText(Application.persistentDataPath + "/userPreferencesNew.dat"), "CHANGEME"));
-		Assert.Equal(1, saved.jumperData.skiesLevel);
+		Assert.Equal(1, Saved().jumperData.skiesLevel);
 
 		var jumper = Inactive("Jumper", typeof(Rigidbody2D), typeof(JumperPhysicOverride), typeof(JumperController));
 		Create<CameraController>();

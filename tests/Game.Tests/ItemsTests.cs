@@ -18,55 +18,28 @@ public class ItemsTests : GameTest
 
 	// ---- scene and prefab building ----
 
-	/// <summary>What the menu scenes hold from the start (Utilities with UserPreferences, BackManager, Globals and
-	/// LootBoxesManager; AudioController), started by one frame.</summary>
-	static UserPreferences Menu()
-	{
-		var utilities = Go("Utilities", null, typeof(UserPreferences), typeof(BackManager), typeof(Globals), typeof(LootBoxesManager));
-		utilities.SetActive(true);
-		new GameObject("AudioController").AddComponent<AudioController>();
-		Engine.RunFrame();
-		return utilities.GetComponent<UserPreferences>();
-	}
-
-	/// <summary>A new object: inactive at the root (the caller activates it, as a scene wakes it), active under a parent.</summary>
-	static GameObject Go(string name, Transform parent, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.SetParent(parent);
-		foreach (var type in components) go.AddComponent(type);
-		if (parent != null) go.SetActive(true);
-		return go;
-	}
-
-	static T Child<T>(string name, Transform parent) where T : Component => Go(name, parent, typeof(T)).GetComponent<T>();
-
-	static void Set(object target, string field, object value) =>
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-
-	/// <summary>Makes a built object a prefab asset (out of the scene), active so its copies wake.</summary>
+	/// <summary>Makes a built object's own object the prefab for the path (by default Test/ and its name).</summary>
 	static T Prefab<T>(T component, string path = null) where T : Component
 	{
-		Resources.Add(path ?? "Test/" + component.name, component.gameObject);
-		component.gameObject.SetActive(true);
+		Prefab(path ?? "Test/" + component.name, component.gameObject);
 		return component;
 	}
 
-	static CanvasPanelAnimation Panel(string name, Transform parent)
+	/// <summary>An inactive panel (at the root, or under the parent) with its animation and content.</summary>
+	static CanvasPanelAnimation Panel(string name, GameObject parent)
 	{
-		var go = Go(name, parent);
+		var go = parent == null ? Inactive(name) : At(parent, name);
 		go.SetActive(false);
 		var animation = go.AddComponent<CanvasPanelAnimation>();
-		animation.content = Child<RectTransform>("Content", go.transform);
+		animation.content = At<RectTransform>(go, "Content");
 		return animation;
 	}
 
-	static AnimateCustomButton TabButton(string name, Transform parent)
+	static AnimateCustomButton TabButton(string name, GameObject parent)
 	{
-		var button = Go(name, parent).AddComponent<AnimateCustomButton>();
-		button.ActiveImage = Child<Image>("Active", button.transform);
-		Child<Text>("Text", button.transform);
+		var button = At(parent, name).AddComponent<AnimateCustomButton>();
+		button.ActiveImage = At<Image>(button.gameObject, "Active");
+		At<Text>(button.gameObject, "Text");
 		return button;
 	}
 
@@ -74,34 +47,34 @@ public class ItemsTests : GameTest
 	static void ShopPopUps()
 	{
 		var iap = Panel("NewIAPpanel", null).gameObject.AddComponent<IAPPanelController>();
-		iap.CoinsPanel = Panel("Coins", iap.transform).gameObject;
-		iap.SkillsPanel = Panel("Skills", iap.transform).gameObject;
-		iap.VIPPanel = Panel("VIP", iap.transform).gameObject;
-		foreach (var panel in new[] { iap.CoinsPanel, iap.SkillsPanel, iap.VIPPanel }) panel.SetActive(true);
-		iap.CoinsButton = TabButton("CoinsButton", iap.transform).gameObject;
-		iap.SkillsButton = TabButton("SkillsButton", iap.transform).gameObject;
-		iap.VIPButton = TabButton("VIPButton", iap.transform).gameObject;
+		iap.CoinsPanel = Panel("Coins", iap.gameObject).gameObject;
+		iap.SkillsPanel = Panel("Skills", iap.gameObject).gameObject;
+		iap.VIPPanel = Panel("VIP", iap.gameObject).gameObject;
+		Wake(iap.CoinsPanel, iap.SkillsPanel, iap.VIPPanel);
+		iap.CoinsButton = TabButton("CoinsButton", iap.gameObject).gameObject;
+		iap.SkillsButton = TabButton("SkillsButton", iap.gameObject).gameObject;
+		iap.VIPButton = TabButton("VIPButton", iap.gameObject).gameObject;
 		Prefab(iap, "UI/NewIAPpanel");
 
-		var noCards = Go("PopUpNoCards", null, typeof(CanvasGroup), typeof(PopUpNoCards));
-		Child<Image>("Card_Image", noCards.transform);
-		Child<Text>("CardType_Text", noCards.transform);
-		Child<Text>("Value_Text", noCards.transform);
-		Prefab(noCards.transform, "UI/PopUpNoCards");
+		var noCards = Inactive("PopUpNoCards", typeof(CanvasGroup), typeof(PopUpNoCards));
+		At<Image>(noCards, "Card_Image");
+		At<Text>(noCards, "CardType_Text");
+		At<Text>(noCards, "Value_Text");
+		Prefab("UI/PopUpNoCards", noCards);
 	}
 
 	static T ShopPanel<T>(string gridField) where T : MonoBehaviour
 	{
-		var panel = Go(typeof(T).Name, null).AddComponent<T>();
-		Set(panel, gridField, Child<RectTransform>("Grid", panel.transform));
-		var buy = Go("BuySkinButton", null, typeof(CanvasGroup)).AddComponent<UIBuySkinButton>();
-		buy.backgroundImage = Child<Image>("Background", buy.transform);
-		buy.iconImage = Child<Image>("Icon", buy.transform);
-		buy.priceText = Child<Text>("Price", buy.transform);
+		var panel = Inactive(typeof(T).Name).AddComponent<T>();
+		Set(panel, gridField, At<RectTransform>(panel.gameObject, "Grid"));
+		var buy = Inactive("BuySkinButton", typeof(CanvasGroup)).AddComponent<UIBuySkinButton>();
+		buy.backgroundImage = At<Image>(buy.gameObject, "Background");
+		buy.iconImage = At<Image>(buy.gameObject, "Icon");
+		buy.priceText = At<Text>(buy.gameObject, "Price");
 		Set(panel, "buySkinButtonPrefab", Prefab(buy));
-		var label = Go("Label", null).AddComponent<UIItemTypeLabel>();
-		Child<Image>("Image", label.transform);
-		Child<Text>("Text", label.transform);
+		var label = Inactive("Label").AddComponent<UIItemTypeLabel>();
+		At<Image>(label.gameObject, "Image");
+		At<Text>(label.gameObject, "Text");
 		Set(panel, "itemsTypesLabel", Prefab(label));
 		return panel;
 	}
@@ -109,13 +82,13 @@ public class ItemsTests : GameTest
 	/// <summary>The player development room around a shop panel: the jumper, the panel animation, the purchase particles.</summary>
 	static SkeletonAnimation DevelopmentRoom()
 	{
-		var jumper = Go("Jumper", null, typeof(SkeletonAnimation), typeof(SpineAttachmentController));
+		var jumper = Inactive("Jumper", typeof(SkeletonAnimation), typeof(SpineAttachmentController));
 		var panel = Panel("PanelCanvas", null);
-		var particles = Go("BuyingParticles", null).AddComponent<BuyingParticlesController>();
-		particles.normalItemFireworks = Child<ParticleSystem>("Normal", particles.transform);
-		particles.epicItemFireworks = Child<ParticleSystem>("Epic", particles.transform);
-		particles.epicItemSparksShower = Child<ParticleSystem>("Sparks", particles.transform);
-		foreach (var go in new[] { jumper, panel.gameObject, particles.gameObject }) go.SetActive(true);
+		var particles = Inactive("BuyingParticles").AddComponent<BuyingParticlesController>();
+		particles.normalItemFireworks = At<ParticleSystem>(particles.gameObject, "Normal");
+		particles.epicItemFireworks = At<ParticleSystem>(particles.gameObject, "Epic");
+		particles.epicItemSparksShower = At<ParticleSystem>(particles.gameObject, "Sparks");
+		Wake(jumper, panel.gameObject, particles.gameObject);
 		ShopPopUps();
 		return jumper.GetComponent<SkeletonAnimation>();
 	}
@@ -126,51 +99,51 @@ public class ItemsTests : GameTest
 		foreach (var type in new[] { LootBoxType.COMMON, LootBoxType.EPIC, LootBoxType.LEGENDARY })
 		{
 			string name = type == LootBoxType.COMMON ? "CommonChest" : type == LootBoxType.EPIC ? "EpicChest" : "LegendaryChest";
-			var chest = Go(name, null, typeof(CanvasGroup)).AddComponent<ChestOnSlot>();
+			var chest = Inactive(name, typeof(CanvasGroup)).AddComponent<ChestOnSlot>();
 			chest.lootBoxType = type;
-			Child<Image>("StaticLight", chest.transform);
-			Child<Image>("DynamicLight", chest.transform);
+			At<Image>(chest.gameObject, "StaticLight");
+			At<Image>(chest.gameObject, "DynamicLight");
 			Prefab(chest, "LootBoxes/ChestsOnSlots/" + name);
 		}
 
-		var popup = Go("UI_ChestShop_Popup", null, typeof(CanvasGroup), typeof(ItemTypeTile), typeof(ChestTypeTile)).AddComponent<ChestShopPopupController>();
+		var popup = Inactive("UI_ChestShop_Popup", typeof(CanvasGroup), typeof(ItemTypeTile), typeof(ChestTypeTile)).AddComponent<ChestShopPopupController>();
 		popup.FadingAnimationTime = 0.2f;
 		popup.GetComponent<ItemTypeTile>().TileNoText = Tile("TileNoText");
 		popup.GetComponent<ItemTypeTile>().TileWithText = Tile("TileWithText");
 		popup.GetComponent<ChestTypeTile>().chestTile = Resources.Load<Sprite>("chest_tile");
-		popup.chestImage = Child<Image>("Chest", popup.transform);
-		popup.chestShadows = Enumerable.Range(0, 4).Select(i => Go("Shadow" + i, popup.transform)).ToList();
-		popup.chestName1Text = Child<Text>("Name1", popup.transform);
-		popup.chestName2Text = Child<Text>("Name2", popup.transform);
-		popup.containsText = Child<Text>("Contains", popup.transform);
-		popup.ContentRect = Child<RectTransform>("Content", popup.transform);
-		popup.TilesPanelRect = Child<RectTransform>("Tiles", popup.ContentRect);
-		popup.BgMain = Child<RectTransform>("BgMain", popup.transform);
+		popup.chestImage = At<Image>(popup.gameObject, "Chest");
+		popup.chestShadows = Enumerable.Range(0, 4).Select(i => At(popup.gameObject, "Shadow" + i)).ToList();
+		popup.chestName1Text = At<Text>(popup.gameObject, "Name1");
+		popup.chestName2Text = At<Text>(popup.gameObject, "Name2");
+		popup.containsText = At<Text>(popup.gameObject, "Contains");
+		popup.ContentRect = At<RectTransform>(popup.gameObject, "Content");
+		popup.TilesPanelRect = At<RectTransform>(popup.ContentRect.gameObject, "Tiles");
+		popup.BgMain = At<RectTransform>(popup.gameObject, "BgMain");
 		popup.BuyNoTimeButton = PopUpButton("BuyNoTimeButton");
 		popup.BuyTimeButton = PopUpButton("BuyTimeButton");
 		popup.UnlockButton = PopUpButton("UnlockButton");
 		popup.OpenButton = PopUpButton("OpenButton");
 		Prefab(popup, "LootBoxes/PopUps/UI_ChestShop_Popup");
 
-		var fade = Go("Fade", null).AddComponent<MainMenuToOpeningCrateFadeOutAnimator>();
-		fade.image = Child<Image>("Image", fade.transform);
+		var fade = Inactive("Fade").AddComponent<MainMenuToOpeningCrateFadeOutAnimator>();
+		fade.image = At<Image>(fade.gameObject, "Image");
 		Prefab(fade, "LootBoxes/MainMenuToOpeningCrateFadeOut");
 	}
 
 	static GameObject Tile(string name)
 	{
-		var tile = Go(name, null, typeof(Image));
-		Child<Image>("Item", tile.transform);
-		Child<Text>("Count", tile.transform);
-		return Prefab(tile.transform).gameObject;
+		var tile = Inactive(name, typeof(Image));
+		At<Image>(tile, "Item");
+		At<Text>(tile, "Count");
+		return Prefab("Test/" + name, tile);
 	}
 
 	static GameObject PopUpButton(string name)
 	{
-		var button = Go(name, null, typeof(Button)).AddComponent<ChestPopupButton>();
+		var button = Inactive(name, typeof(Button)).AddComponent<ChestPopupButton>();
 		button.PriceSectionName = name;
-		button.PriceText = Child<Text>("Price", button.transform);
-		button.TimeText = Child<Text>("Time", button.transform);
+		button.PriceText = At<Text>(button.gameObject, "Price");
+		button.TimeText = At<Text>(button.gameObject, "Time");
 		return Prefab(button).gameObject;
 	}
 
@@ -181,16 +154,16 @@ public class ItemsTests : GameTest
 	/// <summary>The chest equipment panel with Slot_0..Slot_4, its chests placed as the chests canvas does.</summary>
 	static LootBoxSlot[] ChestSlots()
 	{
-		var equipment = Go("Chests_Equipment", null);
+		var equipment = Inactive("Chests_Equipment");
 		for (int i = 0; i < 5; i++)
 		{
-			var slot = Go("Slot_" + i, equipment.transform);
-			Go("SpawnPoint", slot.transform);
-			Child<Image>("Shadow", slot.transform);
-			Go("Label", slot.transform, typeof(Image), typeof(CanvasGroup));
-			foreach (var text in new[] { "UpperText", "LowerText_Full", "LowerText_Half" }) Child<Text>(text, slot.transform);
-			Child<Image>("LowerCoinIcon", slot.transform);
-			Child<Image>("Arrow", slot.transform);
+			var slot = At(equipment, "Slot_" + i);
+			At(slot, "SpawnPoint");
+			At<Image>(slot, "Shadow");
+			At(slot, "Label", typeof(Image), typeof(CanvasGroup));
+			foreach (var text in new[] { "UpperText", "LowerText_Full", "LowerText_Half" }) At<Text>(slot, text);
+			At<Image>(slot, "LowerCoinIcon");
+			At<Image>(slot, "Arrow");
 			slot.AddComponent<LootBoxSlot>().slotId = i;
 		}
 		var controller = equipment.AddComponent<ChestEquipmentController>();
@@ -216,33 +189,29 @@ public class ItemsTests : GameTest
 	/// <summary>The opening scene: the loading canvas and the canvas that plays the chest opening.</summary>
 	static LoadingCanvasController OpeningScene()
 	{
-		var loading = Go("LoadingCanvas", null, typeof(Canvas));
-		Go("BlockingInputPanel", loading.transform);
-		var loadingCanvas = loading.AddComponent<LoadingCanvasController>();
-		loadingCanvas.animator = loading.AddComponent<Animator>();
-		var opening = Go("OpeningCanvas", null).AddComponent<OpeningLootBoxCanvasController>();
-		opening.backgroundSpriteRenderer = Child<SpriteRenderer>("Background", opening.transform);
-		opening.whiteBackgroundSpriteRenderer = Child<SpriteRenderer>("WhiteBackground", opening.transform);
-		loading.SetActive(true);
-		opening.gameObject.SetActive(true);
-		loadingCanvas.OnAnimationSlideOutEnd();
-		return loadingCanvas;
+		var loading = LoadingCanvas(typeof(Canvas));
+		var opening = Inactive("OpeningCanvas").AddComponent<OpeningLootBoxCanvasController>();
+		opening.backgroundSpriteRenderer = At<SpriteRenderer>(opening.gameObject, "Background");
+		opening.whiteBackgroundSpriteRenderer = At<SpriteRenderer>(opening.gameObject, "WhiteBackground");
+		Wake(loading.gameObject, opening.gameObject);
+		loading.OnAnimationSlideOutEnd();
+		return loading;
 	}
 
 	static void OpeningPrefabs()
 	{
-		var spine = Go("NormalCrateOpeningSpine", null).AddComponent<SkeletonAnimation>();
+		var spine = Inactive("NormalCrateOpeningSpine").AddComponent<SkeletonAnimation>();
 		spine.AnimationName = "open";
 		Prefab(spine, "LootBoxes/OpeningAnimations/NormalCrateOpeningSpine");
 
-		var end = Go("LotteryEndCanvas", null).AddComponent<LotteryEndController>();
-		foreach (var name in new[] { "Stripe", "LighterStripes", "ItemBackground", "ItemImage" }) Child<Image>(name, end.transform);
-		foreach (var name in new[] { "Item_Text", "Item_SecondText" }) Child<Text>(name, end.transform);
-		Go("ShineParticlesOrigin", end.transform);
-		Go("DynamicShineOrigin", end.transform);
-		var alternative = Go("AlternativePrize", end.transform, typeof(CanvasGroup));
-		Child<Text>("AlternativePrize_Duplicate", alternative.transform);
-		Child<Text>("AlternativePrize_Value", alternative.transform);
+		var end = Inactive("LotteryEndCanvas").AddComponent<LotteryEndController>();
+		foreach (var name in new[] { "Stripe", "LighterStripes", "ItemBackground", "ItemImage" }) At<Image>(end.gameObject, name);
+		foreach (var name in new[] { "Item_Text", "Item_SecondText" }) At<Text>(end.gameObject, name);
+		At(end.gameObject, "ShineParticlesOrigin");
+		At(end.gameObject, "DynamicShineOrigin");
+		var alternative = At(end.gameObject, "AlternativePrize", typeof(CanvasGroup));
+		At<Text>(alternative, "AlternativePrize_Duplicate");
+		At<Text>(alternative, "AlternativePrize_Value");
 		end.transform.Find("ItemImage").gameObject.SetActive(false);
 		var particles = Resources.Load<GameObject>("LootBoxes/Particles");
 		foreach (var field in typeof(LotteryEndController).GetFields().Where(f => f.FieldType == typeof(GameObject))) field.SetValue(end, particles);
@@ -258,9 +227,6 @@ public class ItemsTests : GameTest
 		Engine.RunFrame();
 	}
 
-	static PlayerDataNew Saved() =>
-		JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(File.ReadAllText(Application.persistentDataPath + "/userPreferencesNew.dat"), "CHANGEME"));
-
 	static string Text(Component root, string child) => root.transform.FindDeepChild(child).GetComponent<Text>().text;
 
 	// ---- jobs ----
@@ -268,7 +234,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void SkinCatalogueLoadsAndDressesTheJumper()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.jumperData.head = 3;
 		prefs.playerData.jumperData.torso = 2;
 		prefs.playerData.jumperData.foot = 4;
@@ -285,7 +251,7 @@ public class ItemsTests : GameTest
 		Assert.NotNull(Resources.Load<Sprite>(skins.GetHelmetSkin(3).shopImageFemale));
 		Assert.DoesNotContain(Debug.logs, l => l.Contains("Can't load"));
 
-		var jumper = Go("Jumper", null, typeof(SkeletonAnimation), typeof(SpineAttachmentController), typeof(SetPlayerSkin), typeof(JumperTrail));
+		var jumper = Inactive("Jumper", typeof(SkeletonAnimation), typeof(SpineAttachmentController), typeof(SetPlayerSkin), typeof(JumperTrail));
 		jumper.SetActive(true);
 		Engine.RunFrame();
 
@@ -300,14 +266,14 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void OutfitShopPreviewsBuysAndEquipsHelmets()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 1000;
 		prefs.playerData.cardsHelmet = 3;
 		var skeleton = DevelopmentRoom();
-		var tile = Go("HelmetPick", null).AddComponent<HelmetPick>();
-		tile.selectedImage = Child<Image>("Selected", tile.transform);
-		tile.backgroundImage = Child<Image>("Background", tile.transform);
-		tile.helmetImage = Child<Image>("Helmet", tile.transform);
+		var tile = Inactive("HelmetPick").AddComponent<HelmetPick>();
+		tile.selectedImage = At<Image>(tile.gameObject, "Selected");
+		tile.backgroundImage = At<Image>(tile.gameObject, "Background");
+		tile.helmetImage = At<Image>(tile.gameObject, "Helmet");
 		var panel = ShopPanel<UIHelmetsPanel>("helmetsGrid");
 		Set(panel, "helmetPrefab", Prefab(tile));
 		panel.gameObject.SetActive(true);
@@ -351,7 +317,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void ChestSlotsCountDownOneAtATimeOnServerTimeAndOpen()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 1000;
 		var manager = LootBoxesManager.instance;
 		prefs.playerData.lootBoxesInInventory.lootBoxes.Add(ChestStarted(1, 1000));
@@ -394,20 +360,20 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void ChestShopSellsAChestOrABundleAndOpensIt()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 2000;
 		ChestPrefabs();
 		ShopPopUps();
-		var shop = Go("Chests_Shop", null);
-		Child<RectTransform>("ChestsToBuyPanel", shop.transform);
+		var shop = Inactive("Chests_Shop");
+		At<RectTransform>(shop, "ChestsToBuyPanel");
 		var controller = shop.AddComponent<ChestsShopController>();
 		ChestInShopPanel Offer(int price, params LootBoxType[] types)
 		{
-			var panel = Go("Offer", shop.transform);
-			panel.SetActive(false);
-			Child<Image>("PanelBackground", panel.transform);
-			Child<Image>("Button", panel.transform);
-			Child<Text>("Price", panel.transform);
+			var panel = Inactive("Offer");
+			panel.transform.SetParent(shop.transform, false);
+			At<Image>(panel, "PanelBackground");
+			At<Image>(panel, "Button");
+			At<Text>(panel, "Price");
 			var offer = panel.AddComponent<ChestInShopPanel>();
 			offer.lootBoxTypes = types.ToList();
 			offer.price = price;
@@ -447,7 +413,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void OpeningShowsEachPrizeInTurnThenAsksForMainMenu()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 1000;
 		prefs.playerData.purchaseItemsData.BuyItem(2, SkinParts.TORSO);
 		var manager = LootBoxesManager.instance;
@@ -483,13 +449,11 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void PaidPurchasesGrantCoinsPointsNoAdsAllHillsAndVipOnce()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 100;
 		SceneManager.SetActive("MainMenu");
-		var loading = Go("LoadingCanvas", null, typeof(Canvas));
-		Go("BlockingInputPanel", loading.transform);
-		loading.AddComponent<LoadingCanvasController>().animator = loading.AddComponent<Animator>();
-		loading.SetActive(true);
+		var loading = LoadingCanvas(typeof(Canvas));
+		Wake(loading.gameObject);
 		Store();
 		var button = Create<BuyIap>();
 		void Buy(string product)
@@ -523,15 +487,15 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void NewSetTagShowsUntilTheSetIsTriedOn()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.cardsSet = 30;
 		DevelopmentRoom();
 		SetPick Pick(string name)
 		{
-			var pick = Go(name, null).AddComponent<SetPick>();
+			var pick = Inactive(name).AddComponent<SetPick>();
 			foreach (var image in new[] { "selectedImage", "backgroundImage", "helmetImage", "suitImage", "skisImage", "trailsImage", "newItemTag" })
-				Set(pick, image, Child<Image>(image, pick.transform));
-			pick.setNameText = Child<Text>("Name", pick.transform);
+				Set(pick, image, At<Image>(pick.gameObject, image));
+			pick.setNameText = At<Text>(pick.gameObject, "Name");
 			return Prefab(pick);
 		}
 		var panel = ShopPanel<UISetsPanel>("skisGrid");
@@ -553,7 +517,7 @@ public class ItemsTests : GameTest
 		Assert.Equal(5, Saved().jumperData.head);
 
 		Engine.Reset(Application.persistentDataPath);
-		Menu();
+		Utilities();
 		Assert.False(Globals.instance.newItemTagManager.IsNewTagNeeded(2));
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -563,7 +527,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void OpeningEarlyCostsTheShareOfTimeLeftRoundedUpToWholeMinutes()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 1000;
 		prefs.playerData.lootBoxesInInventory.lootBoxes.Add(ChestStarted(1, 450));
 		ChestPrefabs();
@@ -585,7 +549,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void DrawFollowsTheChanceTable()
 	{
-		Menu();
+		Utilities();
 		var manager = LootBoxesManager.instance;
 		var table = manager.GetLootBoxType(LootBoxType.COMMON);
 		Assert.Equal(10000, table.itemsInfo.Sum(i => i.chanceToDrop));
@@ -605,7 +569,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void OwnedItemsArePaidAsTheirAlternativeCoins()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 0;
 		var manager = LootBoxesManager.instance;
 		int? skin = null;
@@ -625,7 +589,7 @@ public class ItemsTests : GameTest
 	[Fact]
 	public void UnpaidPurchaseGrantsNothing()
 	{
-		var prefs = Menu();
+		var prefs = Utilities();
 		prefs.playerData.money = 100;
 		Store();
 		Create<BuyIap>().BuyIapRequest("ski_jump_challenge_vip_package");

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using Spine.Unity;
-using Spine.Unity.Modules;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,10 +14,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class JumpTests : GameTest
 {
-	// Hill 0 (Wisla): K 90, hill size 100. The take-off edge is at the origin; the landing slope falls 0.7 m per metre
-	// between x 50 and 100, so a landing at x 80 lies 95 m from the edge.
-	const float LandingX = 80f, LandingY = -51f;
-
 	[Fact]
 	public void JumpRoundLandsAndSummarizesPointsAndPosition()
 	{
@@ -72,8 +65,7 @@ public class JumpTests : GameTest
 	[Fact]
 	public void BotsGetNamesAvatarsAndDistancesByZoneAndDifficulty()
 	{
-		Persistent();
-		UserPreferences.userPreferences.playerData.jumperData.head = 2;
+		Utilities().playerData.jumperData.head = 2;
 		var game = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
 
 		game.generateBotData();
@@ -142,16 +134,17 @@ public class JumpTests : GameTest
 	[Fact]
 	public void TutorialWaitsForEachStepAndSummarizesTheJump()
 	{
-		Persistent();
+		Utilities();
 		var tutorialController = Inactive("TutorialController");
 		var tutorial = tutorialController.AddComponent<TutorialController>();
-		tutorial.onRoadTutorial = Child(tutorialController, "OnRoad").AddComponent<RectTransform>();
-		tutorial.onAirTutorial = Child(tutorialController, "OnAir").AddComponent<RectTransform>();
-		tutorial.onLandingTutorial = Child(tutorialController, "OnLanding").AddComponent<RectTransform>();
+		tutorial.onRoadTutorial = At<RectTransform>(tutorialController, "OnRoad");
+		tutorial.onAirTutorial = At<RectTransform>(tutorialController, "OnAir");
+		tutorial.onLandingTutorial = At<RectTransform>(tutorialController, "OnLanding");
 		foreach (var hint in new[] { tutorial.onRoadTutorial, tutorial.onAirTutorial, tutorial.onLandingTutorial }) hint.gameObject.AddComponent<Animator>();
 		var jumperObject = Jumper<TutorialJumperController>();
 		Set(jumperObject.GetComponent<JumperController>(), "onLeaveBenchInitialVelocity", 5f);
-		WakeTogether(Camera(), Bench(), Wind(), Hill("Hill"), Summary<JumpSummaryTutorial>("UI_JumpSummaryTutorial"), jumperObject, tutorialController);
+		Wake(MainCamera(), Bench(), Wind(), Hill("Hill"), Summary<JumpSummaryTutorial>("UI_JumpSummaryTutorial"), jumperObject, tutorialController);
+		Engine.RunFrames(2);
 		var jumper = jumperObject.GetComponent<TutorialJumperController>();
 
 		// The inrun carries the jumper to the ideal take-off point, where it is stopped and the take-off hint shows.
@@ -271,7 +264,8 @@ public class JumpTests : GameTest
 	{
 		if (globals == null)
 		{
-			globals = Persistent();
+			Utilities();
+			globals = Globals.instance;
 			globals.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
 		}
 		UnityEngine.SceneManagement.SceneManager.SetActive("GameRoom");
@@ -301,31 +295,6 @@ public class JumpTests : GameTest
 		Engine.RunFrames(3);
 	}
 
-	/// <summary>One frame with the given touches down.</summary>
-	static void Touch(params TouchPhase[] phases)
-	{
-		Input.SetTouches(phases.Select(p => new Touch { phase = p }).ToArray());
-		Engine.RunFrame();
-	}
-
-	/// <summary>Fingers down for a frame, lifted the next, then no touch.</summary>
-	static void Tap(params TouchPhase[] phases)
-	{
-		Touch(phases);
-		Touch(phases.Select(p => TouchPhase.Ended).ToArray());
-		Touch();
-	}
-
-	/// <summary>The loading canvas slides in; its animation event then loads the scene it was given.</summary>
-	static string AskedScene()
-	{
-		var loading = Object.FindObjectOfType<LoadingCanvasController>();
-		Assert.True(loading.animator.GetBool("LoadingCanvasSlideIn"));
-		loading.StartLoadingAsyncScene();
-		Engine.RunFrame();
-		return UnityEngine.SceneManagement.SceneManager.history.Last();
-	}
-
 	static Button FindButton(Component root, string name) => root.transform.FindDeepChildAsGameObject(name).GetComponent<Button>();
 
 	static Text[] Info() => GameObject.Find("PlayerInfo").GetComponentsInChildren<Text>();
@@ -338,233 +307,53 @@ public class JumpTests : GameTest
 	/// <summary>Globals with hill 0 chosen, then the training room's own prefabs: its options button and wind panel.</summary>
 	static void TrainingRoomPrefabs()
 	{
-		var globals = Persistent();
-		globals.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
+		Utilities();
+		Globals.instance.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new List<string> { "0" }, new List<string> { "ANN" });
 		UnityEngine.SceneManagement.SceneManager.SetActive("TrainingScene");
 
-		var button = Inactive("UI_TrainingOptionsButton");
-		button.AddComponent<Button>();
-		AsPrefab("Overlay/UI_TrainingOptionsButton", button);
+		Prefab("Overlay/UI_TrainingOptionsButton", Inactive("UI_TrainingOptionsButton", typeof(Button)));
 
-		var options = Inactive("UI_TrainingOptions");
-		options.AddComponent<Animator>();
+		var options = Inactive("UI_TrainingOptions", typeof(Animator));
 		var windTraining = options.AddComponent<WindTraining>();
-		windTraining.okButton = Child(options, "Ok").AddComponent<Button>();
-		windTraining.closeButton = Child(options, "Close").AddComponent<Button>();
-		Child(options, "Slider").AddComponent<Slider>();
-		Child(options, "WindArrow");
-		AsPrefab("Overlay/UI_TrainingOptions", options);
+		windTraining.okButton = At<Button>(options, "Ok");
+		windTraining.closeButton = At<Button>(options, "Close");
+		At(options, "Slider", typeof(Slider));
+		At(options, "WindArrow");
+		Prefab("Overlay/UI_TrainingOptions", options);
 	}
 
 	// ---------- the objects scenes and prefabs hold ----------
-
-	static void Set(object target, string field, object value)
-	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
-	static GameObject Inactive(string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static void AsPrefab(string path, GameObject go)
-	{
-		Resources.Add(path, go);
-		go.SetActive(true);
-	}
-
-	static void WakeTogether(params GameObject[] roots)
-	{
-		foreach (var go in roots) go.SetActive(true);
-		Engine.RunFrames(2);
-	}
-
-	/// <summary>What the earlier scenes leave: Globals with the player's preferences, and the audio.</summary>
-	static Globals Persistent()
-	{
-		var utilities = Inactive("Utilities");
-		utilities.AddComponent<UserPreferences>();
-		var globals = utilities.AddComponent<Globals>();
-		var audio = Inactive("AudioController");
-		audio.AddComponent<AudioController>();
-		WakeTogether(utilities, audio);
-		return globals;
-	}
 
 	/// <summary>The GameRoom (or training room): its prefabs, then its objects woken together with the controller last.</summary>
 	static TController BuildGameRoom<TController, TSummary>(string summaryPath)
 		where TController : GameController where TSummary : JumpSummary
 	{
 		string hillPrefab = Globals.instance.gameInfo.hillPrefab;
-		AsPrefab("Hills/" + hillPrefab, Hill(hillPrefab));
-		AsPrefab("Jumper/Jumper", Jumper<JumperController>());
-		OverlayPrefabs();
-		AsPrefab(summaryPath, Summary<TSummary>(summaryPath.Substring(3)));
-
-		var loading = Inactive("LoadingCanvas");
-		Child(loading, "BlockingInputPanel");
-		loading.AddComponent<LoadingCanvasController>().animator = loading.AddComponent<Animator>();
-
-		var hud = Inactive("HUD");
-		var firstPlace = Child(hud, "FirstPlace");
-		firstPlace.AddComponent<Animator>();
-		Child(Child(firstPlace, "RightPanel"), "Text").AddComponent<Text>();
-		Child(hud, "ResetButton").AddComponent<Button>();
-		var hillBar = Child(hud, "HillNameBar");
-		var hillBarTrigger = hillBar.AddComponent<ResetHillBarTrigger>();
-		Set(hillBarTrigger, "hillNameText", Child(hillBar, "Name").AddComponent<Text>());
-		Set(hillBarTrigger, "kPointText", Child(hillBar, "K").AddComponent<Text>());
+		Prefab("Hills/" + hillPrefab, Hill(hillPrefab));
+		Prefab("Jumper/Jumper", Jumper<JumperController>());
+		OverlayPrefabs("UI_GamePausePanel");
+		Prefab("UI/UI_SeriesSummary", Inactive("UI_SeriesSummary", typeof(Canvas)));
+		Prefab(summaryPath, Summary<TSummary>(summaryPath.Substring(3)));
 
 		var room = Inactive("GameController");
 		var controller = room.AddComponent<TController>();
-		WakeTogether(Camera(), Bench(), Wind(), loading, hud, room);
+		Wake(MainCamera(), Bench(), Wind(), LoadingCanvas().gameObject, Hud(), room);
+		Engine.RunFrames(2);
 		return controller;
-	}
-
-	static GameObject Camera()
-	{
-		var camera = Inactive("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<UnityEngine.Camera>();
-		camera.AddComponent<CameraController>();
-		return camera;
-	}
-
-	static GameObject Bench()
-	{
-		var bench = Inactive("Bench");
-		bench.transform.position = new Vector3(-60f, 40f, 0f);
-		bench.AddComponent<BenchController>();
-		return bench;
-	}
-
-	static GameObject Wind()
-	{
-		var wind = Inactive("Wind");
-		var windController = wind.AddComponent<WindController>();
-		windController.windCursor = Child(wind, "Cursor").AddComponent<Image>();
-		windController.windSpeedText = Child(wind, "Speed").AddComponent<Text>();
-		return wind;
-	}
-
-	/// <summary>A hill whose take-off edge (SkiHillEnd) is at the origin, with the landing slope's collider below it.</summary>
-	static GameObject Hill(string name)
-	{
-		var hill = Inactive(name);
-		hill.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(-50f, 20f, 0f), new Vector3(100f, 40f, 0f));
-		hill.AddComponent<SkiHillController>();
-		Child(hill, "SkiHillEnd").AddComponent<SkiHillEnd>();
-		var slope = Child(hill, "Slope");
-		slope.layer = LayerMask.NameToLayer("Stok");
-		slope.AddComponent<Slope>();
-		slope.AddComponent<PolygonCollider2D>().points = new[]
-		{
-			new Vector2(0f, -3f), new Vector2(50f, -30f), new Vector2(100f, -65f), new Vector2(150f, -80f),
-			new Vector2(150f, -200f), new Vector2(0f, -200f)
-		};
-		Child(hill, "LandingParticleSystem_ContinuousEmission").AddComponent<ParticleSystem>();
-		return hill;
-	}
-
-	static GameObject Jumper<T>() where T : JumperController
-	{
-		var jumper = Inactive("Jumper");
-		jumper.AddComponent<Rigidbody2D>();
-		jumper.AddComponent<BoxCollider2D>();
-		jumper.AddComponent<SkeletonAnimation>();
-		jumper.AddComponent<SkeletonRagdoll2D>();
-		jumper.AddComponent<SpineAttachmentController>();
-		Set(jumper.AddComponent<JumperSkisController>(), "skisContainer", ScriptableObject.CreateInstance<SkisContainer>());
-		var animations = jumper.AddComponent<JumperSpineAnimationsController>();
-		animations.sitIdle = "sit_idle";
-		animations.downHillAnimation = "downhill";
-		animations.jump = "jump";
-		animations.fly_idle = "fly_idle";
-		animations.landfallTelemark = "landfall_telemark";
-		animations.landfallTelemarkWeak = "landfall_telemark_weak";
-		animations.landfall = "landfall";
-		animations.landfallWeak = "landfall_weak";
-		var skisRotation = jumper.AddComponent<SkisRotationController>();
-		Set(skisRotation, "leftFootName", "l_foot");
-		Set(skisRotation, "rightFootName", "r_foot");
-		jumper.AddComponent<JumperRotationController>();
-		jumper.AddComponent<JumperPhysicOverride>();
-		jumper.AddComponent<T>().boneToFollowOnRagdoll = "hip";
-		jumper.AddComponent<JumperInputController>();
-		Child(jumper, "SkiingParticleSystem_1").AddComponent<ParticleSystem>();
-		Child(jumper, "LandingParticleSystem").AddComponent<ParticleSystem>();
-		Child(jumper, "Trail").AddComponent<JumperTrail>();
-		Child(jumper, "GroundTrigger").AddComponent<JumperGroundTrigger>();
-		return jumper;
-	}
-
-	static void OverlayPrefabs()
-	{
-		var gameCanvas = Inactive("UI_GameCanvas");
-		Child(gameCanvas, "PauseButton").AddComponent<Pause>();
-		var hotSeatName = Child(gameCanvas, "HotSeatPlayerName");
-		hotSeatName.AddComponent<Animator>();
-		Child(hotSeatName, "Name").AddComponent<Text>();
-		hotSeatName.SetActive(false);
-		AsPrefab("Overlay/UI_GameCanvas", gameCanvas);
-
-		var pause = Inactive("UI_GamePausePanel");
-		var panel = Child(pause, "Panel");
-		panel.AddComponent<CanvasGroup>();
-		var pausePanel = panel.AddComponent<PausePanelController>();
-		pausePanel.resumeButton = Child(panel, "Resume").AddComponent<Button>();
-		pausePanel.restartButton = Child(panel, "Restart").AddComponent<Button>();
-		pausePanel.exitButton = Child(panel, "Exit").AddComponent<Button>();
-		AsPrefab("Overlay/UI_GamePausePanel", pause);
-
-		var series = Inactive("UI_SeriesSummary");
-		series.AddComponent<Canvas>();
-		AsPrefab("UI/UI_SeriesSummary", series);
 	}
 
 	/// <summary>A summary card: blocking panel, animated card with three groups, player info texts, five judges' notes, buttons.</summary>
 	static GameObject Summary<T>(string name) where T : JumpSummary
 	{
-		var summary = Inactive(name);
-		summary.AddComponent<Canvas>();
-		Child(summary, "Panel");
-		var card = Child(summary, "Card");
-		card.AddComponent<Animator>();
-		for (int i = 0; i < 3; i++) Child(card, "Group" + i).AddComponent<CanvasGroup>();
-		var info = Child(card, "PlayerInfo");
-		foreach (var text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" }) Child(info, text).AddComponent<Text>();
+		var summary = Inactive(name, typeof(Canvas));
+		At(summary, "Panel");
+		var card = At(summary, "Card", typeof(Animator));
+		for (int i = 0; i < 3; i++) At(card, "Group" + i, typeof(CanvasGroup));
+		foreach (var text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" }) At(card, "PlayerInfo/" + text, typeof(Text));
 		NotesGroup(card);
-		Child(card, "Retry").AddComponent<Button>();
-		Child(card, "LeaveTraining").AddComponent<Button>();
+		At(card, "Retry", typeof(Button));
+		At(card, "LeaveTraining", typeof(Button));
 		summary.AddComponent<T>();
 		return summary;
-	}
-
-	static CalculateNotes NotesGroup(GameObject parent)
-	{
-		var notes = Child(parent, "UI_Notes_Group");
-		for (int i = 0; i < 5; i++)
-		{
-			var note = Child(notes, "Note");
-			note.tag = "Note";
-			Child(note, "Text").AddComponent<Text>();
-			Child(note, "Image_flag").AddComponent<Image>();
-		}
-		return notes.AddComponent<CalculateNotes>();
 	}
 }

@@ -8,24 +8,20 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
 using Xunit;
-using static MenuScene;
 using Object = UnityEngine.Object;
 
-public class MenuAdsTests : GameTest
+public class MenuAdsTests : MenuScene
 {
-	/// <summary>A fresh run: no menu remembered from an earlier test (LastActiveMenu is static).</summary>
-	public MenuAdsTests() => LastActiveMenu.Set(LastActiveMenu.Menu.None);
-
 	/// <summary>The consent panels the game loads: RODO_Info, RODO_Privacy_Menu, RODO_CancelConsent_Sucessfully.</summary>
 	static void ConsentPrefabs()
 	{
-		var info = Node("RODO_Info", null, typeof(Animator), typeof(RODOInfoPanelController));
-		Child<Text>(info, "MainTextField");
-		Child<Animator>(info, "AgreementTextGroup");
-		Child<Text>(info, "Counter");
+		var info = Inactive("RODO_Info", typeof(Animator), typeof(RODOInfoPanelController));
+		At<Text>(info, "MainTextField");
+		At<Animator>(info, "AgreementTextGroup");
+		At<Text>(info, "Counter");
 		Prefab("RODO_Info", info);
-		Prefab("RODO_Privacy_Menu", Node("RODO_Privacy_Menu", null, typeof(Animator), typeof(RODOPrivacyMenu)));
-		Prefab("RODO_CancelConsent_Sucessfully", Node("RODO_CancelConsent_Sucessfully", null, typeof(Animator), typeof(RODOCancelConsentSucessfully)));
+		Prefab("RODO_Privacy_Menu", Inactive("RODO_Privacy_Menu", typeof(Animator), typeof(RODOPrivacyMenu)));
+		Prefab("RODO_CancelConsent_Sucessfully", Inactive("RODO_CancelConsent_Sucessfully", typeof(Animator), typeof(RODOCancelConsentSucessfully)));
 	}
 
 	[Fact]
@@ -78,10 +74,9 @@ public class MenuAdsTests : GameTest
 		Assert.True(Globals.instance.showRateAppPanel);
 		Assert.Equal(2, Saved().completedGamesNumber);
 
-		var ratePanel = Node("UI_RateApp", null, typeof(CanvasGroup), typeof(RateAppController));
-		Prefab("UI/UI_RateApp", ratePanel);
+		Prefab("UI/UI_RateApp", Inactive("UI_RateApp", typeof(CanvasGroup), typeof(RateAppController)));
 		var loading = LoadingCanvas();
-		Wake(Node("PopUps", null, typeof(PlayerProgressPopUpsController)));
+		Wake(loading.gameObject, Inactive("PopUps", typeof(PlayerProgressPopUpsController)));
 		Engine.RunFrame();
 		loading.OnAnimationSlideOutEnd();
 		var rate = Object.FindObjectOfType<RateAppController>();
@@ -135,10 +130,10 @@ public class MenuAdsTests : GameTest
 	{
 		Utilities();
 		SceneManager.SetActive("MainMenu");
-		var ad = Node("UI_FullScreenAd", null, typeof(Canvas), typeof(Animator), typeof(AdsAnimationsController));
-		Node("FullScreenAdImage", ad, typeof(Image), typeof(Button));
-		Node("FullScreenAdCloseButton", ad, typeof(Image), typeof(Button));
-		Node("Background", ad, typeof(Image), typeof(Button));
+		var ad = Inactive("UI_FullScreenAd", typeof(Canvas), typeof(Animator), typeof(AdsAnimationsController));
+		At(ad, "FullScreenAdImage", typeof(Image), typeof(Button));
+		At(ad, "FullScreenAdCloseButton", typeof(Image), typeof(Button));
+		At(ad, "Background", typeof(Image), typeof(Button));
 		Prefab("UI_FullScreenAd", ad);
 		var camera = new GameObject("Main Camera") { tag = "MainCamera" };
 		camera.AddComponent<Camera>();
@@ -177,10 +172,10 @@ public class MenuAdsTests : GameTest
 
 	static GameObject OtherGamesAd()
 	{
-		var ad = Node("UI_OtherGamesAd", null, typeof(Canvas), typeof(Animator), typeof(OtherGamesAds));
+		var ad = Inactive("UI_OtherGamesAd", typeof(Canvas), typeof(Animator), typeof(OtherGamesAds));
 		ad.GetComponent<Canvas>().enabled = false;
-		Child<Image>(ad, "OtherGame");
-		foreach (var button in new[] { "Close", "Later", "Game" }) Node(button, ad, typeof(Image), typeof(Button));
+		At<Image>(ad, "OtherGame");
+		foreach (var button in new[] { "Close", "Later", "Game" }) At(ad, button, typeof(Image), typeof(Button));
 		Wake(ad);
 		Engine.RunFrame();
 		return ad;

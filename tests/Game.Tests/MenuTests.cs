@@ -2,13 +2,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static MenuScene;
 
-public class MenuTests : GameTest
+public class MenuTests : MenuScene
 {
-	/// <summary>A fresh run: no menu remembered from an earlier test (LastActiveMenu is static).</summary>
-	public MenuTests() => LastActiveMenu.Set(LastActiveMenu.Menu.None);
-
 	static float Alpha(OverlayButtonAnimator button) => button.activeImage.color.a;
 
 	[Fact]
@@ -119,8 +115,8 @@ public class MenuTests : GameTest
 			var prefs = Utilities();
 			for (int hill = 0; hill < gold; hill++)
 				prefs.playerData.unlockedLevels.AddLevel(new UnlockedLevels.Level(hill.ToString()) { bestRankingPosition = 1 });
-			var career = Node("Career", null);
-			Node("UI_Countries", career);
+			var career = Inactive("Career");
+			At(career, "UI_Countries");
 			CareerMap(career);
 			Wake(career);
 
@@ -137,10 +133,10 @@ public class MenuTests : GameTest
 	/// <summary>The sound and music switches of the options panel, as its prefab holds them (the animator on the switch's parent).</summary>
 	static (SoundSliderController, MusicSliderController) Switches(GameObject options)
 	{
-		var sound = Child<SoundSliderController>(Node("SoundSwitch", options, typeof(Animator)), "Slider");
-		sound.soundOn = Child<Image>(sound.gameObject, "On");
-		var music = Child<MusicSliderController>(Node("MusicSwitch", options, typeof(Animator)), "Slider");
-		music.musicOn = Child<Image>(music.gameObject, "On");
+		var sound = At<SoundSliderController>(At(options, "SoundSwitch", typeof(Animator)), "Slider");
+		sound.soundOn = At<Image>(sound.gameObject, "On");
+		var music = At<MusicSliderController>(At(options, "MusicSwitch", typeof(Animator)), "Slider");
+		music.musicOn = At<Image>(music.gameObject, "On");
 		return (sound, music);
 	}
 
@@ -196,9 +192,9 @@ public class MenuTests : GameTest
 	{
 		Application.systemLanguage = SystemLanguage.Polish;
 		var prefs = Utilities();
-		var title = Node("Title", null, typeof(Text), typeof(GetTranslatedText));
+		var title = Inactive("Title", typeof(Text), typeof(GetTranslatedText));
 		title.GetComponent<GetTranslatedText>().sectionName = "FastGame";
-		var place = Node("Place", null, typeof(Text), typeof(GetTranslatedText));
+		var place = Inactive("Place", typeof(Text), typeof(GetTranslatedText));
 		place.GetComponent<GetTranslatedText>().sectionName = "GeneralClassificationBar_Position";
 		Wake(title, place);
 		Engine.RunFrame();

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Facebook.Unity;
-using Spine.Unity;
-using Spine.Unity.Modules;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -15,66 +12,17 @@ using Xunit;
 /// </summary>
 public partial class OnlineTests
 {
-	/// <summary>An inactive object (or child of one) with the components, woken later as a scene wakes its objects.</summary>
-	static GameObject Node(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name);
-		if (parent == null) go.SetActive(false);
-		else go.transform.SetParent(parent.transform, false);
-		foreach (var type in components) go.AddComponent(type);
-		return go;
-	}
-
-	/// <summary>The object at the path under the root (made where missing), with the components added.</summary>
-	static GameObject At(GameObject root, string path, params Type[] components)
-	{
-		Transform t = root.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform next = t.Find(part);
-			if (next == null)
-			{
-				next = new GameObject(part).transform;
-				next.SetParent(t, false);
-			}
-			t = next;
-		}
-		foreach (Type type in components) t.gameObject.AddComponent(type);
-		return t.gameObject;
-	}
-
-	/// <summary>Sets a field the scene or prefab would hold, private ones too.</summary>
-	static void SetField(object target, string field, object value)
-	{
-		for (var type = target.GetType(); type != null; type = type.BaseType)
-		{
-			var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (info != null) { info.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
-	/// <summary>Wakes objects built inactive, as a scene load wakes its objects.</summary>
-	static void Wake(params GameObject[] roots)
-	{
-		foreach (var go in roots) go.SetActive(true);
-	}
-
-	/// <summary>A prefab built inactive, handed to Resources as the game's asset for the path.</summary>
-	static GameObject Prefab(string path, GameObject root)
-	{
-		Resources.Add(path, root);
-		root.SetActive(true);
-		return root;
-	}
-
 	/// <summary>Gives each public Text, Image, RectTransform or CanvasGroup field of the object's scripts a child of its own, as the prefab's wiring would.</summary>
 	static GameObject Wired(GameObject go)
 	{
 		foreach (var script in go.GetComponents<MonoBehaviour>())
 			foreach (var field in script.GetType().GetFields())
 				if (new[] { typeof(Text), typeof(Image), typeof(RectTransform), typeof(CanvasGroup) }.Contains(field.FieldType) && field.GetValue(script) == null)
-					field.SetValue(script, Node(field.Name, go, field.FieldType).GetComponent(field.FieldType));
+				{
+					var child = new GameObject(field.Name);
+					child.transform.SetParent(go.transform, false);
+					field.SetValue(script, child.AddComponent(field.FieldType));
+				}
 		return go;
 	}
 
@@ -100,27 +48,13 @@ public partial class OnlineTests
 		}, maxFrames);
 	}
 
-	/// <summary>Runs until the loading canvas slides in; its animation event then loads the scene it was given.</summary>
-	static string AskedScene()
-	{
-		var loading = UnityEngine.Object.FindObjectOfType<LoadingCanvasController>();
-		Until(() => loading.animator.GetBool("LoadingCanvasSlideIn"));
-		loading.StartLoadingAsyncScene();
-		Engine.RunFrame();
-		return SceneManager.history.Last();
-	}
-
 	/// <summary>The main menu's lasting objects (as the loading scene left them), with the player signed in and logged in.</summary>
 	void MainMenu(string userId = "555", string name = "ANN", bool loggedIn = true)
 	{
 		if (server.GetUser(userId) == null) KnownUser(userId, name);
 		SceneManager.SetActive("MainMenu");
-		var utilities = Node("Utilities", null, typeof(UserPreferences), typeof(BackManager), typeof(Globals), typeof(AdsController), typeof(PushNotifications));
-		var audio = Node("AudioController", null, typeof(AudioController));
-		var canvas = Node("LoadingCanvas", null);
-		Node("BlockingInputPanel", canvas);
-		canvas.AddComponent<LoadingCanvasController>().animator = canvas.AddComponent<Animator>();
-		Wake(utilities, audio, canvas);
+		LoadingScene.BuildPersistent();
+		Wake(LoadingCanvas().gameObject);
 		Engine.RunFrame();
 		var data = UserPreferences.userPreferences.playerData;
 		data.userId = userId;
@@ -135,7 +69,7 @@ public partial class OnlineTests
 		FB.StandIn.User = new FB.Person(id, name, "http://photos.example/" + id + ".png");
 		FB.StandIn.Friends = friends.ToList();
 		FB.StandIn.LoginSucceeds = true;
-		var go = Node("FacebookController", null, typeof(FacebookController));
+		var go = Inactive("FacebookController", typeof(FacebookController));
 		Wake(go);
 		return go.GetComponent<FacebookController>();
 	}
@@ -143,51 +77,44 @@ public partial class OnlineTests
 	/// <summary>The main menu's rivalry screen and the friends-game canvas, as the scene holds them.</summary>
 	RivalryController Rivalry()
 	{
-		if (UnityEngine.Object.FindObjectOfType<FacebookController>() == null) Wake(Node("FacebookController", null, typeof(FacebookController)));
-		Prefab("LoadingIndicatorDark", Node("LoadingIndicatorDark", null, typeof(LoadingIndicatorController)));
-		var group = Node("UI_HotSeat_Group", null, typeof(ContentSizeFitter));
-		Node("Title", group, typeof(Text));
-		Node("Grid", group, typeof(ContentSizeFitter));
-		Prefab("UI/UI_HotSeat_Group", group);
-		var miniature = Node("UI_Hill_Miniature2", null, typeof(Image), typeof(Button));
-		Node("HillName", miniature, typeof(Text));
-		Node("HillKPoint", miniature, typeof(Text));
-		Prefab("UI/UI_Hill_Miniature2", miniature);
+		if (UnityEngine.Object.FindObjectOfType<FacebookController>() == null) Wake(Inactive("FacebookController", typeof(FacebookController)));
+		Prefab("LoadingIndicatorDark", Inactive("LoadingIndicatorDark", typeof(LoadingIndicatorController)));
+		HillChooserPrefabs();
 
-		var camera = Node("Main Camera", null, typeof(Camera));
+		var camera = Inactive("Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
-		var overlay = Node("UI_Canvas_Overlay", null, typeof(Animator));
-		var options = Node("OptionsButton", null, typeof(Animator));
-		var map = Node("UI_Canvas_Map", null, typeof(Canvas), typeof(CanvasGroup), typeof(MainMenuMapController));
-		Node("ScrollContent", map);
-		Node("Map", map, typeof(ScrollRect));
-		var boxes = Node("LootBoxesManager", null, typeof(LootBoxesManager));
-		var background = Node("Rivalry_Background", null);
-		var block = Node("Rivalry_BlockInputPanel", null, typeof(Image));
-		var rivalry = Node("UI_Rivalry", null, typeof(Canvas), typeof(CanvasGroup), typeof(ServerCommunication), typeof(RivalryController));
-		Node("rivalry_top_panel", rivalry);
+		var overlay = Inactive("UI_Canvas_Overlay", typeof(Animator));
+		var options = Inactive("OptionsButton", typeof(Animator));
+		var map = Inactive("UI_Canvas_Map", typeof(Canvas), typeof(CanvasGroup), typeof(MainMenuMapController));
+		At(map, "ScrollContent");
+		At(map, "Map", typeof(ScrollRect));
+		var boxes = Inactive("LootBoxesManager", typeof(LootBoxesManager));
+		var background = Inactive("Rivalry_Background");
+		var block = Inactive("Rivalry_BlockInputPanel", typeof(Image));
+		var rivalry = Inactive("UI_Rivalry", typeof(Canvas), typeof(CanvasGroup), typeof(ServerCommunication), typeof(RivalryController));
+		At(rivalry, "rivalry_top_panel");
 
-		var fbGame = Node("UI_FbGame", null, typeof(Canvas), typeof(Animator), typeof(ConnectionProblemManager), typeof(FriendsGameControllerNetwork), typeof(FbGameCanvasController));
-		Node("FbGameCancelButton", fbGame, typeof(Button));
-		Node("FbGameCreateGameButton", fbGame, typeof(Button));
-		Node("ButtonStart", fbGame, typeof(Button));
-		Node("FbGamesListContent", fbGame, typeof(HorizontalLayoutGroup));
-		var hills = Node("UI_FriendsGameInvitePlayers", fbGame, typeof(Animator));
-		var chooser = Node("UI_FriendsGameInvitePlayers_Choose_Hill", hills, typeof(Canvas), typeof(Animator));
-		Node("Content", Node("Viewport", Node("ScrollViewHotSeatChooseHill", Node("bg_blue", chooser))), typeof(ContentSizeFitter));
+		var fbGame = Inactive("UI_FbGame", typeof(Canvas), typeof(Animator), typeof(ConnectionProblemManager), typeof(FriendsGameControllerNetwork), typeof(FbGameCanvasController));
+		At(fbGame, "FbGameCancelButton", typeof(Button));
+		At(fbGame, "FbGameCreateGameButton", typeof(Button));
+		At(fbGame, "ButtonStart", typeof(Button));
+		At(fbGame, "FbGamesListContent", typeof(HorizontalLayoutGroup));
+		var hills = At(fbGame, "UI_FriendsGameInvitePlayers", typeof(Animator));
+		var chooser = At(hills, "UI_FriendsGameInvitePlayers_Choose_Hill", typeof(Canvas), typeof(Animator));
+		At(chooser, "bg_blue/ScrollViewHotSeatChooseHill/Viewport/Content", typeof(ContentSizeFitter));
 		hills.AddComponent<FriendsGameInvitePlayersController>();
-		var chooseFriends = Node("UI_ChooseFriends", fbGame, typeof(Animator));
-		var slot = Node("UI_Hill_Miniature_FB_0", chooseFriends, typeof(Animator));
-		var slotImage = Node("Image", slot, typeof(Image));
-		Node("HillName", slotImage, typeof(Text));
-		Node("HillKPoint", slotImage, typeof(Text));
-		Node("ChosenNumber", chooseFriends, typeof(Text));
-		var friends = Node("FriendsList", Node("Viewport", Node("Scroll", chooseFriends)), typeof(FriendsList));
-		var bar = Node("FriendBar", null, typeof(Image), typeof(Button));
-		Node("Name", bar, typeof(Text));
-		Node("Avatar", bar, typeof(Image));
-		Node("Add", bar, typeof(Image), typeof(Button));
-		Node("Added", bar, typeof(Image), typeof(Button));
+		var chooseFriends = At(fbGame, "UI_ChooseFriends", typeof(Animator));
+		var slot = At(chooseFriends, "UI_Hill_Miniature_FB_0", typeof(Animator));
+		var slotImage = At(slot, "Image", typeof(Image));
+		At(slotImage, "HillName", typeof(Text));
+		At(slotImage, "HillKPoint", typeof(Text));
+		At(chooseFriends, "ChosenNumber", typeof(Text));
+		var friends = At(chooseFriends, "Scroll/Viewport/FriendsList", typeof(FriendsList));
+		var bar = Inactive("FriendBar", typeof(Image), typeof(Button));
+		At(bar, "Name", typeof(Text));
+		At(bar, "Avatar", typeof(Image));
+		At(bar, "Add", typeof(Image), typeof(Button));
+		At(bar, "Added", typeof(Image), typeof(Button));
 		friends.GetComponent<FriendsList>().bar = Prefab("FbGame/FriendBar", bar);
 
 		Wake(camera, overlay, options, map, boxes, background, block, rivalry, fbGame);
@@ -198,21 +125,21 @@ public partial class OnlineTests
 	/// <summary>The quick game lobby canvas and its player banner, as their prefabs hold them.</summary>
 	static void QuickGamePrefabs()
 	{
-		var banner = Node("QuickGameLobbyPlayer", null);
-		Node("NameBar", banner, typeof(Image));
-		Node("Name", banner, typeof(Text));
-		Node("PlayerHead", banner, typeof(Image));
+		var banner = Inactive("QuickGameLobbyPlayer");
+		At(banner, "NameBar", typeof(Image));
+		At(banner, "Name", typeof(Text));
+		At(banner, "PlayerHead", typeof(Image));
 		banner.AddComponent<QuickGameAvatarSetup>();
 		Prefab("QuickGame/QuickGameLobbyPlayer", banner);
-		var canvas = Node("QuickGameCanvas", null, typeof(CanvasGroup));
-		Node("Players", canvas, typeof(GridLayoutGroup));
-		Wired(Node("ActionText", canvas, typeof(QuickGameActionText)));
+		var canvas = Inactive("QuickGameCanvas", typeof(CanvasGroup));
+		At(canvas, "Players", typeof(GridLayoutGroup));
+		Wired(At(canvas, "ActionText", typeof(QuickGameActionText)));
 		for (int i = 1; i <= 3; i++)
 		{
-			var miniature = Node("QuickGameHillMiniature" + i, canvas);
-			Node("HillMiniature", miniature, typeof(Image));
-			Node("HillMiniatureStyle", miniature, typeof(Image));
-			Node("HillName", miniature, typeof(Text));
+			var miniature = At(canvas, "QuickGameHillMiniature" + i);
+			At(miniature, "HillMiniature", typeof(Image));
+			At(miniature, "HillMiniatureStyle", typeof(Image));
+			At(miniature, "HillName", typeof(Text));
 			miniature.AddComponent<HillMiniatureLottery>();
 		}
 		Wired(canvas.AddComponent<QuickGameCanvasAnimator>().gameObject);
@@ -223,20 +150,20 @@ public partial class OnlineTests
 	/// <summary>The friends-game list element and its player picture, as their prefabs hold them.</summary>
 	static void FriendsGamePrefabs()
 	{
-		var picture = Node("FbGamePlayerImage", null, typeof(Image));
-		Node("Frame", picture, typeof(Image));
+		var picture = Inactive("FbGamePlayerImage", typeof(Image));
+		At(picture, "Frame", typeof(Image));
 		Prefab("FbGame/FbGamePlayerImage", picture);
-		var element = Node("FbGameElement", null);
-		foreach (var part in new[] { "CurrentHillText", "TimePanelText", "InfoPanelText" }) Node("FbGameElement_" + part, element, typeof(Text));
+		var element = Inactive("FbGameElement");
+		foreach (var part in new[] { "CurrentHillText", "TimePanelText", "InfoPanelText" }) At(element, "FbGameElement_" + part, typeof(Text));
 		foreach (var part in new[] { "TopPart", "MiddlePart", "TimePanel", "InfoPanel", "JumpButton", "FinishedButton", "JumpQuicklyButton" })
-			Node("FbGameElement_" + part, element, typeof(Image));
+			At(element, "FbGameElement_" + part, typeof(Image));
 		element.transform.Find("FbGameElement_TopPart").GetComponent<Image>().sprite = Resources.Load<Sprite>("facebook_list_top");
-		Node("FbGameElement_Players", element);
-		Node("FbGameElement_DisqualificationPanel", element).SetActive(false);
+		At(element, "FbGameElement_Players");
+		At(element, "FbGameElement_DisqualificationPanel").SetActive(false);
 		element.AddComponent<FbGameElementController>();
 		Prefab("FbGame/FbGameElement", element);
 		SummaryPrefabs();
-		Wake(Node("SummaryMainMenu", null, typeof(SummaryMainMenuController)));
+		Wake(Inactive("SummaryMainMenu", typeof(SummaryMainMenuController)));
 	}
 
 	/// <summary>Runs until the friends-game list asks the server again and shows the reply.</summary>
@@ -257,21 +184,21 @@ public partial class OnlineTests
 		foreach (var (name, type) in new[] { ("BestPlayerInRankingElement", typeof(BestPlayerInRankingElement)),
 			("PodiumPlayerInRankingElement", typeof(PodiumPlayerInRankingElement)), ("PlayerInRankingElement", typeof(PlayerInRankingElement)) })
 		{
-			var row = Node(name, null, type);
-			foreach (var part in new[] { "Name", "Score", "MasterText", "Position" }) Node(part, row, typeof(Text));
-			foreach (var part in new[] { "PanelImage", "RankIcon", "MasterIcon", "Head" }) Node(part, row, typeof(Image));
+			var row = Inactive(name, type);
+			foreach (var part in new[] { "Name", "Score", "MasterText", "Position" }) At(row, part, typeof(Text));
+			foreach (var part in new[] { "PanelImage", "RankIcon", "MasterIcon", "Head" }) At(row, part, typeof(Image));
 			Prefab("BestPlayersRanking/" + name, row);
 		}
-		var panel = Node("BestPlayersRankingsPanel", null, typeof(Canvas), typeof(CanvasGroup), typeof(ConnectionProblemManager));
-		Node("AvatarCamera", panel, typeof(Camera));
-		Node("RankingSpineCharacter", panel, typeof(Spine.Unity.SkeletonAnimation), typeof(SpineAttachmentController));
-		var bookmarks = Node("Bookmarks", panel, typeof(HorizontalLayoutGroup));
+		var panel = Inactive("BestPlayersRankingsPanel", typeof(Canvas), typeof(CanvasGroup), typeof(ConnectionProblemManager));
+		At(panel, "AvatarCamera", typeof(Camera));
+		At(panel, "RankingSpineCharacter", typeof(Spine.Unity.SkeletonAnimation), typeof(SpineAttachmentController));
+		var bookmarks = At(panel, "Bookmarks", typeof(HorizontalLayoutGroup));
 		foreach (var name in new[] { "GlobalsBookmark", "FriendsBookmark" })
-			Node("Text", Node(name, bookmarks, typeof(Image), typeof(HorizontalLayoutGroup), typeof(AdaptiveTopButton)), typeof(Text));
-		Node("Content", Node("GlobalRankingGrid", panel, typeof(BestPlayersRankingController)));
-		var friends = Node("FriendsRankingGrid", panel, typeof(Image), typeof(Mask), typeof(FriendsPlayersRankingController));
-		Node("Content", friends);
-		Node("NoFriendsText", friends).SetActive(false);
+			At(At(bookmarks, name, typeof(Image), typeof(HorizontalLayoutGroup), typeof(AdaptiveTopButton)), "Text", typeof(Text));
+		At(At(panel, "GlobalRankingGrid", typeof(BestPlayersRankingController)), "Content");
+		var friends = At(panel, "FriendsRankingGrid", typeof(Image), typeof(Mask), typeof(FriendsPlayersRankingController));
+		At(friends, "Content");
+		At(friends, "NoFriendsText").SetActive(false);
 		panel.AddComponent<RankingsPanelController>();
 		Prefab("BestPlayersRanking/BestPlayersRankingsPanel", panel);
 	}
@@ -287,17 +214,17 @@ public partial class OnlineTests
 	/// <summary>An opened career region: its nine level buttons (the data has hills 0 to 7) and the badge layer.</summary>
 	static GameObject Region()
 	{
-		var badge = Node("FriendsRecordNotification_Up", null, typeof(FriendsRecordNotificationPanelOffset), typeof(FriendsRecordNotificationAnimator));
+		var badge = Inactive("FriendsRecordNotification_Up", typeof(FriendsRecordNotificationPanelOffset), typeof(FriendsRecordNotificationAnimator));
 		var initializer = badge.AddComponent<FriendsRecordNotificationInitializer>();
-		Node("Panel", badge);
-		initializer.friendName = Node("FriendName", badge, typeof(Text)).GetComponent<Text>();
-		initializer.friendPhoto = Node("FriendPhoto", badge, typeof(Image)).GetComponent<Image>();
+		At(badge, "Panel");
+		initializer.friendName = At<Text>(badge, "FriendName");
+		initializer.friendPhoto = At<Image>(badge, "FriendPhoto");
 		Prefab("FriendsRecordNotification/FriendsRecordNotification_Up", badge);
-		var region = Node("Region_1", null);
-		var levels = Node("Levels", region);
+		var region = Inactive("Region_1");
+		var levels = At(region, "Levels");
 		for (int i = 0; i < 9; i++)
-			Node("Level" + i, levels, typeof(Button), typeof(MapLevelButton), typeof(FriendsRecordNotification)).GetComponent<MapLevelButton>().idSkoczni = (i % 8).ToString();
-		Node("FriendsRecordNotifications", region);
+			At(levels, "Level" + i, typeof(Button), typeof(MapLevelButton), typeof(FriendsRecordNotification)).GetComponent<MapLevelButton>().idSkoczni = (i % 8).ToString();
+		At(region, "FriendsRecordNotifications");
 		region.AddComponent<FriendsRecordNotificationsInRegion>();
 		Wake(region);
 		return region;
@@ -315,29 +242,29 @@ public partial class OnlineTests
 	/// <summary>The online tournaments canvas, its grid panel and state buttons, as their prefabs hold them.</summary>
 	static void TournamentPrefabs()
 	{
-		Prefab("LoadingIndicator", Node("LoadingIndicator", null, typeof(LoadingIndicatorController)));
+		Prefab("LoadingIndicator", Inactive("LoadingIndicator", typeof(LoadingIndicatorController)));
 		foreach (var (state, script) in StateButtons)
 		{
-			var button = Node("OnlineTournamentStateButton_" + state, null, typeof(Image));
-			Node("Button", button, typeof(Image), typeof(Button));
+			var button = Inactive("OnlineTournamentStateButton_" + state, typeof(Image));
+			At(button, "Button", typeof(Image), typeof(Button));
 			button.AddComponent(script);
 			Prefab("OnlineTournaments/StateButtons/OnlineTournamentStateButton_" + state, Wired(button));
 		}
-		var panel = Node("OnlineTournamentGridPanel", null, typeof(Image));
-		Node("Button", Node("RankingButtonPanel", panel), typeof(Image), typeof(Button));
-		Node("Button", Node("InfoButtonPanel", panel), typeof(Image), typeof(Button));
-		Node("TournamentName", panel, typeof(Text));
-		Node("StateButtonOrigin", panel);
-		Node("Trophy", panel, typeof(TrophyImageController));
+		var panel = Inactive("OnlineTournamentGridPanel", typeof(Image));
+		At(At(panel, "RankingButtonPanel"), "Button", typeof(Image), typeof(Button));
+		At(At(panel, "InfoButtonPanel"), "Button", typeof(Image), typeof(Button));
+		At(panel, "TournamentName", typeof(Text));
+		At(panel, "StateButtonOrigin");
+		At(panel, "Trophy", typeof(TrophyImageController));
 		panel.AddComponent<OnlineTournamentGridPanel>();
 		Prefab("OnlineTournaments/OnlineTournamentGridPanel", panel);
-		var canvas = Node("OnlineTournamentCanvas", null, typeof(CanvasGroup), typeof(ConnectionProblemManager), typeof(OnlineTournamentRanking));
-		Node("GridContent", canvas);
-		Node("GridLobbyContent", canvas);
+		var canvas = Inactive("OnlineTournamentCanvas", typeof(CanvasGroup), typeof(ConnectionProblemManager), typeof(OnlineTournamentRanking));
+		At(canvas, "GridContent");
+		At(canvas, "GridLobbyContent");
 		canvas.AddComponent<OnlineTournamentCanvasController>();
 		canvas.AddComponent<OnlineTournamentsServerCommunication>();
 		Prefab("OnlineTournaments/OnlineTournamentCanvas", canvas);
-		Wake(Node("MoneyAndPointsUpdater", null, typeof(MoneyAndPointsUpdater)));
+		Wake(Inactive("MoneyAndPointsUpdater", typeof(MoneyAndPointsUpdater)));
 	}
 
 	/// <summary>The tournament panels shown in the grid, in their order.</summary>
@@ -353,15 +280,15 @@ public partial class OnlineTests
 	/// <summary>A shop tab or tab button with its label.</summary>
 	static GameObject ShopPart(string name, GameObject parent, params Type[] components)
 	{
-		var part = Node(name, parent, components);
-		Node("Text", part, typeof(Text));
+		var part = At(parent, name, components);
+		At(part, "Text", typeof(Text));
 		return Wired(part);
 	}
 
 	/// <summary>The shop pop-up with its coins, skills and VIP tabs, as its prefab holds it.</summary>
 	static void ShopPrefab()
 	{
-		var shop = Node("NewIAPpanel", null, typeof(CanvasGroup), typeof(Canvas), typeof(CanvasPanelAnimation));
+		var shop = Inactive("NewIAPpanel", typeof(CanvasGroup), typeof(Canvas), typeof(CanvasPanelAnimation));
 		var controller = Wired(shop).AddComponent<IAPPanelController>();
 		var panel = typeof(CanvasPanelAnimation);
 		controller.CoinsPanel = ShopPart("CoinsPanel", shop, typeof(CanvasGroup), typeof(Canvas), panel);
@@ -377,32 +304,14 @@ public partial class OnlineTests
 	static T GameRoom<T>() where T : NetworkGameRoomController
 	{
 		GameRoomPrefabs();
-		var loading = Node("LoadingCanvas", null, typeof(Animator));
-		Node("BlockingInputPanel", loading);
-		loading.AddComponent<LoadingCanvasController>().animator = loading.GetComponent<Animator>();
-		var hud = Node("HUD", null);
-		At(hud, "FirstPlace", typeof(Animator));
-		At(hud, "FirstPlace/RightPanel/Text", typeof(Text));
-		At(hud, "ResetButton", typeof(Button));
-		var hillBar = At(hud, "HillNameBar");
-		var trigger = hillBar.AddComponent<ResetHillBarTrigger>();
-		SetField(trigger, "hillNameText", At(hillBar, "Name", typeof(Text)).GetComponent<Text>());
-		SetField(trigger, "kPointText", At(hillBar, "K", typeof(Text)).GetComponent<Text>());
+		var hud = Hud();
 		At(hud, "UI_LeftTimeToJump", typeof(Animator));
 		At(hud, "UI_LeftTimeToJump/Text", typeof(Text));
 		At(hud, "UI_EndTimeForJump", typeof(Animator));
 		At(hud, "Timer", typeof(TimerMultiplayer));
-		var camera = Node("Main Camera", null, typeof(Camera), typeof(CameraController));
-		camera.tag = "MainCamera";
-		var bench = Node("Bench", null, typeof(BenchController));
-		bench.transform.position = new Vector3(-60f, 40f, 0f);
-		var wind = Node("Wind", null);
-		var windController = wind.AddComponent<WindController>();
-		windController.windCursor = At(wind, "Cursor", typeof(Image)).GetComponent<Image>();
-		windController.windSpeedText = At(wind, "Speed", typeof(Text)).GetComponent<Text>();
-		var language = Node("LanguageController", null, typeof(LanguageController), typeof(LootBoxesManager));
-		var room = Node("GameController", null, typeof(T));
-		Wake(language, loading, hud, camera, bench, wind, room);
+		var language = Inactive("LanguageController", typeof(LanguageController), typeof(LootBoxesManager));
+		var room = Inactive("GameController", typeof(T));
+		Wake(language, LoadingCanvas().gameObject, hud, MainCamera(), Bench(), Wind(), room);
 		Engine.RunFrames(2);
 		return room.GetComponent<T>();
 	}
@@ -410,74 +319,17 @@ public partial class OnlineTests
 	/// <summary>What a game room instantiates: the hill, the jumper, the overlays, the jump card and the results screen.</summary>
 	static void GameRoomPrefabs()
 	{
-		var hill = Node("Hill", null);
-		hill.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(-50f, 20f, 0f), new Vector3(100f, 40f, 0f));
-		hill.AddComponent<SkiHillController>();
-		At(hill, "SkiHillEnd", typeof(SkiHillEnd));
-		var slope = At(hill, "Slope", typeof(Slope));
-		slope.layer = LayerMask.NameToLayer("Stok");
-		slope.AddComponent<PolygonCollider2D>().points = new[]
-		{
-			new Vector2(0f, -3f), new Vector2(50f, -30f), new Vector2(100f, -65f), new Vector2(150f, -80f), new Vector2(150f, -200f), new Vector2(0f, -200f)
-		};
-		At(hill, "LandingParticleSystem_ContinuousEmission", typeof(ParticleSystem));
-		Prefab("Hills/" + Globals.instance.gameInfo.hillPrefab, hill);
+		Prefab("Hills/" + Globals.instance.gameInfo.hillPrefab, Hill("Hill"));
+		Prefab("Jumper/Jumper", Jumper<JumperController>());
 
-		var jumper = Node("Jumper", null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SkeletonAnimation), typeof(SkeletonRagdoll2D), typeof(SpineAttachmentController));
-		SetField(jumper.AddComponent<JumperSkisController>(), "skisContainer", ScriptableObject.CreateInstance<SkisContainer>());
-		var animations = jumper.AddComponent<JumperSpineAnimationsController>();
-		animations.sitIdle = "sit_idle";
-		animations.downHillAnimation = "downhill";
-		animations.jump = "jump";
-		animations.fly_idle = "fly_idle";
-		animations.landfallTelemark = "landfall_telemark";
-		animations.landfallTelemarkWeak = "landfall_telemark_weak";
-		animations.landfall = "landfall";
-		animations.landfallWeak = "landfall_weak";
-		var skis = jumper.AddComponent<SkisRotationController>();
-		SetField(skis, "leftFootName", "l_foot");
-		SetField(skis, "rightFootName", "r_foot");
-		jumper.AddComponent<JumperRotationController>();
-		jumper.AddComponent<JumperPhysicOverride>();
-		jumper.AddComponent<JumperController>().boneToFollowOnRagdoll = "hip";
-		jumper.AddComponent<JumperInputController>();
-		At(jumper, "SkiingParticleSystem_1", typeof(ParticleSystem));
-		At(jumper, "LandingParticleSystem", typeof(ParticleSystem));
-		At(jumper, "Trail", typeof(JumperTrail));
-		At(jumper, "GroundTrigger", typeof(JumperGroundTrigger));
-		Prefab("Jumper/Jumper", jumper);
+		OverlayPrefabs("UI_GamePausePanel", "UI_GamePausePanel2");
 
-		var gameCanvas = Node("UI_GameCanvas", null);
-		At(gameCanvas, "Pause", typeof(Pause));
-		At(gameCanvas, "HotSeatPlayerName", typeof(Animator));
-		At(gameCanvas, "HotSeatPlayerName/Name", typeof(Text));
-		gameCanvas.transform.Find("HotSeatPlayerName").gameObject.SetActive(false);
-		Prefab("Overlay/UI_GameCanvas", gameCanvas);
-		foreach (string name in new[] { "UI_GamePausePanel", "UI_GamePausePanel2" })
-		{
-			var pause = Node(name, null);
-			var panel = At(pause, "Panel", typeof(CanvasGroup));
-			var pausePanel = panel.AddComponent<PausePanelController>();
-			pausePanel.resumeButton = At(panel, "Resume", typeof(Button)).GetComponent<Button>();
-			pausePanel.restartButton = At(panel, "Restart", typeof(Button)).GetComponent<Button>();
-			pausePanel.exitButton = At(panel, "Exit", typeof(Button)).GetComponent<Button>();
-			Prefab("Overlay/" + name, pause);
-		}
-
-		var card = Node("UI_JumpSummary", null, typeof(Canvas));
+		var card = Inactive("UI_JumpSummary", typeof(Canvas));
 		At(card, "Panel/Exit");
 		At(card, "Card", typeof(Animator));
 		foreach (string group in new[] { "Group1", "Group2", "Group3" }) At(card, "Card/" + group, typeof(CanvasGroup));
 		foreach (string text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" }) At(card, "Card/PlayerInfo/" + text, typeof(Text));
-		for (int i = 0; i < 5; i++)
-		{
-			var note = new GameObject("Note");
-			note.transform.SetParent(At(card, "Card/UI_Notes_Group").transform, false);
-			note.tag = "Note";
-			At(note, "Text", typeof(Text));
-			At(note, "Image_flag", typeof(Image));
-		}
-		At(card, "Card/UI_Notes_Group", typeof(CalculateNotes));
+		NotesGroup(At(card, "Card"));
 		At(card, "Card/Next", typeof(Button), typeof(DecideNextScreen));
 		card.AddComponent<JumpSummary>();
 		Prefab("UI/UI_JumpSummary", card);
@@ -486,74 +338,20 @@ public partial class OnlineTests
 	}
 
 	/// <summary>The results screen (series summary), its rows and hill cards and its moving background, as their prefabs hold them.</summary>
-	static void SummaryPrefabs()
+	static void SummaryPrefabs() => ResultsPrefabs(results =>
 	{
-		var row = Node("Bar", null);
-		foreach (string kind in new[] { "1st", "2nd", "general", "disqualification" })
-			foreach (string state in new[] { "enemy_no_qualify", "enemy_qualify", "player_qualify", "player_no_qualify" })
-				At(row, "BackgroundImage/" + kind + "/" + state, typeof(Image));
-		foreach (string image in new[] { "MedalImage", "Head", "Bar_no_qualify_Image" }) At(row, image, typeof(Image));
-		foreach (string text in new[] { "Position_Text", "PlayerName_Text", "2nd_Text", "1st_Text", "Value_Text" }) At(row, text, typeof(Text));
-		row.AddComponent<SummaryScreenInGameBarNew>();
-		Prefab("SeriesSummaryBar", row);
-
-		var results = Node("UI_SeriesSummary", null, typeof(Canvas), typeof(CanvasGroup), typeof(Animator), typeof(SummaryScreenInGameGUI));
 		foreach (string text in new[] { "Series", "HillName", "GameMode_Text", "HillName (1)/Text", "MultiPlayerText", "MultiPlayerTimer" }) At(results, text, typeof(Text));
 		foreach (string button in new[] { "BackToMenu", "Retry_GoldButton" }) At(results, button + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
 		At(results, "Proceed/ProceedImage", typeof(Image));
 		At(results, "Proceed/ProceedImage/Text", typeof(Text));
 		At(results, "Proceed", typeof(Button));
-		At(results, "HillImage");
-		At(results, "Hill_Bg");
-		At(results, "GeneralClassificationContainer/GeneralClassification/Content");
-		At(results, "GeneralClassificationContainer/GeneralClassification", typeof(SummaryScreenGeneralClassificationBar));
-		var content = At(results, "SeriesSummaryContainer/SeriesSummary/ViewPort/Content", typeof(VerticalLayoutGroup));
-		var scroll = At(results, "SeriesSummaryContainer/SeriesSummary/ViewPort", typeof(LoopVerticalScrollRect)).GetComponent<LoopVerticalScrollRect>();
-		scroll.content = (RectTransform)content.transform;
-		scroll.prefab = row;
-		results.AddComponent<SummaryScreenInGameFactory>();
-		Prefab("UI/UI_SeriesSummary", results);
-
-		var hillCard = Node("GeneralClassificationHillMiniature", null);
-		foreach (string state in new[] { "Hill_Completed", "Hill_Current", "Hill_Next" })
-			foreach (var (part, type) in new[] { ("BG_Image", typeof(Image)), ("Hill_Image", typeof(Image)), ("Hill_Text", typeof(Text)) })
-				At(hillCard, state + "/" + part, type);
-		At(hillCard, "Hill_Completed/Place_Text", typeof(Text));
-		foreach (string ribbon in new[] { "1st_place", "2nd_place", "3rd_place", "other_place" }) At(hillCard, "Hill_Completed/Ribbons/" + ribbon);
-		At(hillCard, "Hill_Current/Head", typeof(Image));
-		At(hillCard, "Hill_Next/Date_Image/Date_Text", typeof(Text));
-		Prefab("UI/GeneralClassificationHillMiniature", hillCard);
-
-		var background = Node("MovingBackground", null, typeof(Canvas));
-		At(background, "Background/BackgroundImage", typeof(Image));
-		At(background, "Background", typeof(MainMenuBackgroundController)).GetComponent<MainMenuBackgroundController>().backgroundSprites =
-			Enumerable.Range(0, 4).Select(i => new Sprite()).ToList();
-		Prefab("MainMenuMovingBackground/MovingBackground", background);
-	}
+	}, typeof(Canvas), typeof(CanvasGroup), typeof(Animator), typeof(SummaryScreenInGameGUI));
 
 	/// <summary>The results screen (series summary) now shown.</summary>
 	static SummaryScreenInGameController Results() => UnityEngine.Object.FindObjectOfType<SummaryScreenInGameController>();
 
 	/// <summary>Whether the game turned the results screen's Proceed button back on (the end of a quick game).</summary>
 	static bool ProceedWired() => Results() != null && Results().transform.Find("Proceed").GetComponent<Button>().enabled;
-
-	// Hill 0: the take-off edge is at the origin; a landing at x 80 on the slope below lies 95 m from it.
-	const float LandingX = 80f, LandingY = -51f;
-
-	/// <summary>One frame with the given touches down.</summary>
-	static void Touch(params TouchPhase[] phases)
-	{
-		Input.SetTouches(phases.Select(p => new Touch { phase = p }).ToArray());
-		Engine.RunFrame();
-	}
-
-	/// <summary>Fingers down for a frame, lifted the next, then no touch.</summary>
-	static void Tap(params TouchPhase[] phases)
-	{
-		Touch(phases);
-		Touch(phases.Select(p => TouchPhase.Ended).ToArray());
-		Touch();
-	}
 
 	/// <summary>Starts down the inrun, takes off near the edge, and lands 95 m down the hill (the physics' part moved by hand).</summary>
 	static void Jump()

@@ -84,7 +84,7 @@ public partial class OnlineTests : GameTest
 		string rivalRoom = Post("CreateNewGame", "{\"user_id\":\"777\",\"name\":\"RIVAL\",\"avatar\":{\"head\":2,\"torso\":1,\"foot\":1}}");
 		int roomId = JsonUtility.FromJson<NetworkGameRoomData>(rivalRoom).room_id;
 		Until(() => UnityEngine.Object.FindObjectOfType<FastGameController>().transform.Find("Players").childCount == 2);
-		Assert.Equal("NetworkGameRoom", AskedScene());
+		Assert.Equal("NetworkGameRoom", NextScene());
 		var game = (GameInfoMultiplayer)Globals.instance.gameInfo;
 		Assert.Equal(new[] { "ANN", "RIVAL" }, game.getScore().Select(p => p.playerName).OrderBy(n => n));
 
@@ -101,7 +101,7 @@ public partial class OnlineTests : GameTest
 		Until(() => data.rankedPoints == 250);
 		proceed.onClick.Invoke();
 
-		Assert.Equal("PrizeScene", AskedScene());
+		Assert.Equal("PrizeScene", NextScene());
 		Assert.All(server.Requests.Where(r => r.Path == "SetNewData" && r.Body.Contains("\"user_id\":\"555\"")), r => Assert.Contains("\"distance\":95.0", r.Body));
 		Assert.Equal(1, game.getHumanData().position);
 		Assert.Equal(exp + 55, data.jumperData.currentExp);
@@ -132,7 +132,7 @@ public partial class OnlineTests : GameTest
 		Assert.True(start.interactable);
 		start.onClick.Invoke();
 
-		Assert.Equal("NetworkGameRoomFriends", AskedScene());
+		Assert.Equal("NetworkGameRoomFriends", NextScene());
 		var game = (GameInfoMultiplayerFriends)Globals.instance.gameInfo;
 		Assert.Equal(new[] { "3" }, game.hillsId);
 		Assert.Contains("\"invited_friends\":[\"fb2\"]", server.Requests.Single(r => r.Path == "CreateNewFriendsGame").Body);
@@ -266,7 +266,7 @@ public partial class OnlineTests : GameTest
 		ShownPanel(5).GetComponentInChildren<OnlineTournamentJumpStateButton>().GetComponentInChildren<Button>().onClick.Invoke();
 		UntilAnimated(() => Results()?.transform.Find("Proceed/ProceedImage/Text").GetComponent<Text>().text == Singleton<LanguageController>.instance.GetLocalizedString("FbGame_PlayerTurn"));
 		Results().transform.Find("Proceed").GetComponent<Button>().onClick.Invoke();
-		Assert.Equal("NetworkGameRoomOnlineTournaments", AskedScene());
+		Assert.Equal("NetworkGameRoomOnlineTournaments", NextScene());
 
 		var game = (GameInfoMultiplayerOnlineTournament)Globals.instance.gameInfo;
 		Assert.Equal(5, game.tournamentData.id);
@@ -413,10 +413,10 @@ public partial class OnlineTests : GameTest
 		}
 		server.FriendsRoundTime = 0;
 		BobInvites(0);
-		var button = Node("RivalryButton", null, typeof(OverlayButtonAnimator), typeof(MainMenuRivalryNotifications));
+		var button = Inactive("RivalryButton", typeof(OverlayButtonAnimator), typeof(MainMenuRivalryNotifications));
 		var animator = button.GetComponent<OverlayButtonAnimator>();
-		animator.notification = Node("Notification", button);
-		animator.notificationNumber = Node("Number", button, typeof(Text)).GetComponent<Text>();
+		animator.notification = At(button, "Notification");
+		animator.notificationNumber = At<Text>(button, "Number");
 
 		Wake(button);
 		Until(() => server.Count("GetFriendsAllRoomsData") == 1);
@@ -432,7 +432,7 @@ public partial class OnlineTests : GameTest
 	{
 		FirebaseMessaging.StandIn.Token = "token-1";
 		MainMenu();
-		var communication = Node("ServerCommunication", null, typeof(ServerCommunication));
+		var communication = Inactive("ServerCommunication", typeof(ServerCommunication));
 		Wake(communication);
 		Engine.RunFrame();
 

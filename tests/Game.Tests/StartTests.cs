@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,8 +18,7 @@ public class StartTests : GameTest
 		Assert.Equal("SelectAvatarAndNicknameScene", Start());
 
 		Assert.Contains(server.Requests, r => r.Path == "Login" && r.Body.Contains("\"user_id\":\"555\""));
-		string saved = File.ReadAllText(Application.persistentDataPath + "/userPreferencesNew.dat");
-		var data = JsonUtility.FromJson<PlayerDataNew>(DES.DecryptFromBase64(saved, "CHANGEME"));
+		var data = Saved();
 		Assert.Equal("555", data.userId);
 		Assert.Equal("ANN", data.playerName);
 	}
