@@ -55,7 +55,8 @@ public static class LoadingScene
 		return loadingCanvas;
 	}
 
-	static GameObject Inactive(string name, params Type[] components)
+	/// <summary>A new inactive object with the components: a scene's objects are made first, then woken together.</summary>
+	public static GameObject Inactive(string name, params Type[] components)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
@@ -66,7 +67,7 @@ public static class LoadingScene
 		return go;
 	}
 
-	static void Wake(params GameObject[] objects)
+	public static void Wake(params GameObject[] objects)
 	{
 		foreach (var go in objects)
 		{
