@@ -7,34 +7,6 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>
-/// GameRoom's GameController without the hill, jumper and overlays (the jump tests' part): Awake loads the hill and
-/// bots, Start makes the jump card and the results screen, and a new jump does to the game's data what ResetGamePlay's
-/// ShowFirstPlace does.
-/// </summary>
-public class RoundController : GameController
-{
-	protected override void Awake()
-	{
-		CreateGlobalDependecies();
-		LoadHillAndBotsData();
-		skiHillController = gameObject.AddComponent<SkiHillController>();
-	}
-
-	protected override void Start()
-	{
-		CreateJumpSummaryPanel();
-		CreateSeriesSummaryPanel();
-		ResetGamePlay();
-	}
-
-	public override void ResetGamePlay()
-	{
-		globals.gameInfo.generateJumpForBots();
-		globals.gameInfo.clearHumanPlayerData();
-	}
-}
-
 public class CompetitionTests : GameTest
 {
 	/// <summary>The pop-ups' static subscription to the loading canvas outlives the scene; each test starts and ends without it.</summary>
@@ -62,33 +34,14 @@ public class CompetitionTests : GameTest
 
 	// ---- GameRoom ----
 
-	/// <summary>The prefabs GameRoom instantiates (jump card, results screen and its rows, waiting overlay) and the scene's controller.</summary>
+	/// <summary>The GameRoom scene: the prefabs it instantiates (with the waiting overlay), its objects and its controller.</summary>
 	static void GameRoom()
 	{
 		EnterScene("GameRoom");
-
-		var card = Inactive("UI_JumpSummary", typeof(Canvas), typeof(Animator), typeof(JumpSummary));
-		At(card, "Panel");
-		foreach (string text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" })
-			At(card, "PlayerInfo/" + text, typeof(Text));
-		foreach (string group in new[] { "Group1", "Group2", "Group3" })
-			At(card, group, typeof(CanvasGroup));
-		At(card, "UI_Notes_Group", typeof(CalculateNotes));
-		At(card, "Next", typeof(Button), typeof(DecideNextScreen));
-		Prefab("UI/UI_JumpSummary", card);
-
-		ResultsPrefabs(results =>
-		{
-			foreach (string text in new[] { "Series", "HillName", "GameMode_Text", "HillName (1)/Text" })
-				At(results, text, typeof(Text));
-			foreach (string button in new[] { "BackToMenu", "Proceed", "Retry_GoldButton" })
-				At(results, button + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
-		}, typeof(Canvas), typeof(Animator), typeof(SummaryScreenInGameGUI));
-
+		GameRoomPrefabs();
 		Prefab("UI/UI_Waiting_For_Others", Inactive("UI_Waiting_For_Others", typeof(Animator), typeof(WaitingForOtherPlayers)));
-
-		Create<RoundController>();
-		Engine.RunFrame();
+		Wake(MainCamera(), Bench(), Wind(), Hud(), Inactive("GameController", typeof(GameController)));
+		Engine.RunFrames(2);
 	}
 
 	static SummaryScreenInGameController Results => Object.FindObjectOfType<SummaryScreenInGameController>();
@@ -96,14 +49,14 @@ public class CompetitionTests : GameTest
 	static Button ResultsButton(string name) => Results.transform.Find(name).GetComponent<Button>();
 
 	/// <summary>
-	/// The human lands (GameController.OnPlayerLandedDelegate hands the landing to the jump card), the card's Next button is
-	/// pressed, and the waiting overlay's fade-out animation event shows the round's results.
+	/// The human jumps the distance, the jump card's enter animation plays, its Next button is pressed, and the waiting
+	/// overlay, if one shows, leads on to the round's results.
 	/// </summary>
-	static void Jump(float distance, LandType landType = LandType.Telemark)
+	static void PlayJump(float distance)
 	{
+		Jump(distance);
 		var card = Object.FindObjectOfType<JumpSummary>();
-		card.SummarizeJump(0.9f, 5f, landType, Game.hillSize, Game.kPoint, distance);
-		card.GetComponent<Animator>().Play("Enter");
+		card.GetComponentInChildren<Animator>().Play("Enter");
 		card.GetComponentInChildren<DecideNextScreen>().GetComponent<Button>().onClick.Invoke();
 		WaitForOthers();
 	}
@@ -126,12 +79,12 @@ public class CompetitionTests : GameTest
 	{
 		if (Game.roundType == RoundType.ELIMINATIONS)
 		{
-			Jump(distance);
+			PlayJump(distance);
 			ResultsButton("Proceed").onClick.Invoke();
 		}
-		Jump(distance);
+		PlayJump(distance);
 		ResultsButton("Proceed").onClick.Invoke();
-		Jump(distance);
+		PlayJump(distance);
 	}
 
 	// ---- MainMenu ----
@@ -247,7 +200,7 @@ public class CompetitionTests : GameTest
 
 		var scene = Inactive("RecordBeatenScene", typeof(RecordBeatenSceneController));
 		var controller = scene.GetComponent<RecordBeatenSceneController>();
-		controller.mainCamera = Create<Camera>("Main Camera");
+		controller.mainCamera = Camera.main;
 		controller.animationScenePrefab = owners;
 		controller.globalRecordBeatenCanvas = canvas;
 		Wake(scene);
@@ -470,7 +423,7 @@ public class CompetitionTests : GameTest
 				for (int turn = 0; turn < 3; turn++)
 				{
 					Assert.Equal(turns[turn], Game.getHumanData().unique_id);
-					Jump(hill[turns[turn]]);
+					PlayJump(hill[turns[turn]]);
 				}
 				ResultsButton("Proceed").onClick.Invoke();
 			}
@@ -509,13 +462,10 @@ public class CompetitionTests : GameTest
 		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
 		var recordScene = RecordBeatenScene();
-		var jumper = Inactive("Jumper", typeof(JumperController)).GetComponent<JumperController>();
-		jumper.landType = LandType.Telemark;
-		Game.setJumperController(jumper);
 
-		Jump(94);
+		PlayJump(94);
 		ResultsButton("Proceed").onClick.Invoke();
-		Jump(120);
+		PlayJump(120);
 		Assert.Equal("120 m", Label(recordScene, "NewRecordOwnerDistance"));
 		Assert.Equal("95 m", Label(recordScene, "PreviousRecordOwnerDistance"));
 		Assert.Equal(RoundType.SERIES1, Game.roundType);
@@ -660,7 +610,7 @@ public class CompetitionTests : GameTest
 		Globals.instance.gameInfo = new GameInfo(GameType.SINGLEPLAYER, new[] { "0" }.ToList(), new[] { "ME" }.ToList());
 		GameRoom();
 
-		Jump(10);
+		PlayJump(10);
 		Assert.InRange(Game.PlayersCount(), 50, 52);
 		Assert.Null(Game.getHumanData());
 		Assert.True(ResultsButton("Retry_GoldButton").gameObject.activeSelf);
@@ -670,9 +620,9 @@ public class CompetitionTests : GameTest
 
 		GameRoom();
 		Assert.Equal(75, Game.PlayersCount());
-		Jump(150);
+		PlayJump(150);
 		ResultsButton("Proceed").onClick.Invoke();
-		Jump(10);
+		PlayJump(10);
 		Assert.InRange(Game.PlayersCount(), 30, 32);
 		Assert.Null(Game.getHumanData());
 		Assert.Empty(Engine.Exceptions);

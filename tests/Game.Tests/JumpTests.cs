@@ -20,8 +20,8 @@ public class JumpTests : GameTest
 		var globals = GameRoom();
 		var jumper = Object.FindObjectOfType<JumperController>();
 
-		TakeOff(jumper, -6f);
-		Land(jumper);
+		TakeOff(-6f);
+		Land();
 
 		var summary = Object.FindObjectOfType<JumpSummary>();
 		var info = Info();
@@ -46,8 +46,8 @@ public class JumpTests : GameTest
 		var globals = GameRoom();
 		var jumper = Object.FindObjectOfType<JumperController>();
 
-		TakeOff(jumper, -4f);
-		jumper.transform.position = new Vector3(LandingX, LandingY, 0f);
+		TakeOff();
+		jumper.transform.position = LandingPoint(95f);
 		jumper.GetComponentInChildren<JumperGroundTrigger>().SendMessage("OnTriggerEnter2D", Object.FindObjectOfType<PolygonCollider2D>());
 
 		Assert.Equal(LandType.FallDown, jumper.landType);
@@ -107,8 +107,7 @@ public class JumpTests : GameTest
 		options.OnPanelDisapeared();
 		Assert.Equal(1f, Time.timeScale);
 
-		TakeOff(jumper, -4f);
-		Land(jumper);
+		Jump();
 
 		Assert.Equal(1.5f, wind.windSpeed);
 		Assert.Equal(1f, wind.windDirection.x, 3);
@@ -171,12 +170,13 @@ public class JumpTests : GameTest
 		Assert.True(tutorial.onAirTutorial.GetComponent<Animator>().GetBool("ExitAnimation"));
 
 		// Near the slope it waits again for the landing press: two metres up is a plain landing.
-		jumper.transform.position = new Vector3(LandingX, LandingY + 2f, 0f);
+		jumper.transform.position = LandingPoint(95f) + new Vector3(0f, 1.8f, 0f);
 		Engine.RunFrame();
 		Assert.True(tutorial.onLandingTutorial.GetComponent<Animator>().GetBool("EnterAnimation"));
 		Tap(TouchPhase.Began, TouchPhase.Began);
-		jumper.transform.position = new Vector3(LandingX, LandingY + 0.2f, 0f);
+		jumper.transform.position = LandingPoint(95f);
 		Engine.RunFrames(3);
+		RideToCrowd();
 
 		Assert.Equal(LandType.Landfall, jumper.landType);
 		var info = Info();
@@ -271,28 +271,6 @@ public class JumpTests : GameTest
 		UnityEngine.SceneManagement.SceneManager.SetActive("GameRoom");
 		BuildGameRoom<GameController, JumpSummary>("UI/UI_JumpSummary");
 		return globals;
-	}
-
-	/// <summary>Tap to start; the inrun carries the jumper to x (the physics' part); take off with two fingers.</summary>
-	static void TakeOff(JumperController jumper, float x)
-	{
-		Touch();
-		Tap(TouchPhase.Began);
-		Assert.Equal(JumperState.OnInroad, jumper.jumperState);
-		jumper.transform.position = new Vector3(x, 1f, 0f);
-		Tap(TouchPhase.Began, TouchPhase.Began);
-		Assert.Equal(JumperState.OnAir, jumper.jumperState);
-	}
-
-	/// <summary>The flight carries the jumper 7.6 m above the landing point; two fingers land; it comes down onto the slope.</summary>
-	static void Land(JumperController jumper)
-	{
-		Engine.RunSeconds(0.5f);
-		jumper.transform.position = new Vector3(LandingX, LandingY + 7.6f, 0f);
-		Tap(TouchPhase.Began, TouchPhase.Began);
-		Assert.Equal(JumperState.Landing, jumper.jumperState);
-		jumper.transform.position = new Vector3(LandingX, LandingY + 0.2f, 0f);
-		Engine.RunFrames(3);
 	}
 
 	static Button FindButton(Component root, string name) => root.transform.FindDeepChildAsGameObject(name).GetComponent<Button>();

@@ -316,55 +316,9 @@ public partial class OnlineTests
 		return room.GetComponent<T>();
 	}
 
-	/// <summary>What a game room instantiates: the hill, the jumper, the overlays, the jump card and the results screen.</summary>
-	static void GameRoomPrefabs()
-	{
-		Prefab("Hills/" + Globals.instance.gameInfo.hillPrefab, Hill("Hill"));
-		Prefab("Jumper/Jumper", Jumper<JumperController>());
-
-		OverlayPrefabs("UI_GamePausePanel", "UI_GamePausePanel2");
-
-		var card = Inactive("UI_JumpSummary", typeof(Canvas));
-		At(card, "Panel/Exit");
-		At(card, "Card", typeof(Animator));
-		foreach (string group in new[] { "Group1", "Group2", "Group3" }) At(card, "Card/" + group, typeof(CanvasGroup));
-		foreach (string text in new[] { "Name", "Distance1", "Distance2", "Points", "Position" }) At(card, "Card/PlayerInfo/" + text, typeof(Text));
-		NotesGroup(At(card, "Card"));
-		At(card, "Card/Next", typeof(Button), typeof(DecideNextScreen));
-		card.AddComponent<JumpSummary>();
-		Prefab("UI/UI_JumpSummary", card);
-
-		SummaryPrefabs();
-	}
-
-	/// <summary>The results screen (series summary), its rows and hill cards and its moving background, as their prefabs hold them.</summary>
-	static void SummaryPrefabs() => ResultsPrefabs(results =>
-	{
-		foreach (string text in new[] { "Series", "HillName", "GameMode_Text", "HillName (1)/Text", "MultiPlayerText", "MultiPlayerTimer" }) At(results, text, typeof(Text));
-		foreach (string button in new[] { "BackToMenu", "Retry_GoldButton" }) At(results, button + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
-		At(results, "Proceed/ProceedImage", typeof(Image));
-		At(results, "Proceed/ProceedImage/Text", typeof(Text));
-		At(results, "Proceed", typeof(Button));
-	}, typeof(Canvas), typeof(CanvasGroup), typeof(Animator), typeof(SummaryScreenInGameGUI));
-
 	/// <summary>The results screen (series summary) now shown.</summary>
 	static SummaryScreenInGameController Results() => UnityEngine.Object.FindObjectOfType<SummaryScreenInGameController>();
 
 	/// <summary>Whether the game turned the results screen's Proceed button back on (the end of a quick game).</summary>
 	static bool ProceedWired() => Results() != null && Results().transform.Find("Proceed").GetComponent<Button>().enabled;
-
-	/// <summary>Starts down the inrun, takes off near the edge, and lands 95 m down the hill (the physics' part moved by hand).</summary>
-	static void Jump()
-	{
-		var jumper = UnityEngine.Object.FindObjectOfType<JumperController>();
-		Touch();
-		Tap(TouchPhase.Began);
-		jumper.transform.position = new Vector3(-4f, 1f, 0f);
-		Tap(TouchPhase.Began, TouchPhase.Began);
-		Engine.RunSeconds(0.5f);
-		jumper.transform.position = new Vector3(LandingX, LandingY + 7.6f, 0f);
-		Tap(TouchPhase.Began, TouchPhase.Began);
-		jumper.transform.position = new Vector3(LandingX, LandingY + 0.2f, 0f);
-		Engine.RunFrames(3);
-	}
 }
