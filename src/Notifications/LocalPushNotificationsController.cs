@@ -15,7 +15,7 @@ namespace Notifications
 
         public void SetChestReadyToOpenNotification(int seconds, int slotId)
         {
-            SetNotification(ChestTopic(slotId), "Chest ready", "Your chest is ready to open!", seconds);
+            SetNotification(ChestTopic(slotId), "NotificationOpenChest", "NotificationChestUnlocked", seconds);
         }
 
         public void RemoveChestReadyToOpenNotification(int slotId)
@@ -25,17 +25,17 @@ namespace Notifications
 
         public void SetTournamentStartedNotification(int delay, int tournamentId)
         {
-            SetNotification("tournament_started_" + tournamentId, "Tournament started", "Your online tournament has started. Time to jump!", delay);
+            SetNotification("tournament_started_" + tournamentId, "NotificationJump", "NotificationTournament", delay);
         }
 
         public void SetSeriesStartedReminerNotificationOnTournament(int delay, int tournamentId, int seriesId)
         {
-            SetNotification("tournament_series_" + tournamentId + "_" + seriesId, "New series", "A new series of your online tournament has started!", delay);
+            SetNotification("tournament_series_" + tournamentId + "_" + seriesId, "NotificationJump", "NotificationTournament", delay);
         }
 
         public void SetJumpReminderNotificationOnTournament(int delay, int tournamentId, int seriesId)
         {
-            SetNotification(JumpReminderTopic(tournamentId, seriesId), "Last chance", "The series ends soon. Make your jump!", delay - jumpReminderBeforeSeriesEnd);
+            SetNotification(JumpReminderTopic(tournamentId, seriesId), "NotificationJump", "NotificationTournament", delay - jumpReminderBeforeSeriesEnd);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Notifications
 
         public void SetTournamentRewardWhenFinished(int seconds, int tournamentId)
         {
-            SetNotification(RewardTopic(tournamentId), "Tournament finished", "Your online tournament is over. Collect your reward!", seconds);
+            SetNotification(RewardTopic(tournamentId), "NotificationGetPrizes", "NotificationTournament", seconds);
         }
 
         public void RemoveTournamentRewardWhenFinished(int tournamentId)
@@ -72,14 +72,17 @@ namespace Notifications
         }
 
         /// <summary>
-        /// Replaces the topic's notification; a delay that is already over schedules nothing.
+        /// Replaces the topic's notification, with the texts of the in-game notification bar; a delay
+        /// that is already over schedules nothing.
         /// </summary>
-        private void SetNotification(string topic, string title, string message, int delay)
+        private void SetNotification(string topic, string titleKey, string messageKey, int delay)
         {
             RemoveNotification(topic);
             if (delay > 0)
             {
-                Singleton<Globals>.instance.notificationsManager.RegisterNotification(new TopicDelayedNotification(title, message, delay, topic));
+                LanguageController language = Singleton<LanguageController>.instance;
+                Singleton<Globals>.instance.notificationsManager.RegisterNotification(
+                    new TopicDelayedNotification(language.GetLocalizedString(titleKey), language.GetLocalizedString(messageKey), delay, topic));
             }
         }
 
