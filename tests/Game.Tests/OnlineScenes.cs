@@ -26,16 +26,10 @@ public partial class OnlineTests
 		return go;
 	}
 
-	/// <summary>Runs frames until the condition holds; on failure shows what the scripts threw.</summary>
-	static void Until(Func<bool> condition, int maxFrames = 2000)
-	{
-		Assert.True(Engine.RunUntil(condition, maxFrames), "not reached; thrown: " + string.Join("\n", Engine.Exceptions) + "\nlast log: " + string.Join("\n", Debug.logs.Skip(Math.Max(0, Debug.logs.Count - 12))));
-	}
-
 	/// <summary>Runs frames, playing the state each Animator was last triggered into (the clips the scenes would play).</summary>
 	static void UntilAnimated(Func<bool> condition, int maxFrames = 3000)
 	{
-		Until(() =>
+		RunUntil(() =>
 		{
 			foreach (var animator in UnityEngine.Object.FindObjectsOfType<Animator>())
 				foreach (var state in new[] { "Enter", "Exit", "FadeIn", "FadeOut" })
@@ -170,7 +164,7 @@ public partial class OnlineTests
 	void NextListPoll()
 	{
 		int polls = server.Count("GetFriendsAllRoomsData");
-		Until(() => server.Count("GetFriendsAllRoomsData") > polls, 1000);
+		RunUntil(() => server.Count("GetFriendsAllRoomsData") > polls, 1000);
 		Engine.RunFrames(2);
 	}
 

@@ -80,10 +80,10 @@ public partial class OnlineTests : GameTest
 		QuickGamePrefabs();
 
 		rivalry.OnClickQuickGame();
-		Until(() => server.Count("GetRoomState") > 0);
+		RunUntil(() => server.Count("GetRoomState") > 0);
 		string rivalRoom = Post("CreateNewGame", "{\"user_id\":\"777\",\"name\":\"RIVAL\",\"avatar\":{\"head\":2,\"torso\":1,\"foot\":1}}");
 		int roomId = JsonUtility.FromJson<NetworkGameRoomData>(rivalRoom).room_id;
-		Until(() => UnityEngine.Object.FindObjectOfType<FastGameController>().transform.Find("Players").childCount == 2);
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<FastGameController>().transform.Find("Players").childCount == 2);
 		Assert.Equal("NetworkGameRoom", NextScene());
 		var game = (GameInfoMultiplayer)Globals.instance.gameInfo;
 		Assert.Equal(new[] { "ANN", "RIVAL" }, game.getScore().Select(p => p.playerName).OrderBy(n => n));
@@ -92,13 +92,13 @@ public partial class OnlineTests : GameTest
 		for (int round = 0; round < 2; round++)
 		{
 			Jump();
-			Until(() => server.Requests.Count(r => r.Path == "SetNewData" && r.Body.Contains("\"user_id\":\"555\"")) == round + 1);
+			RunUntil(() => server.Requests.Count(r => r.Path == "SetNewData" && r.Body.Contains("\"user_id\":\"555\"")) == round + 1);
 			Post("SetNewData", "{\"user_id\":\"777\",\"room_id\":" + roomId + ",\"move\":" + Move(round, 0, 80, 60) + "}");
 			UntilAnimated(() => round == 0 ? Results().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("FadeOut") : ProceedWired());
 		}
 		var proceed = Results().transform.Find("Proceed").GetComponent<Button>();
 		proceed.onClick.Invoke();
-		Until(() => data.rankedPoints == 250);
+		RunUntil(() => data.rankedPoints == 250);
 		proceed.onClick.Invoke();
 
 		Assert.Equal("PrizeScene", NextScene());
@@ -121,7 +121,7 @@ public partial class OnlineTests : GameTest
 		var rivalry = Rivalry();
 		FriendsGamePrefabs();
 		rivalry.OnClickFbGame();
-		Until(() => UnityEngine.Object.FindObjectOfType<Friend>() != null && server.Count("GetFriendsAllRoomsData") > 0);
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<Friend>() != null && server.Count("GetFriendsAllRoomsData") > 0);
 
 		UnityEngine.Object.FindObjectOfType<Friend>().GetComponent<Button>().onClick.Invoke();
 		var hills = UnityEngine.Object.FindObjectOfType<FbGameCanvasController>().transform.Find("UI_FriendsGameInvitePlayers");
@@ -139,8 +139,8 @@ public partial class OnlineTests : GameTest
 
 		GameRoom<NetworkGameRoomFriendsController>();
 		Jump();
-		Until(() => server.Count("SetFacebookNewMove") == 1);
-		Until(() => game.orginalgameRoomData.users.Any(u => u.facebook_id == "fb1" && u.moves.Count == 1));
+		RunUntil(() => server.Count("SetFacebookNewMove") == 1);
+		RunUntil(() => game.orginalgameRoomData.users.Any(u => u.facebook_id == "fb1" && u.moves.Count == 1));
 
 		var room = JsonUtility.FromJson<NetworkGameRoomData>(Post("GetFacebookGameState", "{\"user_id\":\"602\",\"room_id\":" + game.orginalgameRoomData.room_id + "}"));
 		Assert.Equal(new[] { "ANN", "BOB" }, room.users.Select(u => u.name).OrderBy(n => n));
@@ -162,7 +162,7 @@ public partial class OnlineTests : GameTest
 		FriendsGamePrefabs();
 
 		rivalry.OnClickFbGame();
-		Until(() => ShownRoom(room) != null && ShownRoom(lost) != null);
+		RunUntil(() => ShownRoom(room) != null && ShownRoom(lost) != null);
 		Assert.True(ShownRoom(room).isGameReadyToJump);
 		Assert.True(ShownRoom(lost).transform.Find("FbGameElement_DisqualificationPanel").gameObject.activeSelf);
 
@@ -180,7 +180,7 @@ public partial class OnlineTests : GameTest
 		Assert.True(ShownRoom(room).transform.Find("FbGameElement_FinishedButton").GetComponent<Image>().enabled);
 
 		ShownRoom(lost).OnPanelClick();
-		Until(() => server.Count("ForgetFriendsRoom") == 1 && ShownRoom(lost) == null);
+		RunUntil(() => server.Count("ForgetFriendsRoom") == 1 && ShownRoom(lost) == null);
 		NextListPoll();
 		Assert.Null(ShownRoom(lost));
 		Assert.Empty(Engine.Exceptions);
@@ -194,7 +194,7 @@ public partial class OnlineTests : GameTest
 		var rivalry = Rivalry();
 
 		rivalry.OnClickFbGame();
-		Until(() => server.Count("SetFacebookFriends") > 0);
+		RunUntil(() => server.Count("SetFacebookFriends") > 0);
 
 		Assert.Equal("Ann", facebook.GetCurrentUser().userName);
 		Assert.True(facebook.IsFriendsListDownloaded());
@@ -216,12 +216,12 @@ public partial class OnlineTests : GameTest
 		var facebook = Facebook("fb1", "Ann", new FB.Person("fb2", "Bob"));
 		server.GetUser("555").FacebookId = "fb1";
 		facebook.LogInUser();
-		Until(facebook.IsFriendsListDownloaded);
+		RunUntil(facebook.IsFriendsListDownloaded);
 		var rivalry = Rivalry();
 		RankingsPrefabs();
 
 		rivalry.OnRankingPressed();
-		Until(() => RowNames("FriendsRankingGrid").Length == 2 && RowNames("GlobalRankingGrid").Length == 4);
+		RunUntil(() => RowNames("FriendsRankingGrid").Length == 2 && RowNames("GlobalRankingGrid").Length == 4);
 
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(new[] { "ZED", "BOB", "YOU", "ANN" }, RowNames("GlobalRankingGrid"));
@@ -239,9 +239,9 @@ public partial class OnlineTests : GameTest
 		TournamentPrefabs();
 
 		rivalry.OnOnlineTournamentsPressed();
-		Until(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.SignUp);
+		RunUntil(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.SignUp);
 		ShownPanel(7).GetComponentInChildren<OnlineTournamentSignUpStateButton>().GetComponentInChildren<Button>().onClick.Invoke();
-		Until(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.StartInfo);
+		RunUntil(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.StartInfo);
 
 		Assert.Equal(1, server.Count("RegisterToTournament"));
 		Assert.Equal(30, UserPreferences.userPreferences.playerData.jumperData.unusedPoints);
@@ -262,7 +262,7 @@ public partial class OnlineTests : GameTest
 		SummaryPrefabs();
 
 		rivalry.OnOnlineTournamentsPressed();
-		Until(() => ShownPanel(5)?.PanelState == OnlineTournamentGridPanel.State.Jump);
+		RunUntil(() => ShownPanel(5)?.PanelState == OnlineTournamentGridPanel.State.Jump);
 		ShownPanel(5).GetComponentInChildren<OnlineTournamentJumpStateButton>().GetComponentInChildren<Button>().onClick.Invoke();
 		UntilAnimated(() => Results()?.transform.Find("Proceed/ProceedImage/Text").GetComponent<Text>().text == Singleton<LanguageController>.instance.GetLocalizedString("FbGame_PlayerTurn"));
 		Results().transform.Find("Proceed").GetComponent<Button>().onClick.Invoke();
@@ -272,7 +272,7 @@ public partial class OnlineTests : GameTest
 		Assert.Equal(5, game.tournamentData.id);
 		GameRoom<NetworkGameRoomOnlineTournamentsController>();
 		Jump();
-		Until(() => server.Count("SetTournamentMove") == 1);
+		RunUntil(() => server.Count("SetTournamentMove") == 1);
 
 		var room = JsonUtility.FromJson<NetworkGameRoomData>(Post("GetTournamentGame", "{\"user_id\":\"777\",\"tournament\":5}"));
 		Assert.Equal(95f, room.users.Single(u => u.name == "ANN").moves.Single().distance);
@@ -309,7 +309,7 @@ public partial class OnlineTests : GameTest
 		}
 		Post("SetTournamentMove", "{\"user_id\":\"555\",\"tournament\":6,\"move\":" + Move(0, 0, 120, 110) + "}");
 		Post("SetTournamentMove", "{\"user_id\":\"555\",\"tournament\":7,\"move\":" + Move(1, 0, 120, 110) + "}");
-		Until(() => server.Count("ForgetOnlineTournament") == 1 && ShownPanels().Length == 7 && ShownPanel(9) == null);
+		RunUntil(() => server.Count("ForgetOnlineTournament") == 1 && ShownPanels().Length == 7 && ShownPanel(9) == null);
 
 		var states = ShownPanels().ToDictionary(p => p.GetTournamentData().id, p => p.PanelState.ToString());
 		Assert.Equal(new[] { "SignUp", "WrongRank", "StartInfo", "Jump", "NextRoundInfo", "WaitForPrize", "GetPrize" },
@@ -330,7 +330,7 @@ public partial class OnlineTests : GameTest
 		TournamentPrefabs();
 
 		rivalry.OnOnlineTournamentsPressed();
-		Until(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.SignUp);
+		RunUntil(() => ShownPanel(7)?.PanelState == OnlineTournamentGridPanel.State.SignUp);
 		ShownPanel(7).GetComponentInChildren<OnlineTournamentSignUpStateButton>().GetComponentInChildren<Button>().onClick.Invoke();
 		Engine.RunSeconds(1);
 
@@ -360,7 +360,7 @@ public partial class OnlineTests : GameTest
 		Engine.RunSeconds(0.5f);
 
 		Globals.instance.ServerLoggedIn = true;
-		Until(() => Globals.instance.friendsRecordsController.GetFriendHillRecord(3) != null);
+		RunUntil(() => Globals.instance.friendsRecordsController.GetFriendHillRecord(3) != null);
 
 		Assert.NotNull(level.recordNotification);
 		Assert.Equal("Bob", level.recordNotification.GetComponent<FriendsRecordNotificationInitializer>().friendName.text);
@@ -368,7 +368,7 @@ public partial class OnlineTests : GameTest
 		Assert.Equal(1, Globals.instance.friendsMessaging.MessagesForHillsCount(new System.Collections.Generic.List<int> { 3 }));
 
 		Globals.instance.friendsMessaging.RemoveMessageForHill(3);
-		Until(() => server.Count("RemoveActionMessage") > 0);
+		RunUntil(() => server.Count("RemoveActionMessage") > 0);
 		Assert.Empty(me.Messages);
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -384,13 +384,13 @@ public partial class OnlineTests : GameTest
 		QuickGamePrefabs();
 
 		rivalry.OnClickQuickGame();
-		Until(() => server.Count("Login") == 1);
+		RunUntil(() => server.Count("Login") == 1);
 		Engine.RunSeconds(1);
 		Assert.True(Globals.instance.googlePlayLoggedIn);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<FastGameController>());
 
 		rivalry.OnClickQuickGame();
-		Until(() => server.Count("CreateNewGame") == 1);
+		RunUntil(() => server.Count("CreateNewGame") == 1);
 		Assert.Equal(2, server.Count("Login"));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<FastGameController>());
 		Assert.Empty(Engine.Exceptions);
@@ -419,7 +419,7 @@ public partial class OnlineTests : GameTest
 		animator.notificationNumber = At<Text>(button, "Number");
 
 		Wake(button);
-		Until(() => server.Count("GetFriendsAllRoomsData") == 1);
+		RunUntil(() => server.Count("GetFriendsAllRoomsData") == 1);
 		Engine.RunFrames(2);
 
 		Assert.Equal("3", animator.notificationNumber.text);
@@ -437,7 +437,7 @@ public partial class OnlineTests : GameTest
 		Engine.RunFrame();
 
 		communication.GetComponent<ServerCommunication>().RegisterPushNotification();
-		Until(() => server.Count("PushNotificationRegisterDevice") > 0);
+		RunUntil(() => server.Count("PushNotificationRegisterDevice") > 0);
 
 		Assert.Equal("token-1", server.GetUser("555").DeviceId);
 	}

@@ -78,13 +78,16 @@ namespace UnityEngine
 			ResumeCoroutines(Wait.Frame);
 			ForEachBehaviour("LateUpdate");
 			ResumeCoroutines(Wait.EndOfFrame);
+			Networking.HostMapping.WaitForRequests();
 			ProcessDestroyQueue();
 			SceneManagement.SceneManager.ProcessPending();
 		}
 		public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
-		/// <summary>Runs frames until the condition holds (true) or the frame limit passes (false).</summary>
+		/// <summary>Runs frames until the condition holds (true) or the frame limit passes (false); web requests sent
+		/// before it (e.g. by a button the caller pressed) are answered before the condition is first checked.</summary>
 		public static bool RunUntil(Func<bool> condition, int maxFrames = 10000)
 		{
+			Networking.HostMapping.WaitForRequests();
 			for (int i = 0; i < maxFrames; i++)
 			{
 				if (condition()) return true;

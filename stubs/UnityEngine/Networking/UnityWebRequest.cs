@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityWebRequest and WWW over HttpClient. HostMapping (setting GAME_HOST_MAP =
 // "host=127.0.0.1:port,host2=...") sends the fixed host names the code names to this machine; a host with no
-// mapping fails as a network error, as on a device offline. A request completes before the frame that waits on it.
+// mapping fails as a network error, as on a device offline. A request sent in a frame is answered by the end of that
+// frame, so the server's state and the client's agree from one frame to the next.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace UnityEngine.Networking
 	{
 		static readonly Dictionary<string, string> map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		static readonly HttpClient client = new HttpClient();
+		static readonly List<Task> inFlight = new List<Task>();
 
 		static HostMapping()
 		{
@@ -39,7 +41,7 @@ namespace UnityEngine.Networking
 		{
 			var target = Resolve(url);
 			if (target == null) return Task.FromResult((0L, (byte[])null, "Cannot resolve destination host"));
-			return Task.Run(async () =>
+			var task = Task.Run(async () =>
 			{
 				try
 				{
@@ -59,6 +61,15 @@ namespace UnityEngine.Networking
 				}
 				catch (Exception e) { return (0L, (byte[])null, e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host"); }
 			});
+			lock (inFlight) inFlight.Add(task);
+			return task;
+		}
+
+		internal static void WaitForRequests()
+		{
+			Task[] pending;
+			lock (inFlight) { pending = inFlight.ToArray(); inFlight.Clear(); }
+			Task.WaitAll(pending);
 		}
 	}
 
