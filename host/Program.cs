@@ -104,6 +104,7 @@ public static class Program
 		var canvas = LoadingScene.Build();
 		string next = LoadingScene.Run(canvas, (int)(seconds / Engine.FrameTime));
 
+		Console.WriteLine();
 		var requests = server.Requests;
 		var replies = server.Replies;
 		for (int i = 0; i < requests.Count; i++)
