@@ -93,7 +93,7 @@ namespace GameServer
 		public string Ad;
 		public List<int> RanksRange = new List<int> { 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000 };
 		public List<int> TournamentScores = new List<int>();
-		public List<int> QuickGameHills = new List<int> { 0, 1, 2 };
+		public List<int> QuickGameHills = new List<int> { 0, 8, 17 };
 		public int PlayersPerGame = 2;
 		public float RoundTime = 60, TimeBetweenRounds = 5, TimeBetweenSeries = 10, FriendsRoundTime = 86400;
 		public string RecordsKey = "DES_KEY_";

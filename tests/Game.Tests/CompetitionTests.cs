@@ -367,7 +367,7 @@ public class CompetitionTests : GameTest
 		cup.onClickStart();
 		Assert.Equal("GameRoom", AskedScene());
 		GameRoom();
-		Assert.Equal("1", Game.hillId);
+		Assert.Equal("8", Game.hillId);
 		PlayHill(150);
 		ResultsButton("Proceed").onClick.Invoke();
 		ResultsButton("Proceed").onClick.Invoke();

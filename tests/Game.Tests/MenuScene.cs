@@ -92,7 +92,7 @@ public abstract class MenuScene : GameTest
 
 	/// <summary>
 	/// The career map's parts: the regions list (UIStoryModeRegionsController with its country prefab) on the career canvas,
-	/// the flags, the Region_1 map prefab (levelsPerRegion level buttons), the hill window and the locked-country pop-up.
+	/// the flags, a map prefab per region (levelsPerRegion level buttons, its hills in order), the hill window and the locked-country pop-up.
 	/// </summary>
 	protected static void CareerMap(GameObject story)
 	{
@@ -121,20 +121,24 @@ public abstract class MenuScene : GameTest
 		At<Image>(hillWindow, "MedalImage");
 		Prefab("UI/UI_HillInfoPanel", hillWindow);
 
-		var map = Inactive("Region_1");
-		var levels = At(map, "Levels");
-		for (int i = 0; i < Globals.instance.levelsPerRegion; i++)
+		foreach (var region in new RegionsManager().GetRegions())
 		{
-			var button = At(levels, "Level" + i, typeof(Image), typeof(Button), typeof(MapLevelButton));
-			var level = button.GetComponent<MapLevelButton>();
-			level.idSkoczni = i.ToString();
-			level.hillImage = button.GetComponent<Image>();
-			level.kPointText = At<Text>(button, "K");
-			level.hillNameText = At<Text>(button, "HillName");
-			level.hillInfoWindow = hillWindow;
-			At(button, "SnowLock", typeof(Image)).SetActive(false);
+			var map = Inactive("Region_" + region.id);
+			var levels = At(map, "Levels");
+			var hills = new HillsManager().GetHillsSortedByHillPositionInWorld(region.worldName);
+			for (int i = 0; i < Globals.instance.levelsPerRegion; i++)
+			{
+				var button = At(levels, "Level" + i, typeof(Image), typeof(Button), typeof(MapLevelButton));
+				var level = button.GetComponent<MapLevelButton>();
+				level.idSkoczni = hills[i].id.ToString();
+				level.hillImage = button.GetComponent<Image>();
+				level.kPointText = At<Text>(button, "K");
+				level.hillNameText = At<Text>(button, "HillName");
+				level.hillInfoWindow = hillWindow;
+				At(button, "SnowLock", typeof(Image)).SetActive(false);
+			}
+			Prefab("MapRegions/Region_" + region.id, map);
 		}
-		Prefab("MapRegions/Region_1", map);
 
 		var popUp = Inactive("LockedCountryPopUp", typeof(Canvas), typeof(CanvasGroup), typeof(CanvasPanelAnimation), typeof(LockedCountryPopUpController));
 		popUp.GetComponent<CanvasPanelAnimation>().content = At<RectTransform>(popUp, "Content");

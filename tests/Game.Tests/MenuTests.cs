@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,29 +69,29 @@ public class MenuTests : MenuScene
 	static bool Padlock(UIStoryModeCountry country) => country.transform.Find("Padlock").GetComponent<Image>().enabled;
 
 	[Fact]
-	public void CareerMapOpensUnlockedRegionWithItsLevelsAndLevelOpensHillWindow()
+	public void CareerMapOpensTheNextRegionAfterTheFirstIsWonWithItsNineLevelsAndLevelOpensHillWindow()
 	{
 		FreshHills();
-		Utilities();
-		Globals.instance.levelsPerRegion = 2;
+		var prefs = Utilities();
+		var hills = new HillsManager();
+		foreach (Hill won in hills.GetHillsSortedByHillPositionInWorld("World_Poland"))
+			prefs.playerData.unlockedLevels.AddLevel(new UnlockedLevels.Level(won.id.ToString()) { bestRankingPosition = 1 });
 		MainMenu(CareerMap);
 		Engine.RunSeconds(1);
 
 		var countries = Countries();
 		Assert.Equal(7, countries.Length);
-		Assert.False(Padlock(countries[0]));
-		Assert.True(Padlock(countries[1]));
+		Assert.False(Padlock(countries[1]));
 		Assert.Equal(7, Saved().countriesScrollRectPosition.Count);
 
 		countries[1].OnCountrySelected();
-		Engine.RunSeconds(1);
-		Assert.Equal("1", GameObject.Find("LockedCountryPopUp(Clone)").transform.Find("Value").GetComponent<Text>().text);
-
-		countries[0].OnCountrySelected();
 		Engine.RunSeconds(2);
 		Assert.True(LastActiveMenu.IsLastActive(LastActiveMenu.Menu.Map));
 		Assert.True(GameObject.Find("UI_Map").GetComponent<Canvas>().enabled);
-		var levels = GameObject.Find("Region_1(Clone)").transform.Find("Levels");
+		var levels = GameObject.Find("Region_2(Clone)").transform.Find("Levels");
+		Assert.Equal(9, levels.childCount);
+		List<Hill> germany = hills.GetHillsSortedByHillPositionInWorld("World_Germany");
+		Assert.Equal(germany.Select(h => "K" + h.constructionPoint), levels.Cast<Transform>().Select(l => l.GetComponent<MapLevelButton>().kPointText.text));
 		Assert.True(levels.GetChild(0).Find("SnowLock").GetComponent<Image>().color.a <= 0f);
 		Assert.True(levels.GetChild(1).Find("SnowLock").gameObject.activeSelf);
 
@@ -100,9 +101,8 @@ public class MenuTests : MenuScene
 		levels.GetChild(0).GetComponent<Button>().onClick.Invoke();
 		RunUntil(() => server.Count("GetHillRecord") > 0);
 		var window = GameObject.Find("UI_HillInfoPanel(Clone)");
-		Hill hill = new HillsManager().GetHill(0);
-		Assert.Equal(hill.name, window.transform.Find("Name").GetComponent<Text>().text);
-		Assert.Equal("K " + hill.constructionPoint, window.transform.Find("ConstructionPoint").GetComponent<Text>().text);
+		Assert.Equal(germany[0].name, window.transform.Find("Name").GetComponent<Text>().text);
+		Assert.Equal("K " + germany[0].constructionPoint, window.transform.Find("ConstructionPoint").GetComponent<Text>().text);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -203,6 +203,23 @@ public class MenuTests : MenuScene
 		Assert.Equal(19, Globals.instance.applicationId);
 		Assert.Equal("Szybka\ngra", title.GetComponent<Text>().text);
 		Assert.Equal(". miejsce", place.GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void EveryMappedDeviceLanguageReadsItsOwnTextForEveryKeyOfTheEnglishFile()
+	{
+		string english = Resources.Load<TextAsset>("Languages/Strings_English").text;
+		var keys = System.Text.RegularExpressions.Regex.Matches(english, @"^\[(.+)\]", System.Text.RegularExpressions.RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+		foreach (var language in new[] { SystemLanguage.Czech, SystemLanguage.German, SystemLanguage.Norwegian, SystemLanguage.Polish,
+			SystemLanguage.Russian, SystemLanguage.Slovenian, SystemLanguage.Finnish, SystemLanguage.Japanese })
+		{
+			Engine.Reset();
+			Application.systemLanguage = language;
+			var controller = LanguageController.instance;
+			Assert.Equal(language.ToString(), controller.userLanguageString);
+			Assert.NotEqual("Germany", controller.GetLocalizedString("World_Germany"));
+			Assert.All(keys, key => Assert.NotEqual("", controller.GetLocalizedString(key).Trim()));
+		}
 	}
 
 	[Fact]

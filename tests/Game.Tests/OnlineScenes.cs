@@ -217,7 +217,7 @@ public partial class OnlineTests
 		var region = Inactive("Region_1");
 		var levels = At(region, "Levels");
 		for (int i = 0; i < 9; i++)
-			At(levels, "Level" + i, typeof(Button), typeof(MapLevelButton), typeof(FriendsRecordNotification)).GetComponent<MapLevelButton>().idSkoczni = (i % 8).ToString();
+			At(levels, "Level" + i, typeof(Button), typeof(MapLevelButton), typeof(FriendsRecordNotification)).GetComponent<MapLevelButton>().idSkoczni = i.ToString();
 		At(region, "FriendsRecordNotifications");
 		region.AddComponent<FriendsRecordNotificationsInRegion>();
 		Wake(region);
