@@ -94,6 +94,8 @@ namespace GameServer
 		public List<int> RanksRange = new List<int> { 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000 };
 		public List<int> TournamentScores = new List<int>();
 		public List<int> QuickGameHills = new List<int> { 0, 8, 17 };
+		/// <summary>Words a nickname may not hold (any case), refused on Register and SetNewUserName.</summary>
+		public List<string> BadWords = new List<string> { "idiot" };
 		public int PlayersPerGame = 2;
 		public float RoundTime = 60, TimeBetweenRounds = 5, TimeBetweenSeries = 10, FriendsRoundTime = 86400;
 		public string RecordsKey = "DES_KEY_";
@@ -336,6 +338,8 @@ namespace GameServer
 			string name = (string)q["name"] ?? "";
 			if (users.Values.Any(u => u != user && string.Equals(u.Nickname, name, StringComparison.OrdinalIgnoreCase)))
 				return J(new { result = 2, is_taken = true, is_bad = false });
+			if (BadWords.Any(w => name.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0))
+				return J(new { result = 2, is_taken = false, is_bad = true });
 			user.Nickname = name;
 			if (register)
 			{

@@ -46,6 +46,7 @@ public class AccountTests : GameTest
 		local.playerData.userId = "42";
 		local.playerData.adsDisabled_IAP = true;
 		local.playerData.lord = true;
+		local.playerData.allLevelsUnlocked_IAP = true;
 		RecordsManagerNew.instance.setNewLocalRecord("0", 150f);
 		var communication = Create<ServerCommunication>();
 		var responses = new Responses();
@@ -61,6 +62,7 @@ public class AccountTests : GameTest
 		Assert.Equal(999, player.money);
 		Assert.True(player.adsDisabled_IAP);
 		Assert.True(player.lord);
+		Assert.True(player.allLevelsUnlocked_IAP);
 		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(SkinsManager.instance.GetLordSet().id));
 		Assert.Equal(5, Saved().jumperData.characterLevel);
 		var records = RecordsManagerNew.instance;
@@ -68,6 +70,16 @@ public class AccountTests : GameTest
 		Assert.Equal(90f, records.getRecord("2").localRecord);
 		Assert.Equal(140f, records.getRecord("1").worldRecord);
 		Assert.Equal("RIVAL", records.getRecord("1").worldRecordName);
+
+		// The local profile saved later than the server's, at the same level: it is kept as it is.
+		player.money = 5;
+		player.saveDate = DateTime.Now.AddDays(1).ToString();
+		responses.login = null;
+		communication.LoginUser();
+		RunUntil(() => responses.login != null);
+		Assert.Same(player, UserPreferences.userPreferences.playerData);
+		Assert.Equal(5, player.money);
+		Assert.True(player.allLevelsUnlocked_IAP);
 
 		// A new season on the server: local records wiped, the season pop-up due, the wipe reported.
 		server.GetUser("42").NewSeason = true;
@@ -155,11 +167,17 @@ public class AccountTests : GameTest
 		var scene = ProfileScene();
 
 		scene.OnFemaleCharacterClick();
-		Type(scene, "bobby");
+		server.BadWords = new System.Collections.Generic.List<string> { "ugly" };
+		Type(scene, "uglyduck");
 		scene.OnReadyButtonClick();
 		RunUntil(() => Message != "");
+		Assert.Equal("This nickname is not allowed", Message);
+		Type(scene, "bobby");
+		scene.OnReadyButtonClick();
+		RunUntil(() => Message != "This nickname is not allowed");
 		Assert.Equal("This nickname is already taken", Message);
 		Assert.False(Globals.instance.ServerLoggedIn);
+		Assert.Null(server.GetUser("42"));
 
 		Type(scene, "anna");
 		scene.OnReadyButtonClick();
@@ -243,6 +261,17 @@ public class AccountTests : GameTest
 		PressOk<ServerProblemPanelManager>();
 		Assert.Equal("MainMenu", NextScene(600));
 		Assert.Equal("ANNA", server.GetUser("42").Nickname);
+
+		// Rename while offline: the no-internet panel, whose OK goes back to the menu with the old name kept.
+		UnityEngine.Networking.HostMapping.Clear();
+		preferences.playerData.playerName = "ANNA";
+		scene = ProfileScene();
+		Type(scene, "anna maria");
+		scene.OnReadyButtonClick();
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<NoInternetPanelManager>() != null);
+		PressOk<NoInternetPanelManager>();
+		Assert.Equal("MainMenu", NextScene(600));
+		Assert.Equal("ANNA", Saved().playerName);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -285,7 +314,7 @@ public class AccountTests : GameTest
 		preferences.playerData.playerName = "ANNA";
 		preferences.playerData.playerGender = Globals.GENDER.FEMALE;
 		preferences.playerData.jumperData.characterLevel = 7;
-		preferences.playerData.purchaseItemsData.BuySet(2);
+		preferences.playerData.purchaseItemsData.BuySet(5);
 		preferences.Save();
 
 		Engine.Reset(Application.persistentDataPath);
@@ -294,7 +323,7 @@ public class AccountTests : GameTest
 		Assert.Equal("ANNA", player.playerName);
 		Assert.Equal(Globals.GENDER.FEMALE, player.playerGender);
 		Assert.Equal(7, player.jumperData.characterLevel);
-		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(2));
+		Assert.True(player.purchaseItemsData.IsSkinSetPurchased(5));
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -200,9 +200,12 @@ public class ItemsTests : GameTest
 
 	static void OpeningPrefabs()
 	{
-		var spine = Inactive("NormalCrateOpeningSpine").AddComponent<SkeletonAnimation>();
-		spine.AnimationName = "open";
-		Prefab(spine, "LootBoxes/OpeningAnimations/NormalCrateOpeningSpine");
+		foreach (var crate in new[] { "NormalCrateOpeningSpine", "EliteCrateOpeningSpine" })
+		{
+			var spine = Inactive(crate).AddComponent<SkeletonAnimation>();
+			spine.AnimationName = "open";
+			Prefab(spine, "LootBoxes/OpeningAnimations/" + crate);
+		}
 
 		var end = Inactive("LotteryEndCanvas").AddComponent<LotteryEndController>();
 		foreach (var name in new[] { "Stripe", "LighterStripes", "ItemBackground", "ItemImage" }) At<Image>(end.gameObject, name);
@@ -245,7 +248,7 @@ public class ItemsTests : GameTest
 		Assert.Equal(4, skins.GetSkinPartCount(SkinParts.TRAIL));
 		Assert.Equal(3, skins.GetSetsCount());
 		Assert.Equal(27, skins.GetLordSet().helmetSkin.id);
-		var set = skins.GetSetSkin(1);
+		var set = skins.GetSetSkin(3);
 		Assert.Equal(2, set.trailSkin.id);
 		Assert.Equal(2120, set.shopPrice);
 		Assert.NotNull(Resources.Load<Sprite>(skins.GetHelmetSkin(3).shopImageFemale));
@@ -417,10 +420,11 @@ public class ItemsTests : GameTest
 		prefs.playerData.money = 1000;
 		prefs.playerData.purchaseItemsData.BuyItem(2, SkinParts.TORSO);
 		var manager = LootBoxesManager.instance;
-		// Seed 8 rolls 9057 (CONST_TORSO_1: torso 2, owned, paid 150 coins) then 1646 (MONEY_1: 100 coins) on the COMMON table.
-		UnityEngine.Random.InitState(8);
-		manager.lootBoxToOpen.AddRange(manager.BuyBundleLootBoxesAndOpenIt(new List<LootBoxType> { LootBoxType.COMMON, LootBoxType.COMMON }, 1000));
-		Assert.Equal(250, Saved().money);
+		// Seed 54 rolls CONST_TORSO_1 (torso 2, owned, paid 150 coins) then CARD_TRAIL_1 (1 card) on the COMMON table,
+		// then RANDOM_ELITE_FOOT_1 on the LEGENDARY one: the elite skis 5, part of set 5.
+		UnityEngine.Random.InitState(54);
+		manager.lootBoxToOpen.AddRange(manager.BuyBundleLootBoxesAndOpenIt(new List<LootBoxType> { LootBoxType.COMMON, LootBoxType.COMMON, LootBoxType.LEGENDARY }, 1000));
+		Assert.Equal(150, Saved().money);
 		OpeningPrefabs();
 
 		SceneManager.SetActive("OpeningLootBoxes");
@@ -431,13 +435,24 @@ public class ItemsTests : GameTest
 		Assert.Equal("shop_suit_2", end.transform.Find("ItemImage").GetComponent<Image>().sprite.name);
 		Assert.Equal("150", Text(end, "AlternativePrize_Value"));
 
-		end.OnClickOK();
-		RunUntil(() => SceneManager.history.Count == 1);
-		Assert.Equal("OpeningLootBoxes", SceneManager.history[0]);
-		var loading = OpeningScene();
-		RunUntil(() => UnityEngine.Object.FindObjectOfType<LotteryEndController>() != null);
-		end = UnityEngine.Object.FindObjectOfType<LotteryEndController>();
-		Assert.StartsWith("100 ", Text(end, "Item_Text"));
+		LoadingCanvasController loading = null;
+		LotteryEndController Next()
+		{
+			end.OnClickOK();
+			RunUntil(() => SceneManager.history.Count == 1);
+			Assert.Equal("OpeningLootBoxes", SceneManager.history[0]);
+			SceneManager.history.Clear();
+			loading = OpeningScene();
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<LotteryEndController>() != null);
+			return UnityEngine.Object.FindObjectOfType<LotteryEndController>();
+		}
+		end = Next();
+		Assert.StartsWith("1 ", Text(end, "Item_Text"));
+		Assert.Equal(1, Saved().cardsTrail);
+
+		end = Next();
+		Assert.Equal(LanguageController.instance.GetLocalizedStringWithNewLineCharacters("SetName_2"), Text(end, "Item_SecondText"));
+		Assert.True(Saved().purchaseItemsData.IsSkinPartPurchased(5, SkinParts.FOOT));
 
 		end.OnClickOK();
 		Assert.True(loading.animator.GetBool("LoadingCanvasSlideIn"));
@@ -485,9 +500,11 @@ public class ItemsTests : GameTest
 	}
 
 	[Fact]
-	public void NewSetTagShowsUntilTheSetIsTriedOn()
+	public void NewSetTagShowsUntilTheSetIsTriedOnAndADamagedTagFileStartsAfresh()
 	{
+		File.WriteAllText(Application.persistentDataPath + "/newItemTag.dat", "{\"triedOnNewItems\":[");
 		var prefs = Utilities();
+		Assert.Equal("{\"triedOnNewItems\":[]}", File.ReadAllText(Application.persistentDataPath + "/newItemTag.dat"));
 		prefs.playerData.cardsSet = 30;
 		DevelopmentRoom();
 		SetPick Pick(string name)
@@ -505,20 +522,20 @@ public class ItemsTests : GameTest
 		Engine.RunFrames(2);
 
 		var picks = panel.skisGrid.GetComponentsInChildren<SetPick>();
-		Assert.Equal(new[] { 1, 27, 2 }, picks.Select(p => p.targetSetSkin.id));
+		Assert.Equal(new[] { 3, 27, 5 }, picks.Select(p => p.targetSetSkin.id));
 		Assert.Equal(new[] { false, false, true }, picks.Select(p => p.newItemTag.gameObject.activeSelf));
 
 		picks[2].OnItemClicked();
 		Assert.False(picks[2].newItemTag.gameObject.activeSelf);
-		Assert.Equal("{\"triedOnNewItems\":[2]}", File.ReadAllText(Application.persistentDataPath + "/newItemTag.dat"));
+		Assert.Equal("{\"triedOnNewItems\":[5]}", File.ReadAllText(Application.persistentDataPath + "/newItemTag.dat"));
 		UnityEngine.Object.FindObjectOfType<UIBuySkinButton>().OnBuyButtonPressed();
-		Assert.True(Saved().purchaseItemsData.IsSkinSetPurchased(2));
+		Assert.True(Saved().purchaseItemsData.IsSkinSetPurchased(5));
 		Assert.Equal(0, Saved().cardsSet);
 		Assert.Equal(5, Saved().jumperData.head);
 
 		Engine.Reset(Application.persistentDataPath);
 		Utilities();
-		Assert.False(Globals.instance.newItemTagManager.IsNewTagNeeded(2));
+		Assert.False(Globals.instance.newItemTagManager.IsNewTagNeeded(5));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -580,9 +597,9 @@ public class ItemsTests : GameTest
 		Assert.False(Prize(ItemType.CONST_HELMET, 2, 150));
 		Assert.Equal(150, prefs.playerData.money);
 
-		Assert.True(Prize(ItemType.CONST_SET, 1, 1000));
-		Assert.True(Saved().purchaseItemsData.IsSkinSetPurchased(1));
-		Assert.False(Prize(ItemType.CONST_SET, 1, 1000));
+		Assert.True(Prize(ItemType.CONST_SET, 3, 1000));
+		Assert.True(Saved().purchaseItemsData.IsSkinSetPurchased(3));
+		Assert.False(Prize(ItemType.CONST_SET, 3, 1000));
 		Assert.Equal(1150, Saved().money);
 	}
 

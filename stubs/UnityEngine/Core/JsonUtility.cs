@@ -1,6 +1,7 @@
 // Stand-in for Unity's JsonUtility, handed on to Newtonsoft.Json with Unity's rules: public and [SerializeField]
 // fields of [Serializable] classes (no properties, no dictionaries), lists, arrays, nested objects; objects are
-// made with their parameterless constructor, or without a constructor where they have none; null lists, arrays, strings and nested objects are written as empty ones.
+// made with their parameterless constructor, or without a constructor where they have none; null lists, arrays, strings and nested objects are written as empty ones;
+// malformed JSON throws ArgumentException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,13 +36,20 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
 			var target = Create(type);
-			JsonConvert.PopulateObject(json, target, settings);
+			Populate(json, target);
 			return target;
 		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json)) return;
-			JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+			Populate(json, objectToOverwrite);
+		}
+
+		/// <summary>Malformed JSON throws ArgumentException, as the engine's parser does.</summary>
+		static void Populate(string json, object target)
+		{
+			try { JsonConvert.PopulateObject(json, target, settings); }
+			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
 		}
 
 		static object Create(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
