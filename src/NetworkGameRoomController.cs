@@ -7,7 +7,7 @@ public class NetworkGameRoomController : GameController {
     protected GameInfoMultiplayer gameInfo;
     private DecideNextScreen decideNextScreen;
     private JumpSummary jumpSummaryScript;
-    protected System.DateTime timeoutMinimaze;
+    protected System.DateTime timeoutMinimaze = System.DateTime.Now;
 
     private Coroutine checkRoomState;
     protected bool disableCheckingMinimazeApp;
@@ -199,12 +199,12 @@ public class NetworkGameRoomController : GameController {
     }
 
     protected virtual void OnApplicationPause(bool pauseStatus) {
-        if (pauseStatus) {
+        if (!pauseStatus) {
             System.TimeSpan TminimazeSpan = System.DateTime.Now - timeoutMinimaze;
             double minimazeTime = TminimazeSpan.TotalMilliseconds;
             Debug.Log("App maximaze");
             Debug.Log("Appka została zminimalizowna na " + minimazeTime + " ms disableCheckingMinimazeApp=" + disableCheckingMinimazeApp);
-            // Disqualifies once the time since the last OnApplicationPause(false) reaches
+            // Disqualifies once the time since the last OnApplicationPause(true) reaches
             // howManySecondsAppCanBeMinimaze, e.g. 5200 ms / 1000 = 5.2 >= 5. StopCheckRoomState
             // sets disableCheckingMinimazeApp, which turns this check off.
             if (minimazeTime / 1000 >= howManySecondsAppCanBeMinimaze && !disableCheckingMinimazeApp) {

@@ -82,7 +82,7 @@ public class NetworkGameRoomFriendsController : NetworkGameRoomController
 
     {
 
-        if (pauseStatus)
+        if (!pauseStatus)
         {
             // Time since timeoutMinimaze was stamped in the other branch. The limit is in seconds:
             // 4500 ms compares as 4.5.

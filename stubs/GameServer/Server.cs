@@ -99,6 +99,8 @@ namespace GameServer
 		public int PlayersPerGame = 2;
 		public float RoundTime = 60, TimeBetweenRounds = 5, TimeBetweenSeries = 10, FriendsRoundTime = 86400;
 		public string RecordsKey = "DES_KEY_";
+		/// <summary>Added to the server's clock: a test moves the server's time on.</summary>
+		public TimeSpan TimeShift;
 
 		public void Start(int port = 0)
 		{
@@ -228,7 +230,7 @@ namespace GameServer
 
 		string Answer(string path, JObject q)
 		{
-			DateTime now = DateTime.UtcNow;
+			DateTime now = DateTime.UtcNow + TimeShift;
 			users.TryGetValue((string)q["user_id"] ?? "", out User user);
 			switch (path)
 			{

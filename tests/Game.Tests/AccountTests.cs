@@ -116,6 +116,9 @@ public class AccountTests : GameTest
 		Assert.True(VersionGate("1.3.0"));
 		Assert.Empty(SceneManager.history);
 		Assert.Equal(1, server.Count("VersionTest.php"));
+		Engine.FocusApp(false);
+		Engine.FocusApp(true);
+		RunUntil(() => server.Count("VersionTest.php") == 2);
 
 		Assert.False(VersionGate("1.2.9"));
 		Assert.Equal(new[] { "LoadingScene" }, SceneManager.history);
@@ -328,7 +331,7 @@ public class AccountTests : GameTest
 	}
 
 	[Fact]
-	public void ServerClockSetsBaselineAndFeedsListenersEveryFrame()
+	public void ServerClockSetsBaselineFeedsListenersEveryFrameAndCatchesUpAfterAPause()
 	{
 		var listener = new Listener();
 		var timer = Create<GlobalTimer>();
@@ -340,6 +343,18 @@ public class AccountTests : GameTest
 		Assert.Equal(1, server.Count("GetServerTime"));
 		Assert.Equal(1.0, listener.seconds - before, 3);
 		Assert.InRange((timer.GetTimeZone() - (DateTime.Now - DateTime.UtcNow)).TotalSeconds, -5, 5);
+
+		// Paused for ten minutes of the server's time: no ticks; on resume the server is asked once more and the
+		// timers get the time it saw pass since the baseline.
+		Engine.PauseApp(true);
+		double paused = listener.seconds;
+		Engine.RunFrames(60);
+		Assert.Equal(paused, listener.seconds);
+		server.TimeShift = TimeSpan.FromMinutes(10);
+		Engine.PauseApp(false);
+		RunUntil(() => listener.seconds > paused);
+		Assert.Equal(2, server.Count("GetServerTime"));
+		Assert.InRange(listener.seconds, 600, 602);
 		Assert.Empty(Engine.Exceptions);
 	}
 

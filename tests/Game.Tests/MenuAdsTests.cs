@@ -193,6 +193,9 @@ public class MenuAdsTests : MenuScene
 		Assert.True(ad.GetComponent<Canvas>().enabled);
 		Assert.True(ad.GetComponent<Animator>().GetBool("Apear"));
 		Assert.Equal("1_splash", ad.transform.Find("OtherGame").GetComponent<Image>().sprite.name);
+		Assert.True(Globals.instance.gamesAdAlreadyShown);
+		Application.Quit();
+		Assert.False(Globals.instance.gamesAdAlreadyShown);
 		ad.GetComponent<OtherGamesAds>().OnGameButton();
 		string game = Globals.instance.otherGames_Android[0];
 		Assert.Equal(new[] { game }, Application.openedUrls);

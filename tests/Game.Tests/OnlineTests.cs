@@ -66,25 +66,31 @@ public partial class OnlineTests : GameTest
 			+ "\"client_data\":{\"tournament_prefab\":\"Cup\",\"tournament_names\":[{\"Lang\":\"English\",\"Name\":\"Cup " + id + "\"}],\"tournament_prizes\":[]}}";
 	}
 
-	[Fact]
-	public void QuickGameFindsARoomWaitsForTheRivalAndPlaysItToThePrizes()
+	/// <summary>The player (ANN, 555) presses quick game and RIVAL (777) joins the room on hill 0; the room id, once the game room is asked for.</summary>
+	int QuickGameRoom()
 	{
 		server.QuickGameHills = new System.Collections.Generic.List<int> { 0 };
 		server.TimeBetweenRounds = server.TimeBetweenSeries = 0;
 		server.AddUser("777", "RIVAL");
 		KnownUser("555", "ANN").RankPoints = 240;
 		MainMenu();
-		var data = UserPreferences.userPreferences.playerData;
-		int exp = data.jumperData.currentExp, money = data.money;
 		var rivalry = Rivalry();
 		QuickGamePrefabs();
 
 		rivalry.OnClickQuickGame();
 		RunUntil(() => server.Count("GetRoomState") > 0);
 		string rivalRoom = Post("CreateNewGame", "{\"user_id\":\"777\",\"name\":\"RIVAL\",\"avatar\":{\"head\":2,\"torso\":1,\"foot\":1}}");
-		int roomId = JsonUtility.FromJson<NetworkGameRoomData>(rivalRoom).room_id;
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<FastGameController>().transform.Find("Players").childCount == 2);
 		Assert.Equal("NetworkGameRoom", NextScene());
+		return JsonUtility.FromJson<NetworkGameRoomData>(rivalRoom).room_id;
+	}
+
+	[Fact]
+	public void QuickGameFindsARoomWaitsForTheRivalAndPlaysItToThePrizes()
+	{
+		int roomId = QuickGameRoom();
+		var data = UserPreferences.userPreferences.playerData;
+		int exp = data.jumperData.currentExp, money = data.money;
 		var game = (GameInfoMultiplayer)Globals.instance.gameInfo;
 		Assert.Equal(new[] { "ANN", "RIVAL" }, game.getScore().Select(p => p.playerName).OrderBy(n => n));
 
@@ -108,6 +114,25 @@ public partial class OnlineTests : GameTest
 		Assert.Equal(money + 120, data.money);
 		Assert.Equal(LootBoxType.EPIC, data.lootBoxesInInventory.lootBoxes.Single().lootBoxType);
 		Assert.Equal(10, Globals.instance.prizeDataDTO.gainedRankingPoints);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LeavingTheAppLongerThanTheRoomsLimitDisqualifiesAndAShortLeaveDoesNot()
+	{
+		QuickGameRoom();
+		var room = GameRoom<NetworkGameRoomController>();
+		Set(room, "howManySecondsAppCanBeMinimaze", 1);
+		var endTime = GameObject.Find("UI_EndTimeForJump").GetComponent<Animator>();
+
+		Engine.PauseApp(true);
+		Engine.PauseApp(false);
+		Assert.False(endTime.GetBool("FadeIn"));
+
+		Engine.PauseApp(true);
+		System.Threading.Thread.Sleep(1100);
+		Engine.PauseApp(false);
+		Assert.True(endTime.GetBool("FadeIn"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -247,6 +272,18 @@ public partial class OnlineTests : GameTest
 		Assert.Equal(30, UserPreferences.userPreferences.playerData.jumperData.unusedPoints);
 		Assert.True(Globals.instance.notificationsManager.IsTopicActive("tournament_started_7"));
 		Assert.True(Globals.instance.notificationsManager.IsTopicActive("tournament_reward_7"));
+
+		// Back in the app after a short pause the list is kept; after one longer than the canvas's limit it is asked again.
+		int lists = server.Count("GetActiveTournaments");
+		Engine.PauseApp(true);
+		Engine.PauseApp(false);
+		Engine.RunFrames(2);
+		Assert.Equal(lists, server.Count("GetActiveTournaments"));
+		Set(UnityEngine.Object.FindObjectOfType<OnlineTournamentCanvasController>(), "minTimeOfMinimazeApp", 0.01f);
+		Engine.PauseApp(true);
+		System.Threading.Thread.Sleep(20);
+		Engine.PauseApp(false);
+		RunUntil(() => server.Count("GetActiveTournaments") == lists + 1);
 		Assert.Empty(Engine.Exceptions);
 	}
 

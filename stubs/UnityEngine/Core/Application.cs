@@ -1,6 +1,6 @@
 // Stand-in for Unity's Application. Settings for the host and tests: isEditor, platform, systemLanguage, version
 // (settable; defaults from GAME_EDITOR, GAME_PLATFORM, GAME_LANGUAGE, GAME_VERSION) and persistentDataPath
-// (GAME_DATA_PATH, else a fresh temp folder). OpenURL and Quit are recorded.
+// (GAME_DATA_PATH, else a fresh temp folder). OpenURL and Quit are recorded; Quit sends OnApplicationQuit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +42,12 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) => openedUrls.Add(url);
-		public static void Quit() => quitRequested = true;
+		/// <summary>Records the request and sends OnApplicationQuit to every active script.</summary>
+		public static void Quit()
+		{
+			quitRequested = true;
+			Engine.SendToAll("OnApplicationQuit");
+		}
 	}
 
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }

@@ -1,6 +1,7 @@
 // Stand-in only: the engine's player loop. The host and the tests run frames with RunFrame/RunFrames/RunUntil;
-// it calls the scripts' messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy)
-// by reflection as Unity does, resumes coroutines, fires Invoke, destroys at end of frame and switches scenes.
+// it calls the scripts' messages (Awake, OnEnable, the start-up OnApplicationPause(false), Start, FixedUpdate,
+// Update, LateUpdate, OnDisable, OnDestroy) by reflection as Unity does, resumes coroutines, fires Invoke, destroys
+// at end of frame and switches scenes. PauseApp and FocusApp send the app's pause and focus messages.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,6 +96,17 @@ namespace UnityEngine
 			}
 			return condition();
 		}
+		/// <summary>The app is paused (true) or resumed (false): OnApplicationPause to every active script.</summary>
+		public static void PauseApp(bool paused) => SendToAll("OnApplicationPause", paused);
+		/// <summary>The app loses (false) or regains (true) focus: OnApplicationFocus to every active script.</summary>
+		public static void FocusApp(bool focused) => SendToAll("OnApplicationFocus", focused);
+
+		internal static void SendToAll(string message, object arg = null)
+		{
+			foreach (var b in LiveBehaviours())
+				if (b is MonoBehaviour mb && mb.awoken && !mb.destroyed) InvokeMessage(mb, message, arg);
+		}
+
 		/// <summary>Runs frames for the given seconds of game time.</summary>
 		public static void RunSeconds(float seconds) => RunFrames(Mathf.CeilToInt(seconds / (FrameTime * Mathf.Max(Time.timeScale, 0.0001f))));
 
@@ -136,7 +148,8 @@ namespace UnityEngine
 		internal static void AwakeAndEnable(Component c)
 		{
 			if (!(c is Behaviour b) || c.destroyed || c.gameObject.isAsset || !c.gameObject.activeInHierarchy) return;
-			if (!b.awoken)
+			bool starting = !b.awoken;
+			if (starting)
 			{
 				b.awoken = true;
 				if (b is MonoBehaviour mb) CallMessage(mb, "Awake");
@@ -146,6 +159,7 @@ namespace UnityEngine
 				b.enabledCalled = true;
 				if (b is MonoBehaviour mb) CallMessage(mb, "OnEnable");
 			}
+			if (starting && !b.destroyed && b is MonoBehaviour started) InvokeMessage(started, "OnApplicationPause", false);
 		}
 
 		internal static void Deactivate(GameObject root)
