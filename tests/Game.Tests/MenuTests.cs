@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,7 +89,7 @@ public class MenuTests : MenuScene
 		Assert.True(GameObject.Find("UI_Map").GetComponent<Canvas>().enabled);
 		var levels = GameObject.Find("Region_2(Clone)").transform.Find("Levels");
 		Assert.Equal(9, levels.childCount);
-		List<Hill> germany = hills.GetHillsSortedByHillPositionInWorld("World_Germany");
+		var germany = hills.GetHillsSortedByHillPositionInWorld("World_Germany");
 		Assert.Equal(germany.Select(h => "K" + h.constructionPoint), levels.Cast<Transform>().Select(l => l.GetComponent<MapLevelButton>().kPointText.text));
 		Assert.True(levels.GetChild(0).Find("SnowLock").GetComponent<Image>().color.a <= 0f);
 		Assert.True(levels.GetChild(1).Find("SnowLock").gameObject.activeSelf);
