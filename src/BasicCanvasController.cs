@@ -42,6 +42,7 @@ public class BasicCanvasController : MonoBehaviour
     public void Show()
     {
         this.gameObject.SetActive(true);
+        fadeOutAnimation = false;
         fadeInAnimation = true;
     }
 
