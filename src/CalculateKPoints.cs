@@ -51,10 +51,10 @@ public class CalculateKPoints
 
         float overtimePoints = score - pointK_Element;
         // Inverse of the scoring formula: on a hill of size 120 with K100 (1.8 per metre), score
-        // 87 gives 100 + 27/1.8 = 115, reported as 116 after the added metre.
+        // 87 gives 100 + 27/1.8 = 115.
         jumpLength = pointK + (overtimePoints/calculatedP);
 
-        return (float)Math.Round((double)(jumpLength + 1),1);
+        return (float)Math.Round((double)jumpLength,1);
     }
 
     public static float getKPoints(int hillSize, int pointK, float jumpLength)
