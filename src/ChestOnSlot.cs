@@ -17,6 +17,7 @@ public class ChestOnSlot : MonoBehaviour {
     float targetPositionY;
 
     Coroutine chestFallingCoroutine;
+    Coroutine chestFadingCoroutine;
 
     LootBoxSlot slotController;
     LootBoxInInventory lootBoxInInventory;
@@ -47,13 +48,13 @@ public class ChestOnSlot : MonoBehaviour {
         // 300 units.
         targetPositionY = transform.position.y;
         chestFallingCoroutine = StartCoroutine(ChestFalling());
-        StartCoroutine(FadingInChest());
+        chestFadingCoroutine = StartCoroutine(FadingInChest());
 
         SaveLootBoxFallingInfo();
     }
 
     public void StartFadeInChest () {
-        StartCoroutine(FadingInChest());
+        chestFadingCoroutine = StartCoroutine(FadingInChest());
     }
 
     public void DropChestImmediately () {
@@ -61,6 +62,10 @@ public class ChestOnSlot : MonoBehaviour {
         // as the landing point.
         if (chestFallingCoroutine == null)
             targetPositionY = transform.position.y;
+        else
+            StopCoroutine(chestFallingCoroutine);
+        if (chestFadingCoroutine != null)
+            StopCoroutine(chestFadingCoroutine);
 
         ChestFallImmediately();
         FadingInChestUpdate(1f);
