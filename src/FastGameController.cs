@@ -165,6 +165,11 @@ public class FastGameController : MonoBehaviour, INetworkReciver, IBackAction
     private void OnMessageError(HttpResponse response)
     {
         HttpResponseResult httpResponseResult = response.GetErrorType();
+        if (checkingGameRoomStateCoroutine != null)
+        {
+            StopCoroutine(checkingGameRoomStateCoroutine);
+            checkingGameRoomStateCoroutine = null;
+        }
 
         if (httpResponseResult == HttpResponseResult.HttpError)
         {
@@ -224,6 +229,12 @@ public class FastGameController : MonoBehaviour, INetworkReciver, IBackAction
     {
         if (gameRoom.started == 1)
         {
+            if (checkingGameRoomStateCoroutine != null)
+            {
+                StopCoroutine(checkingGameRoomStateCoroutine);
+                checkingGameRoomStateCoroutine = null;
+            }
+            blockReceivingNetworkData = true;
             List<string> playerNames = new List<string>();
             LanguageController langController = FindObjectOfType<LanguageController>();
             string playerName = langController.GetLocalizedString("PlayerName");
