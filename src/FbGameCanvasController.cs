@@ -327,6 +327,7 @@ public class FbGameCanvasController : MonoBehaviour, IBackAction
             audioController.Play("snd_button");
         mainMenuMapController.ShowTopBar();
         networkController.StopUpdateOfAllGameRoomsData();
+        EraseGamesGrid();
         cancelButton.interactable = false;
         // Disables the component itself, not just interactivity; EnableCreateButtonComponent
         // undoes it.
