@@ -196,6 +196,8 @@ public class FbGameElementController : MonoBehaviour
     
     private void SetUpWaitingGameElement(bool updating = false)
     {        
+        ResetImages();
+
         // Compares the sprite name to avoid a Resources.Load on every update.
         if(topPartImage.sprite.name != "facebook_list_top_dark")
         {
