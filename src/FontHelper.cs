@@ -173,6 +173,10 @@ public class FontHelper
        int _substringStartIndex = 0;
        for (int i = 0; i < n; i++)
        {
+           if (i == n - 1)
+           {
+               _textLenght = text.Length - _substringStartIndex;
+           }
            pieces[i] = text.Substring(_substringStartIndex, _textLenght);
            _substringStartIndex += _textLenght;
            if (_substringStartIndex + _textLenght >= text.Length - 1)
