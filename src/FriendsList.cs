@@ -397,7 +397,7 @@ public class FriendsList : MonoBehaviour
 
         chosenFriendsNumber = 1;
         chosenFriendsNumberText.text = chosenFriendsNumber.ToString() + " / 6";
-        friendsListReady = false;
+        DisableStartButtonAndSetFriendsListAsUnready();
         invitedFriends.Clear();
     }
 
