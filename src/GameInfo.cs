@@ -329,6 +329,7 @@ public class GameInfo {
 
 
         playersData.Clear();
+        unqualified.Clear();
         globalScore.Clear();
         addHumanPlayers();
     }
@@ -479,8 +480,12 @@ public class GameInfo {
                 break;
         }
 
-        losersCandidate = sortPlayersByScore(losersCandidate);
-        int newPosition = humanPlayer.position;
+        List<int> candidatePositions = losersCandidate.Select(x => x.position).ToList();
+        sortPlayersByScore(losersCandidate);
+        int newPosition = humanPlayer.position + (playersData.Count - losersCandidate.Count);
+        for (int i = 0; i < losersCandidate.Count; i++) {
+            losersCandidate[i].position = candidatePositions[i];
+        }
 
         humanPlayer.score = tempScore;
         humanPlayer.dist1 = tempDist1;
