@@ -217,7 +217,7 @@ public class GameInfoMultiplayerFriends : GameInfoMultiplayer {
 							// Whether a player has jumped is judged by the number of moves, so
 							// extra trailing moves are dropped until each user has exactly round
 							// moves. Only one move is removed per user.
-							if(gameRoom.users[i].moves.Count != round){
+							if(gameRoom.users[i].moves.Count > round){
 								//ponieważ odgadywanie czy dany gracz oddał już skok opiera się na ilości indexów w moves, a są sytuacje że na backendzie daje wszystkim 0 ruchom
 								gameRoom.users[i].moves.RemoveAt(gameRoom.users[i].moves.Count - 1);
 							}
