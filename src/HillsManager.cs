@@ -121,7 +121,7 @@ public class HillsManager{
 					if (nextLevelInNextRegionUnlocked)
 					{
 						hills[j].isLocked = false;
-						nextLevelInNextRegionUnlocked = false;
+						nextLevelInNextRegionUnlocked = hills.Count == 1 && userPreferences.playerData.unlockedLevels.GetBestRankingPosition(hills[j].id.ToString()) <= 30; // 30 is point in point ranking when medal is won
 						continue;
 					}
 				}
