@@ -287,7 +287,7 @@ public class HotSeatController : MonoBehaviour, IBackAction {
         }
     }
     public void playSound(){
-        FindObjectOfType<AudioController>().Play("snd_button", loop: true);
+        FindObjectOfType<AudioController>().Play("snd_button");
     }
 
     private void setUnclickedStateButton(GameObject g){
@@ -321,7 +321,7 @@ public class HotSeatController : MonoBehaviour, IBackAction {
 
     public virtual void onClickBack() {
         // We play the button sound
-        FindObjectOfType<AudioController>().Play("snd_button", loop: true);
+        FindObjectOfType<AudioController>().Play("snd_button");
 
         this.GetComponent<Animator>().SetTrigger("FadeOut");
         FindObjectOfType<MainMenuMapController>().ShowTopBar();
