@@ -57,6 +57,9 @@ public class IAPPanelController : MonoBehaviour, IBackAction
     /// </summary>
     public void InitializeIAP(IAPPanel panelToOpen)
     {
+        GameObject previousPanel = activePanel;
+        GameObject previousButton = activeButton;
+
         switch (panelToOpen)
         {
             case IAPPanel.COIN:
@@ -71,6 +74,13 @@ public class IAPPanelController : MonoBehaviour, IBackAction
                 activePanel = VIPPanel;
                 activeButton = VIPButton;
                 break;
+        }
+
+        if (previousPanel != null && previousPanel != activePanel)
+        {
+            previousPanel.GetComponent<CanvasPanelAnimation>().SetAnimationProgress(0);
+            previousButton.GetComponent<AnimateCustomButton>().activeOnStart = false;
+            previousButton.GetComponent<AnimateCustomButton>().SetAnimationProgress(false);
         }
 
         activePanel.GetComponent<CanvasPanelAnimation>().SetAnimationProgress(1);
