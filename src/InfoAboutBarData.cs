@@ -318,6 +318,17 @@ public class InfoAboutBarData : MonoBehaviour
     }
 
     /// <summary>
+    /// Redraws the points when the bar is shown again.
+    /// </summary>
+    void OnEnable()
+    {
+        if (this.field != null)
+        {
+            StartCoroutine(this.CreatePoints(false));
+        }
+    }
+
+    /// <summary>
     /// Removes every point under the middle part.
     /// </summary>
     void OnDisable()                //for each skill destroy all points
