@@ -81,6 +81,7 @@ public class JumperController : MonoBehaviour
     private const float maxTimeToShowSummary = 2.0f;
     public float jumpQualityCheckRatio = 0.2f;
     private bool forceAdded;
+    private Coroutine flyQualityCoroutine;
 
     #endregion
 
@@ -460,7 +461,11 @@ public class JumperController : MonoBehaviour
             return;
         }
 
-        StopCoroutine(CalculateFlyQuality());
+        if (flyQualityCoroutine != null)
+        {
+            StopCoroutine(flyQualityCoroutine);
+            flyQualityCoroutine = null;
+        }
 
         // This ray follows the jumper's own down axis, so a tilted body measures a longer height
         // to the ground.
@@ -772,7 +777,7 @@ public class JumperController : MonoBehaviour
         audioController.Play("flight", null, false, true);
 
         StartCoroutine(setLandPermission());
-        StartCoroutine(CalculateFlyQuality());
+        flyQualityCoroutine = StartCoroutine(CalculateFlyQuality());
 
         if (gameController != null)
         {
@@ -788,6 +793,7 @@ public class JumperController : MonoBehaviour
     IEnumerator slowingParticlesEmission()
     {
         var emissionModule = jumperParticleSystem.emission;
+        float baseRateModifier = emissionModule.rateOverTimeMultiplier;
 
         float rateModifier = 1f;
         while (rateModifier > 0)
@@ -799,6 +805,7 @@ public class JumperController : MonoBehaviour
         }
 
         jumperParticleSystem.Stop();
+        emissionModule.rateOverTimeMultiplier = baseRateModifier;
     }
 
     protected void AddOnJumpForce(float jumpTimeWsp)
@@ -911,6 +918,11 @@ public class JumperController : MonoBehaviour
             rgBody.velocity = Vector2.zero;
             ragdoll.Apply();
             ragdoll.RootRigidbody.velocity = vel;
+        }
+        if (flyQualityCoroutine != null)
+        {
+            StopCoroutine(flyQualityCoroutine);
+            flyQualityCoroutine = null;
         }
         rgBody.isKinematic = true;
         jumperState = JumperState.OnControllLost;
