@@ -77,7 +77,7 @@ public class JumperSpineAnimationsController : MonoBehaviour
         if (animationName == "happy" || animationName == "sad")
             yield return new WaitForSeconds(skeletonAnimation.state.GetCurrent(track).Animation.Duration);
         else 
-            yield return new WaitForSeconds(animation.trackTime);
+            yield return new WaitForSeconds(animation.Animation.Duration);
 
         string afterAnimationName = string.Empty;
         if (afterAnimation == "default")
