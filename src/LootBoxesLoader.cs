@@ -152,7 +152,11 @@ public class LootBoxesLoader {
         /// this lets GetRange match any count inside the covered span.
         /// </summary>
         private bool ValidateRangesTime(List<Range> ranges) {;
-           // Indexing ranges[0] assumes at least one range was loaded; an empty list throws here.
+           // An empty list means no valid RANGE_1 section was loaded.
+           if(ranges.Count == 0) {
+               Debug.LogError("RANGE_1 is missing or invalid");
+               return false;
+           }
            if(ranges[0].min != 0) {
                Debug.LogError("RANGE_1 must have min == 0");
                return false;
