@@ -31,13 +31,14 @@ public class LotteryEndAlternativePrizeAnimation : MonoBehaviour
     }
 
     /// <summary>
-    /// Only elite items change the color. Common items keep whatever color duplicateText already
-    /// has.
+    /// Common items get the common duplicate color and elite items get the elite duplicate color.
     /// </summary>
     public void SetDuplicateTextColor(bool isItemCommon)
     {
         if (!isItemCommon)
             duplicateText.color = eliteDuplicate;
+        else
+            duplicateText.color = commonDuplicate;
     }
 
     public void SetAlternativePrizeValue(int value)
