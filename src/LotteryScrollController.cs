@@ -96,7 +96,7 @@ public class LotteryScrollController : MonoBehaviour
             GameObject item = Instantiate(items[Random.Range(0, 3)], transform);
             item.transform.localScale = Vector3.one;
 
-            if (IsNewItemGonnaBeInCenter())
+            if (isDecelerating && IsNewItemGonnaBeInCenter())
             {
                 item.GetComponent<Image>().color = Color.white;
             }
@@ -126,7 +126,7 @@ public class LotteryScrollController : MonoBehaviour
         if (transform.position.y + distanceChange >= screenCenterY && transform.position.y + distanceChange <= screenCenterY + itemHeight)
         {
             // value is the predicted stop point's fraction within the item, from 0 to 1.
-            GetItemOutOfDeadZone(((screenCenterY - transform.position.y + distanceChange) % itemHeight) / itemHeight);
+            GetItemOutOfDeadZone(((transform.position.y + distanceChange - screenCenterY) % itemHeight) / itemHeight);
             return true;
         }
         else
