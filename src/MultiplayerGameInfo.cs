@@ -758,8 +758,16 @@ public class GameInfoMultiplayer : GameInfo, INetworkReciver
 				}
 				else
 				{
-					p.score = (u.moves[u.moves.Count - 1].Score);
-					p.dist1 = (u.moves[u.moves.Count - 1].distance);
+					if (u.moves.Count > 0)
+					{
+						p.score = (u.moves[u.moves.Count - 1].Score);
+						p.dist1 = (u.moves[u.moves.Count - 1].distance);
+					}
+					else
+					{
+						p.dist1 =-1;
+						p.score =-1;
+					}
 					p.dist2 =-1;
 				}
 			}
