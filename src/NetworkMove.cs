@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -28,11 +29,11 @@ public class NetworkMove
     {
         get
         {
-            return float.Parse(score);
+            return float.Parse(score, CultureInfo.InvariantCulture);
         }
         set
         {
-            score = value.ToString("F1");
+            score = value.ToString("F1", CultureInfo.InvariantCulture);
         }
     }
     #endregion
