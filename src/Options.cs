@@ -91,7 +91,7 @@ public class Options : MonoBehaviour,IBackAction {
     /// </summary>
     public void OnOurFacebookButton() {
         FindObjectOfType<AudioController>().Play("snd_button");
-        if (checkPackageAppIsPresent("com.facebook.katana"))
+        if (Application.platform == RuntimePlatform.Android && checkPackageAppIsPresent("com.facebook.katana"))
         {
             int fbVersion = GetFacebookApplicationVersion();
             string fbPath = string.Empty;
