@@ -39,6 +39,7 @@ public class OtherGamesAds : MonoBehaviour {
 			/* Pierwsze uruchomienie gry */
 			uPrefs.playerData.gamesAdsVisited = new List<string> ();
 			globals.otherGames_Android.AddRange (g1.ToArray ());
+			gamesAdsArtworks.AddRange(Resources.LoadAll<Sprite>("GamesAdsArt/Ad" + images[globals.otherGames_Android[uPrefs.playerData.indexOfNextGameAd]]));
 		}
 		else {
 			foreach(var game in g1)
