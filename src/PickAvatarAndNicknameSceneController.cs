@@ -22,8 +22,8 @@ public class PickAvatarAndNicknameSceneController : MonoBehaviour, IServerRespon
     private PickCharacterController maleCharacter;
     private PickCharacterController femaleCharacter;
     /// <summary>
-    /// 0 is male and 1 is female; the default 0 stays unless the female button is clicked, even
-    /// when the saved gender is female.
+    /// 0 is male and 1 is female; it starts from the saved gender and changes when a character
+    /// button is clicked.
     /// </summary>
     private int choosenCharacter;
     private string defaultNameSection = "defaultName";
@@ -99,6 +99,7 @@ public class PickAvatarAndNicknameSceneController : MonoBehaviour, IServerRespon
         if (userPreferences.playerData.playerGender == Globals.GENDER.FEMALE)
         {
             pickAvatarAnimator.SetTrigger("FemaleCharacterSelected");
+            choosenCharacter = 1;
         }
     }
 
