@@ -218,6 +218,7 @@ public class PlayerExp
 		expGained = exp;
 		userPreferences.playerData.jumperData.currentExp += expGained;
 		checkIfLevelUp();
+		AddMoney(0, moneyGainedFromLevel);
 		userPreferences.Save(false);
 	}
 
