@@ -41,10 +41,7 @@ public class PodiumPlayerInRankingElement : MonoBehaviour
 
         // The local player is matched by name against the stored player name, and this decides
         // which sprite is used.
-        if (player.name == FindObjectOfType<UserPreferences>().playerData.playerName)
-        {
-            isLocalPlayer = true;
-        }
+        isLocalPlayer = player.name == FindObjectOfType<UserPreferences>().playerData.playerName;
 
         if (isLocalPlayer)
         {
