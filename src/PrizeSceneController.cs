@@ -357,7 +357,7 @@ public class PrizeSceneController : MonoBehaviour
 
             Debug.LogWarning("==================================");
             Debug.LogWarning("Item type: " + dto.prizesItems[i].itemType);
-            Debug.LogWarning("Created tile: " + createdTile.name);
+            Debug.LogWarning("Created tile: " + (createdTile != null ? createdTile.name : "null"));
             Debug.LogWarning("Tile sprite name: " + tileSprite.name);
             Debug.LogWarning("Item sprite name: " + itemSprite.name);
         }
@@ -383,7 +383,7 @@ public class PrizeSceneController : MonoBehaviour
             }
 
             // A box not granted is shown greyed, centred, its count hidden and a bar overlaid.
-            if (!dto.prizesLootBoxes[i].granted)
+            if (createdTile != null && !dto.prizesLootBoxes[i].granted)
             {
                 Image image = TransformDeepChildExtension.FindDeepChild(createdTile.transform, "ItemImage").GetComponent<Image>();
 
