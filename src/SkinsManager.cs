@@ -225,25 +225,28 @@ public class SkinsManager : Singleton<SkinsManager>
     /// </summary>
     public SetSkin GetSetForSkinPart(int id, SkinParts skinParts)
     {
-        for (int i = 0; i < setsSkins.Count; i++)
+        for (int i = 0; i <= setsSkins.Count; i++)
         {
+            SetSkin set = i < setsSkins.Count ? setsSkins[i] : lordSetSkin;
+            if (set == null)
+                break;
             switch (skinParts)
             {
                 case SkinParts.HELMET:
-                    if (setsSkins[i].helmetSkin.id == id)
-                        return setsSkins[i];
+                    if (set.helmetSkin.id == id)
+                        return set;
                     break;
                 case SkinParts.TORSO:
-                    if (setsSkins[i].torsoSkin.id == id)
-                        return setsSkins[i];
+                    if (set.torsoSkin.id == id)
+                        return set;
                     break;
                 case SkinParts.FOOT:
-                    if (setsSkins[i].footSkin.id == id)
-                        return setsSkins[i];
+                    if (set.footSkin.id == id)
+                        return set;
                     break;
                 case SkinParts.TRAIL:
-                    if (setsSkins[i].trailSkin != null && setsSkins[i].trailSkin.id == id)
-                        return setsSkins[i];
+                    if (set.trailSkin != null && set.trailSkin.id == id)
+                        return set;
                     break;
             }
         }
