@@ -355,11 +355,10 @@ public class SkinsMenuController : MonoBehaviour
     /// <param name="helmet"></param>
     public void OnHelmetHighlight(GameObject helmet)
     {
+        ResetHighlight();
         activeSkinPart = SkinParts.HELMET;
         var pick = helmet.GetComponent<HelmetPick>();
-        // The previous highlight is cleared with HelmetPick. This works only if the highlighted
-        // item is also a helmet. A suit or skis item left highlighted gives GetComponent a null
-        // result and the call throws.
+        // The previous highlight, of any part, is cleared by ResetHighlight above.
         if (activeSkin != null)
         {
             activeSkin.GetComponent<HelmetPick>().SetHighlight(false);
@@ -401,11 +400,12 @@ public class SkinsMenuController : MonoBehaviour
     /// <param name="suit"></param>
     public void OnSuitHighlight(GameObject suit)
     {
+        ResetHighlight();
         activeSkinPart = SkinParts.TORSO;
         var pick = suit.GetComponent<SuitPick>();
         if (activeSkin != null)
         {
-            // Same rule as helmets: the earlier highlight has to be a suit.
+            // Same as helmets: the earlier highlight is cleared by ResetHighlight above.
             activeSkin.GetComponent<SuitPick>().SetHighlight(false);
             activeSkin = suit;
         }
@@ -436,11 +436,12 @@ public class SkinsMenuController : MonoBehaviour
     /// <param name="skis"></param>
     public void OnSkisHighlight(GameObject skis)
     {
+        ResetHighlight();
         activeSkinPart = SkinParts.FOOT;
         var pick = skis.GetComponent<SkisPick>();
         if (activeSkin != null)
         {
-            // Same rule as helmets: the earlier highlight has to be skis.
+            // Same as helmets: the earlier highlight is cleared by ResetHighlight above.
             activeSkin.GetComponent<SkisPick>().SetHighlight(false);
             activeSkin = skis;
         }
