@@ -52,9 +52,9 @@ public class SkisRotationController : MonoBehaviour {
     private void UpdateLeftFoot()
     {
         var target = _leftFoot.WorldToLocalRotation(_leftFoot.rotation) ;
-        // The foot angle follows the jumper tilt, held within target-minimal to target+maximal
+        // The foot angle follows the jumper tilt, held within target+minimal to target+maximal
         // offset around the bone's own local rotation.
-        var limit = Mathf.Clamp(orginalRotationOffset + target - rotaionClamped(), target-minimalOrginalRotationOffset, target+maximalOrginalRotationOffset);
+        var limit = Mathf.Clamp(orginalRotationOffset + target - rotaionClamped(), target+minimalOrginalRotationOffset, target+maximalOrginalRotationOffset);
         // Eases toward the limit at a rate of 2 per second instead of snapping.
         leftFootRotation = Mathf.Lerp(leftFootRotation, limit, Time.deltaTime * 2);
         _leftFoot.rotation = leftFootRotation;
