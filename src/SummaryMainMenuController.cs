@@ -352,7 +352,11 @@ public class SummaryMainMenuController : MonoBehaviour, IBackAction
             // 999 is passed unchanged on every Show call in this class.
             seriesSummaryPanel.GetComponent <SummaryScreenInGameController >().Show(playersOrder, localPlayerScore.playerName, 999, roundType, localPlayerScore.position);
 
-            if (canJump(room))
+            if (room.finished == 1)
+            {
+                generateGoToGeneralClassification(seriesSummaryPanel, room, true);
+            }
+            else if (canJump(room))
             {
                 generateGoToGameRoomButton(seriesSummaryPanel, room);
             }
