@@ -125,9 +125,9 @@ public class SummaryScreenGeneralClassificationBar : MonoBehaviour
             if (rectTransformCell == null) return;
 
             // Scrolls so the current cell's bottom edge meets the window top, then clamps it
-            // between 0 and the panel height minus one cell.
+            // between 0 and the content height minus the panel height.
             float yPosition = -rectTransformCell.anchoredPosition.y - rectTransformCell.rect.height;
-            float yMax = transform.GetComponent<RectTransform>().rect.height - rectTransformCell.rect.height;
+            float yMax = rectTransformWindow.rect.height - transform.GetComponent<RectTransform>().rect.height;
             yPosition = Mathf.Max(0, yPosition);
             yPosition = Mathf.Min(yMax, yPosition);
 
