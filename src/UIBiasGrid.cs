@@ -195,7 +195,7 @@ internal class RightBiasAligner : IBiasAligner
     {
         // Right-anchored: each row moves by rowsOffsetX and the rows go downward from topOffset.
         // The same x formula uses rightOffset for both aligners.
-        return new Vector2(data.rightOffset + this.data.rowsOffsetX * row + coll * (data.spacing.x - this.itemSize.x), data.topOffset - (this.itemSize.y + data.spacing.y) * row);
+        return new Vector2(data.rightOffset + this.data.rowsOffsetX * row - coll * (data.spacing.x + this.itemSize.x), data.topOffset - (this.itemSize.y + data.spacing.y) * row);
     }
 
     public void SetElementAligment(RectTransform elementTransform)
@@ -245,7 +245,7 @@ internal class LeftBiasAligner : IBiasAligner
 
     public Vector2 ElementAnchoredPosition(int row, int coll)
     {
-        return new Vector2(data.rightOffset + this.data.rowsOffsetX * row - coll * (data.spacing.x - this.itemSize.x), data.topOffset - (this.itemSize.y + data.spacing.y) * row);
+        return new Vector2(data.rightOffset + this.data.rowsOffsetX * row + coll * (data.spacing.x + this.itemSize.x), data.topOffset - (this.itemSize.y + data.spacing.y) * row);
     }
 
     public void SetElementAligment(RectTransform elementTransform)
