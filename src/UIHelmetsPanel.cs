@@ -36,7 +36,7 @@ public class UIHelmetsPanel : MonoBehaviour, IBackAction
         // The button is instantiated without a parent and destroyed in OnDestroy, so this panel
         // owns it.
         buySkinButton = Instantiate(buySkinButtonPrefab);
-        panelAnimations = FindObjectOfType<CanvasPanelAnimation>();
+        panelAnimations = GetComponentInChildren<CanvasPanelAnimation>();
     }
 
     private void Start()
