@@ -37,7 +37,7 @@ public class UISkisPanel : MonoBehaviour, IBackAction
 		userItems = userPreferences.playerData.purchaseItemsData;
 
 		spineAttachmentController = FindObjectOfType<SpineAttachmentController>();
-        panelAnimations = FindObjectOfType<CanvasPanelAnimation>();
+        panelAnimations = GetComponentInChildren<CanvasPanelAnimation>();
 
         // The buy button is instantiated outside this panel's hierarchy, so OnDestroy has to
         // destroy it explicitly.
