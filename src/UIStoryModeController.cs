@@ -160,7 +160,7 @@ public class UIStoryModeController : MonoBehaviour
 		// Input is allowed only when fully shown, and progress 0.5 gives half alpha and a position
 		// halfway to fadeOutOffset.
 		canvasGroup.interactable = progress == 1f;
-		movableContent.anchoredPosition = Vector2.Lerp(Vector2.zero, fadeOutOffset, animationProgress);
+		movableContent.anchoredPosition = Vector2.Lerp(fadeOutOffset, Vector2.zero, animationProgress);
 		GetComponent<Canvas>().enabled = animationProgress > 0f;
 		// Flags the overlay as animating only for values strictly between 0 and 1.
 		FindObjectOfType<MainMenuOverlayController>().animationRunning = ( ( progress != 0.0f ) && ( progress != 1.0f ) );
