@@ -27,7 +27,7 @@ public class UIStoryModeCountry : MonoBehaviour {
 	private GameObject notificationObject;
 	private UIStoryModeController storyModeController;
 
-	void Awake()
+	void OnEnable()
 	{
 		FriendsActionsMessages.OnFriendBeatRecordAction += OnFriendBeatRecord;	
 	}
