@@ -42,7 +42,7 @@ public class UISetsPanel : MonoBehaviour, IBackAction
         trailsController = FindObjectOfType<PlayerDevelopementTrailsController>();
         adjustTrailsPosition = FindObjectOfType<AdjustTrailsPosition>();
         buySkinButton = Instantiate(buySkinButtonPrefab);
-        panelAnimations = FindObjectOfType<CanvasPanelAnimation>();
+        panelAnimations = GetComponentInChildren<CanvasPanelAnimation>();
     }
 
     void Start()

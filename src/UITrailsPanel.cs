@@ -45,7 +45,7 @@ public class UITrailsPanel : MonoBehaviour, IBackAction
 
 		adjustTrailsPosition = FindObjectOfType<AdjustTrailsPosition>();
 
-        panelAnimations = FindObjectOfType<CanvasPanelAnimation>();
+        panelAnimations = GetComponentInChildren<CanvasPanelAnimation>();
 
     }
 

@@ -42,7 +42,7 @@ public class UISuitsPanel : MonoBehaviour, IBackAction
         // destroy it explicitly.
         buySkinButton = Instantiate(buySkinButtonPrefab);
 
-        panelAnimations = FindObjectOfType<CanvasPanelAnimation>();
+        panelAnimations = GetComponentInChildren<CanvasPanelAnimation>();
 
     }
 
