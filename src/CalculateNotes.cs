@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -60,8 +61,8 @@ public class CalculateNotes : MonoBehaviour
 
         for (int i = 0; i < judgesNumber; ++i)
         {
-            float min = float.Parse(iniParser.ReadValue("judge" + i, "min", "0.0"));
-            float max = float.Parse(iniParser.ReadValue("judge" + i, "max", "0.0"));
+            float min = float.Parse(iniParser.ReadValue("judge" + i, "min", "0.0"), CultureInfo.InvariantCulture);
+            float max = float.Parse(iniParser.ReadValue("judge" + i, "max", "0.0"), CultureInfo.InvariantCulture);
 
             // Each judge gets a fresh random factor per jump, drawn between its min and max; a
             // missing key yields 0.0, which makes that judge's note always 0.

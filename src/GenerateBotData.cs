@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /*
@@ -73,7 +74,7 @@ public class GenerateBotData {
         if (iniparser.IsSectionExists(characterLevel)) {
             string keyGlobal = "global";
             if (iniparser.IsKeyExists(characterLevel, keyGlobal)) {
-                difficultLevelInfo.global = float.Parse(iniparser.ReadValue(characterLevel, keyGlobal, "1.0"));
+                difficultLevelInfo.global = float.Parse(iniparser.ReadValue(characterLevel, keyGlobal, "1.0"), CultureInfo.InvariantCulture);
             }
 
             string key = "difficulty_" + difficultyLevelId;
@@ -106,7 +107,7 @@ public class GenerateBotData {
                 // initialises it to.
                 for (int i = 1; i < 6; i++) {
                     string keyZone = "zone_" + i;
-                    float valueZone = float.Parse(iniparser.ReadValue(chosenDifficulty, keyZone, "1.0"));
+                    float valueZone = float.Parse(iniparser.ReadValue(chosenDifficulty, keyZone, "1.0"), CultureInfo.InvariantCulture);
                     difficultLevelInfo.zones[i] = valueZone;
                 }
             }
@@ -228,15 +229,15 @@ public class GenerateBotData {
         TextAsset data_1 = Resources.Load("Hills/hills") as TextAsset;
         iniparser.Open(data_1);
 
-        float zone1 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone1", "0.0"));
-        float zone2 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone2", "0.0"));
-        float zone3 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone3", "0.0"));
-        float zone4 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone4", "0.0"));
-        float zone5 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone5", "0.0"));
+        float zone1 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone1", "0.0"), CultureInfo.InvariantCulture);
+        float zone2 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone2", "0.0"), CultureInfo.InvariantCulture);
+        float zone3 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone3", "0.0"), CultureInfo.InvariantCulture);
+        float zone4 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone4", "0.0"), CultureInfo.InvariantCulture);
+        float zone5 = float.Parse(iniparser.ReadValue(jumpHillSection, "zone5", "0.0"), CultureInfo.InvariantCulture);
 
         RecordNew record = recordsManager.getRecord(hillId);
 
-        float worldRecord = float.Parse(iniparser.ReadValue(jumpHillSection, "worldRecord", "0"));
+        float worldRecord = float.Parse(iniparser.ReadValue(jumpHillSection, "worldRecord", "0"), CultureInfo.InvariantCulture);
         float recordOnSkiJump = Mathf.Max(worldRecord, record.localRecord);
 
         hillSize = int.Parse(iniparser.ReadValue(jumpHillSection, "hillSize", "0"));
@@ -266,8 +267,8 @@ public class GenerateBotData {
 
         for (int i = 1; i < 6; i++) {
             string zone = "zone_" + i;
-            float min = float.Parse(iniparser.ReadValue(zone, "min", "0.0"));
-            float max = float.Parse(iniparser.ReadValue(zone, "max", "0.0"));
+            float min = float.Parse(iniparser.ReadValue(zone, "min", "0.0"), CultureInfo.InvariantCulture);
+            float max = float.Parse(iniparser.ReadValue(zone, "max", "0.0"), CultureInfo.InvariantCulture);
 
             judges.Add(new JudgesInfo(min, max));
         }
