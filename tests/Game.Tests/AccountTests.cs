@@ -201,6 +201,7 @@ public class AccountTests : GameTest
 		Assert.Equal("ANNA MARIA", server.GetUser("42").Nickname);
 		Assert.Equal(1, server.Count("SetNewUserName"));
 		Assert.Equal("ANNA MARIA", Saved().playerName);
+		Assert.Equal(Globals.GENDER.FEMALE, Saved().playerGender);
 		Assert.Empty(Engine.Exceptions);
 	}
 

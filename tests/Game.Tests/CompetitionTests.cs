@@ -642,5 +642,11 @@ public class CompetitionTests : GameTest
 		Assert.Equal(3, Player.jumperData.unusedPoints);
 		Assert.Equal(2, Globals.instance.playerExpInfo.levelGained);
 		Assert.Equal(money + 120 + 100 + 125, Player.money);
+
+		// Experience without a placing (an online tournament's) pays the level's coins too.
+		money = Player.money;
+		Globals.instance.playerExpInfo.AddClearExp(150);
+		Assert.Equal(4, Player.jumperData.characterLevel);
+		Assert.Equal(money + 150, Player.money);
 	}
 }

@@ -88,6 +88,8 @@ public partial class OnlineTests : GameTest
 	[Fact]
 	public void QuickGameFindsARoomWaitsForTheRivalAndPlaysItToThePrizes()
 	{
+		// A Polish device writes decimals with a comma; the moves' scores travel with a dot.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("pl-PL");
 		int roomId = QuickGameRoom();
 		var data = UserPreferences.userPreferences.playerData;
 		int exp = data.jumperData.currentExp, money = data.money;
@@ -194,6 +196,7 @@ public partial class OnlineTests : GameTest
 		FriendsMove("555", room, 0, 120);
 		NextListPoll();
 		Assert.False(ShownRoom(room).isGameReadyToJump);
+		Assert.True(ShownRoom(room).transform.FindDeepChild("FbGameElement_InfoPanel").GetComponent<Image>().enabled);
 		FriendsMove("602", room, 0, 118);
 		NextListPoll();
 		Assert.True(ShownRoom(room).isGameReadyToJump);
