@@ -51,7 +51,7 @@ namespace Spine
 
 	public class TrackEntry
 	{
-		public float trackTime;
+		internal float trackTime;
 		internal TrackEntry next;
 		internal float delay;
 
