@@ -76,7 +76,7 @@ public class AdsAndRateAppController {
 		bool showAnAds = false;
 		if(AreAdsEnabled(userPreferences) && AdsAndRateAppController.IsCompletedJumpsSuitableForAds(globals, completedJumps) && !rateApp)
 		{
-			var ads = Object.FindObjectOfType<AdsController>() as AdsController;
+			var ads = Object.FindObjectOfType<AdsController>();
 			// If no AdsController is found, no ad counts as shown, so the no-ads offer is
 			// suppressed as well.
 			if(ads != null)

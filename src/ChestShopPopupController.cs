@@ -343,7 +343,7 @@ public class ChestShopPopupController : MonoBehaviour, IBackAction
     public void OnBuyButtonClick(LootBoxType lootBoxType, int slotId)
     {
         //money lootboxes buy
-        int openPrice = Mathf.RoundToInt((float)lootBoxesManager.GetMoneyOpenPriceBoxOfType(lootBoxType));
+        int openPrice = Mathf.RoundToInt(lootBoxesManager.GetMoneyOpenPriceBoxOfType(lootBoxType));
         if (userPreferences.playerData.money > openPrice)
         {
             userPreferences.playerData.noFreeLootBoxMessageShown = false;

@@ -128,7 +128,7 @@ public class HotSeatController : MonoBehaviour, IBackAction {
         for (int i = 0; i < regions.Count; i++){
 
             //Instantiate a World name
-            GameObject header = Instantiate(uiHeader, content.transform) as GameObject;
+            GameObject header = Instantiate(uiHeader, content.transform);
             header.GetComponentInChildren<Text>().text = languageController.GetLocalizedStringWithNewLineCharacters(regions[i].worldName);
 
             // Obtain the Grid panel where the the hills miniatures will be placed
@@ -139,7 +139,7 @@ public class HotSeatController : MonoBehaviour, IBackAction {
             for (int j = 0; j < hills.Count; j++){
 
                 //Instantiate the hill miniature into the Grid
-                GameObject go = Instantiate(hillMiniature, grid.transform) as GameObject;
+                GameObject go = Instantiate(hillMiniature, grid.transform);
 
                 // Name of the gameobject is the Id of the hill
                 go.name = hills[j].id.ToString();

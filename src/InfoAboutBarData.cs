@@ -130,7 +130,7 @@ public class InfoAboutBarData : MonoBehaviour
         // hidden. With 10 prices, level 10 hides it.
         if ((int)this.field.GetValue(jumperData) < prices.Count)
         {                                                                                
-            this.button.GetComponentInChildren<Text>().text = ((int)prices[(int)this.field.GetValue(jumperData)]).ToString();
+            this.button.GetComponentInChildren<Text>().text = prices[(int)this.field.GetValue(jumperData)].ToString();
         }
         else
         {
@@ -233,7 +233,7 @@ public class InfoAboutBarData : MonoBehaviour
             {
                 // Refreshes the price label before funds are compared.
                 this.setButtonState();
-                if ((int)jumperData.unusedPoints >= (int)this.prices[(int)this.field.GetValue(jumperData)])
+                if (jumperData.unusedPoints >= this.prices[(int)this.field.GetValue(jumperData)])
                 {
                     this.buyPoint();        //kup punkt
                 }
@@ -264,7 +264,7 @@ public class InfoAboutBarData : MonoBehaviour
             // This relies on onBuy having checked level < prices.Count and that there are enough
             // funds; nothing here checks them again.
             int jumperSkillLevel = (int)this.field.GetValue(this.jumperData);
-            int price = (int)this.prices[jumperSkillLevel];
+            int price = this.prices[jumperSkillLevel];
             jumperData.unusedPoints -= price;
             this.field.SetValue(this.jumperData, jumperSkillLevel + 1);       //zwieksz skilla o 1
             FindObjectOfType<AudioController>().Play("add_points");           // audio play on point buy
@@ -273,7 +273,7 @@ public class InfoAboutBarData : MonoBehaviour
         else if (barType == BarType.EQUIPMENT)
         {
             int jumperSkillLevel = (int)this.field.GetValue(this.jumperData);
-            int price = (int)this.prices[jumperSkillLevel];
+            int price = this.prices[jumperSkillLevel];
             this.userPreferences.playerData.money -= price;
             this.field.SetValue(this.jumperData, jumperSkillLevel + 1);
             FindObjectOfType<AudioController>().Play("money_spend");    // audio play on money spend

@@ -312,7 +312,7 @@ public class LootBoxSlot : MonoBehaviour, ITimeElapsed, IPointerDownHandler, IPo
                         chestPopupButton.OnSwitchButtonToOpen(
                             delegate {
                                 chestPopupButton.chestShopPopupController.GetComponent<ChestShopPopupController>()
-                                .OnBuyButtonClick(chestOnSlot.lootBoxType, (double)this.timer, slotId);
+                                .OnBuyButtonClick(chestOnSlot.lootBoxType, this.timer, slotId);
                             });
                     }
                     SetSlotAsReadyToOpen();

@@ -118,13 +118,13 @@ public class NetworkGameRoomController : GameController {
 
     public override void CreateGameOverlay() {
         base.CreateGameOverlay();
-        (gameCanvas.GetComponent<RectTransform>() as RectTransform).Find("Pause").gameObject.SetActive(false);
+        gameCanvas.GetComponent<RectTransform>().Find("Pause").gameObject.SetActive(false);
     }
 
     protected override void CreateJumpSummaryPanel() {
         base.CreateJumpSummaryPanel();
-        (((jumpSummary.GetComponent<RectTransform>() as RectTransform).Find("Panel") as RectTransform
-          ).GetComponent<RectTransform>() as RectTransform).Find("Exit").gameObject.SetActive(false);
+        (jumpSummary.GetComponent<RectTransform>().Find("Panel") as RectTransform
+          ).GetComponent<RectTransform>().Find("Exit").gameObject.SetActive(false);
     }
 
     public void StopCheckRoomState() {

@@ -40,7 +40,7 @@ public class NotificationBarController : MonoBehaviour {
         // The prefab must sit under a Resources folder at this path, because Load returns null
         // otherwise.
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_tournaments");
@@ -63,7 +63,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowTournamentGetPrizesNotification(string tournamentName) {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_tournaments");
@@ -81,7 +81,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowTournamentNewAvailableNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_tournaments");
@@ -93,7 +93,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowUnlockedCountryNotification(string countryName) {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         // The sprite name is country_ plus the lower-cased country name, so flag sprites must use
@@ -114,7 +114,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowUpgradePlayerNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_skills");
@@ -126,7 +126,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowUpgradeEquipmentNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_equipment");
@@ -138,7 +138,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowFacebookNextJumpNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_fb_game");
@@ -150,7 +150,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowFacebooGetPrizesNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_fb_game");
@@ -162,7 +162,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowChestUnlockedNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_chests");
@@ -174,7 +174,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowChestWaitingNotification() {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = Resources.Load<Sprite>(spritesPath + "nb_icon_chests");
@@ -186,7 +186,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowFriendChallengeNotification(Sprite friendIcon, string friendName) {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = friendIcon;
@@ -201,7 +201,7 @@ public class NotificationBarController : MonoBehaviour {
 
     public static GameObject ShowFriendBetterRankNotification(Sprite friendIcon, string friendName) {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        GameObject newObject = Instantiate(prefab) as GameObject;
+        GameObject newObject = Instantiate(prefab);
 
         NotificationBarController notificationBarController = newObject.GetComponent<NotificationBarController>();
         notificationBarController.notificationIcon.sprite = friendIcon;

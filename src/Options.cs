@@ -51,7 +51,7 @@ public class Options : MonoBehaviour,IBackAction {
     /// The fan page button is shown only when the device language is Polish.
     /// </summary>
     protected void SetPanelAspectForLanguage() {
-        if ((SystemLanguage)GameLanguage.GetSystemLanguageForDevice() != SystemLanguage.Polish) {
+        if (GameLanguage.GetSystemLanguageForDevice() != SystemLanguage.Polish) {
             facebook.SetActive(false);
         }
     }

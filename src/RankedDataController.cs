@@ -76,7 +76,7 @@ public class RankedDataController : MonoBehaviour, INetworkReciver
         // On error the cached thresholds stay as they were.
         if (response.IsError() == false)
         {
-            GameRankedData gameRankedData = (GameRankedData)JsonDecoder.FromJson<GameRankedData>(response.data);
+            GameRankedData gameRankedData = JsonDecoder.FromJson<GameRankedData>(response.data);
 
             INIParser ini = new INIParser();
             // Persists the thresholds so the next launch uses them before the server answers.
@@ -100,7 +100,7 @@ public class RankedDataController : MonoBehaviour, INetworkReciver
     {
         if (response.IsError() == false)
         {
-            PlayerRankedData playerRankPointsData = (PlayerRankedData)JsonDecoder.FromJson<PlayerRankedData>(response.data);
+            PlayerRankedData playerRankPointsData = JsonDecoder.FromJson<PlayerRankedData>(response.data);
 
             // Compares ranks, not points, so gaining points inside the same rank sets neither
             // flag.

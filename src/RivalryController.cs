@@ -41,14 +41,14 @@ public class RivalryController : MonoBehaviour, IServerResponse{
     void Start () {
 		this.UI_FbGame = GameObject.Find("UI_FbGame");
 		this.anim = GameObject.Find("UI_Canvas_Overlay").GetComponent<Animator>();
-		this.mainMenuMapController = FindObjectOfType<MainMenuMapController>() as MainMenuMapController;
+		this.mainMenuMapController = FindObjectOfType<MainMenuMapController>();
 		this.serverCommunication = GetComponent<ServerCommunication>();
-        this.userPreferences = FindObjectOfType<UserPreferences>() as UserPreferences;
-        this.globals = FindObjectOfType<Globals>() as Globals;
-        this.loadingCanvasController = FindObjectOfType<LoadingCanvasController>() as LoadingCanvasController;
+        this.userPreferences = FindObjectOfType<UserPreferences>();
+        this.globals = FindObjectOfType<Globals>();
+        this.loadingCanvasController = FindObjectOfType<LoadingCanvasController>();
         this.rivarlyBackground = GameObject.Find("Rivalry_Background");
         this.blockInputPanel = GameObject.Find("Rivalry_BlockInputPanel").GetComponent<Image>();
-        this.facebookController = FindObjectOfType<FacebookController>() as FacebookController;
+        this.facebookController = FindObjectOfType<FacebookController>();
 		this.lootBoxesManager = FindObjectOfType<LootBoxesManager>();
 		this.panelTransform = transform.FindDeepChild("rivalry_top_panel");
 		this.finalPanelPosition = this.panelTransform.GetComponent<RectTransform>().anchoredPosition;

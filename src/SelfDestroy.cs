@@ -31,7 +31,7 @@ public class SelfDestroy : MonoBehaviour {
         // canvas is visible, and is not limited by the isDestroyed flag.
         if (Input.GetKeyDown(KeyCode.Escape)) {
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) {
-                if ((bool)GetComponent<Canvas>().enabled) {
+                if (GetComponent<Canvas>().enabled) {
                     if (GetComponent<Animator>() != null) {
                         GetComponent<Animator>().SetTrigger("Disapear");
                         FindObjectOfType<AudioController>().Play("snd_button");

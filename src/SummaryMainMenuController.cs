@@ -846,7 +846,7 @@ public class SummaryMainMenuController : MonoBehaviour, IBackAction
 	public T DeepCopy<T>(T value)
 	{
 		String jsonString = JsonUtility.ToJson(value);
-		return (T)JsonUtility.FromJson<T>(jsonString);
+		return JsonUtility.FromJson<T>(jsonString);
 	}
 
 	protected virtual void OnApplicationFocus(bool pauseStatus)

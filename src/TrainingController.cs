@@ -97,14 +97,14 @@ public class TrainingController: GameController
 	{
 	    GameObject TrainingOptionsButtonPrefab = Resources.Load<GameObject>("Overlay/UI_TrainingOptionsButton");
 		// The name has to stay "TrainingOptions", because Awake finds the button by that name.
-		GameObject TrainingOptionsButtonObject = Instantiate(TrainingOptionsButtonPrefab, gameCanvas.transform) as GameObject;
+		GameObject TrainingOptionsButtonObject = Instantiate(TrainingOptionsButtonPrefab, gameCanvas.transform);
 		TrainingOptionsButtonObject.name = "TrainingOptions";
 	}
 
 	protected void CreateTrainingOptionsPanel()
 	{
 	    GameObject trainingOptionsPrefab = Resources.Load<GameObject>("Overlay/UI_TrainingOptions");
-		trainingPanel = Instantiate(trainingOptionsPrefab) as GameObject;
+		trainingPanel = Instantiate(trainingOptionsPrefab);
 		trainingPanel.name = "UI_TrainingPanel";
 	}
 
