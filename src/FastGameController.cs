@@ -153,6 +153,15 @@ public class FastGameController : MonoBehaviour, INetworkReciver, IBackAction
         }
     }
 
+    private void StopCheckingRoomState()
+    {
+        if (checkingGameRoomStateCoroutine != null)
+        {
+            StopCoroutine(checkingGameRoomStateCoroutine);
+            checkingGameRoomStateCoroutine = null;
+        }
+    }
+
     private void OnMessageOkGetRoomState(HttpResponse response)
     {
         NetworkGameRoomData networkGameRoom = JsonUtility.FromJson<NetworkGameRoomData>(response.data);
@@ -165,11 +174,7 @@ public class FastGameController : MonoBehaviour, INetworkReciver, IBackAction
     private void OnMessageError(HttpResponse response)
     {
         HttpResponseResult httpResponseResult = response.GetErrorType();
-        if (checkingGameRoomStateCoroutine != null)
-        {
-            StopCoroutine(checkingGameRoomStateCoroutine);
-            checkingGameRoomStateCoroutine = null;
-        }
+        StopCheckingRoomState();
 
         if (httpResponseResult == HttpResponseResult.HttpError)
         {
@@ -229,11 +234,7 @@ public class FastGameController : MonoBehaviour, INetworkReciver, IBackAction
     {
         if (gameRoom.started == 1)
         {
-            if (checkingGameRoomStateCoroutine != null)
-            {
-                StopCoroutine(checkingGameRoomStateCoroutine);
-                checkingGameRoomStateCoroutine = null;
-            }
+            StopCheckingRoomState();
             blockReceivingNetworkData = true;
             List<string> playerNames = new List<string>();
             LanguageController langController = FindObjectOfType<LanguageController>();

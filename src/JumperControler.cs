@@ -461,11 +461,7 @@ public class JumperController : MonoBehaviour
             return;
         }
 
-        if (flyQualityCoroutine != null)
-        {
-            StopCoroutine(flyQualityCoroutine);
-            flyQualityCoroutine = null;
-        }
+        StopFlyQuality();
 
         // This ray follows the jumper's own down axis, so a tilted body measures a longer height
         // to the ground.
@@ -790,6 +786,15 @@ public class JumperController : MonoBehaviour
         }
     }
 
+    private void StopFlyQuality()
+    {
+        if (flyQualityCoroutine != null)
+        {
+            StopCoroutine(flyQualityCoroutine);
+            flyQualityCoroutine = null;
+        }
+    }
+
     IEnumerator slowingParticlesEmission()
     {
         var emissionModule = jumperParticleSystem.emission;
@@ -919,11 +924,7 @@ public class JumperController : MonoBehaviour
             ragdoll.Apply();
             ragdoll.RootRigidbody.velocity = vel;
         }
-        if (flyQualityCoroutine != null)
-        {
-            StopCoroutine(flyQualityCoroutine);
-            flyQualityCoroutine = null;
-        }
+        StopFlyQuality();
         rgBody.isKinematic = true;
         jumperState = JumperState.OnControllLost;
         landType = LandType.FallDown;

@@ -358,19 +358,10 @@ public class SkinsMenuController : MonoBehaviour
         ResetHighlight();
         activeSkinPart = SkinParts.HELMET;
         var pick = helmet.GetComponent<HelmetPick>();
-        // The previous highlight, of any part, is cleared by ResetHighlight above.
-        if (activeSkin != null)
-        {
-            activeSkin.GetComponent<HelmetPick>().SetHighlight(false);
-            activeSkin = helmet;
-        }
-        else
-        {
-            activeSkin = helmet;
-            // The buy button is switched on only when nothing was highlighted before. After that
-            // it stays on until ResetHighlight.
-            buySkinButton.SetActive(true);
-        }
+        // ResetHighlight above clears the previous highlight, of any part, and hides the buy
+        // button, which is shown again for this item.
+        activeSkin = helmet;
+        buySkinButton.SetActive(true);
         // Writes to the second Text under the buy button, so the button prefab needs at least two
         // Text children in this order.
         buySkinButton.GetComponentsInChildren<Text>()[1].text =pick.skinPrice.ToString();
@@ -403,17 +394,8 @@ public class SkinsMenuController : MonoBehaviour
         ResetHighlight();
         activeSkinPart = SkinParts.TORSO;
         var pick = suit.GetComponent<SuitPick>();
-        if (activeSkin != null)
-        {
-            // Same as helmets: the earlier highlight is cleared by ResetHighlight above.
-            activeSkin.GetComponent<SuitPick>().SetHighlight(false);
-            activeSkin = suit;
-        }
-        else
-        {
-            activeSkin = suit;
-            buySkinButton.SetActive(true);
-        }
+        activeSkin = suit;
+        buySkinButton.SetActive(true);
         buySkinButton.GetComponentsInChildren<Text>()[1].text = pick.skinPrice.ToString();
         spineAttachmentController.SetAttachment(pick.skinId, SkinParts.TORSO);
     }
@@ -439,17 +421,8 @@ public class SkinsMenuController : MonoBehaviour
         ResetHighlight();
         activeSkinPart = SkinParts.FOOT;
         var pick = skis.GetComponent<SkisPick>();
-        if (activeSkin != null)
-        {
-            // Same as helmets: the earlier highlight is cleared by ResetHighlight above.
-            activeSkin.GetComponent<SkisPick>().SetHighlight(false);
-            activeSkin = skis;
-        }
-        else
-        {
-            activeSkin = skis;
-            buySkinButton.SetActive(true);
-        }
+        activeSkin = skis;
+        buySkinButton.SetActive(true);
         buySkinButton.GetComponentsInChildren<Text>()[1].text = pick.skinPrice.ToString();
         spineAttachmentController.SetAttachment(pick.skinId,SkinParts.FOOT);
     }
