@@ -107,8 +107,6 @@ public class UIStoryModeRegionsController : MonoBehaviour {
 			}
 		}
 
-		parser.Close ();
-
 		for (int i = firstRegionToUnlockByProgress + 1; i <= globals.regionsNumber; ++i)	//orientujemy sie ile musi zdobyc zlotych medali, na pozostale kraje w ktorych nie progresowal
 		{
 			string regionName = "region_" + i.ToString ();
@@ -117,6 +115,8 @@ public class UIStoryModeRegionsController : MonoBehaviour {
 			missingMedals = goldMedalsNumberToUnlock - numberOfGoldMedals;	//i zapamietujemy o ile ich brakuje dla kazdego z krajow w osobnej tablicy
 			missingGoldMedalsList.Add(missingMedals);
 		}
+
+		parser.Close ();
 
 		//obliczamy kraj do odblokowania przez medale
 		regionToUnlockByGoldMedals = (numberOfGoldMedals / (globals.numberOfGoldMedalsToUnlockNewRegion )) + 1;

@@ -1,4 +1,4 @@
-// Stand-in for the INIParser INI reader/writer: [section], key=value, ';'/'#' comments, first entry wins, invariant culture.
+// Stand-in for the INIParser INI reader/writer: [section], key=value, ';'/'#' comments, first entry wins, invariant culture; Close writes a changed file and releases what was read.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -36,6 +36,7 @@ public class INIParser
 		}
 		path = null;
 		changed = false;
+		sections.Clear();
 	}
 
 	public bool IsSectionExists(string section)
