@@ -82,13 +82,13 @@ public class JumpQualityController : MonoBehaviour
         }
         else if (jumpQuality < 0.85)
         {
-            jumpQualityText.text = goodSentence;
+            jumpQualityText.text = averageSentence;
             animator.Play("orange");
             sound = "particle_take_off_good";
         }
         else if (jumpQuality < 0.95)
         {
-            jumpQualityText.text = averageSentence;
+            jumpQualityText.text = goodSentence;
             animator.Play("yellow");
             sound = "particle_take_off_good";
         }

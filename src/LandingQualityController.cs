@@ -72,12 +72,12 @@ public class LandingQualityController : MonoBehaviour
         }
         else if (landingQuality > 0.3f)
         {
-            jumpQualityText.text = goodSentence;
+            jumpQualityText.text = averageSentence;
             animator.Play("orange");
         }
         else if (landingQuality > 0.1f)
         {
-            jumpQualityText.text = averageSentence;
+            jumpQualityText.text = goodSentence;
             animator.Play("yellow");
         }
         else

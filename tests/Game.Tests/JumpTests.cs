@@ -37,6 +37,17 @@ public class JumpTests : GameTest
 		int better = globals.gameInfo.getScore().Count(p => p is BotScore && p.score > summary.totalPoints);
 		Assert.Equal((better + 1).ToString(), info[4].text);
 		Assert.Equal(95f, UserPreferences.userPreferences.playerData.jumperData.travelDistance);
+		// The take-off and landing ratings: their bands rise red, orange, yellow, green, and so do their sentences.
+		var takeOff = Object.FindObjectOfType<JumpQualityController>();
+		var landing = Object.FindObjectOfType<LandingQualityController>();
+		Assert.Equal("Too early!", takeOff.GetComponentInChildren<Text>(true).text);
+		Assert.Equal("Excellent jump!", landing.GetComponentInChildren<Text>(true).text);
+		takeOff.PlayQualityAnimation(0.8f, 1);
+		landing.PlayQualityAnimation(0.4f);
+		Assert.Equal(new[] { "Average jump", "Average jump" }, new Component[] { takeOff, landing }.Select(r => r.GetComponentInChildren<Text>(true).text));
+		takeOff.PlayQualityAnimation(0.9f, 1);
+		landing.PlayQualityAnimation(0.2f);
+		Assert.Equal(new[] { "Good jump", "Good jump" }, new Component[] { takeOff, landing }.Select(r => r.GetComponentInChildren<Text>(true).text));
 		Assert.Empty(Engine.Exceptions);
 	}
 
