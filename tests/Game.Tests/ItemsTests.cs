@@ -356,6 +356,13 @@ public class ItemsTests : GameTest
 		Assert.Equal(new[] { 3 }, Saved().lootBoxesInInventory.lootBoxes.Select(b => b.slotId));
 		Assert.Equal(2u, Saved().howManyTimesOpenedLootBoxTypes.GetHowManyTimesOpened(LootBoxType.COMMON));
 		Assert.Single(manager.lootBoxToOpen);
+		// A box opened while its server time is asked for: the answer still comes back, and the next request is sent.
+		int answered = 0;
+		manager.SendRequestTime(slot => answered++, null, 3);
+		Assert.NotNull(manager.ClickOnLootBoxToGetPrize(3, true));
+		RunUntil(() => answered == 1);
+		manager.SendRequestTime(slot => answered++, null, 2);
+		RunUntil(() => answered == 2);
 		RunUntil(() => SceneManager.history.LastOrDefault() == "OpeningLootBoxes");
 		Assert.Empty(Engine.Exceptions);
 	}
