@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum IAPPanel
-{
-    COIN,
-    SKILL,
-    VIP
-}
-
 /// <summary>
 /// Shop popup with three tabs; exactly one panel and its tab button are tracked as active, and tab
 /// switches go through the click handlers below.

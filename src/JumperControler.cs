@@ -5,9 +5,6 @@ using Spine.Unity;
 using Spine;
 using Spine.Unity.Modules;
 
-public enum JumperState { OnStartBeam, OnInroad, OnAir, Landing, Landed, OnControllLost };
-public enum LandType { Landfall, TelemarkWeak, Telemark, FallDown, LandfallWeak };
-
 public class JumperController : MonoBehaviour
 {
     private const string MediaStoreImagesMediaClass = "android.provider.MediaStore$Images$Media";

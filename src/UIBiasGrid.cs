@@ -159,19 +159,6 @@ internal struct BiasAligmentData
     }
 }
 
-internal interface IBiasAligner
-{
-    UIBiasGrid.Alignment Alignment();
-
-    Vector2 ElementAnchoredPosition(int row, int coll);
-
-    void SetElementAligment(RectTransform elementTransform);
-
-    void SetPanelAligment(RectTransform panelTransform);
-
-    void SetPanelSize(RectTransform transform, int rowsCount);
-}
-
 /// <summary>
 /// Aligns items to the right
 /// </summary>
