@@ -416,10 +416,10 @@ public class LootBoxesManager : Singleton<LootBoxesManager>, INetworkReciver {
                     }
                     // The first server time starts the timer; every reply also updates the last
                     // known time used for elapsed seconds. A box opened or removed meanwhile is left out.
-                    if(lootBoxInInventory != null && lootBoxInInventory.isClickedOnLootBoxToStartTimer == false) {
-                        lootBoxInInventory.ClickToStartTimerToOpenLootBox(serverTime.server_time);
-                    }
                     if(lootBoxInInventory != null) {
+                        if(lootBoxInInventory.isClickedOnLootBoxToStartTimer == false) {
+                            lootBoxInInventory.ClickToStartTimerToOpenLootBox(serverTime.server_time);
+                        }
                         lootBoxInInventory.SetLastKnownServerTime(serverTime.server_time);
                     }
                     userPreferences.Save();

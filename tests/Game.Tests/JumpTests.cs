@@ -40,14 +40,14 @@ public class JumpTests : GameTest
 		// The take-off and landing ratings: their bands rise red, orange, yellow, green, and so do their sentences.
 		var takeOff = Object.FindObjectOfType<JumpQualityController>();
 		var landing = Object.FindObjectOfType<LandingQualityController>();
-		Assert.Equal("Too early!", takeOff.GetComponentInChildren<Text>(true).text);
-		Assert.Equal("Excellent jump!", landing.GetComponentInChildren<Text>(true).text);
+		string[] Sentences() => new Component[] { takeOff, landing }.Select(r => r.GetComponentInChildren<Text>(true).text).ToArray();
+		Assert.Equal(new[] { "Too early!", "Excellent jump!" }, Sentences());
 		takeOff.PlayQualityAnimation(0.8f, 1);
 		landing.PlayQualityAnimation(0.4f);
-		Assert.Equal(new[] { "Average jump", "Average jump" }, new Component[] { takeOff, landing }.Select(r => r.GetComponentInChildren<Text>(true).text));
+		Assert.Equal(new[] { "Average jump", "Average jump" }, Sentences());
 		takeOff.PlayQualityAnimation(0.9f, 1);
 		landing.PlayQualityAnimation(0.2f);
-		Assert.Equal(new[] { "Good jump", "Good jump" }, new Component[] { takeOff, landing }.Select(r => r.GetComponentInChildren<Text>(true).text));
+		Assert.Equal(new[] { "Good jump", "Good jump" }, Sentences());
 		Assert.Empty(Engine.Exceptions);
 	}
 
